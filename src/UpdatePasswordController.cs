@@ -4,10 +4,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
     using System.Web.Http;
     using System.Web;
 
-    using Microsoft.AspNet.Identity;
-    using Microsoft.AspNet.Identity.EntityFramework;
-    using Microsoft.AspNet.Identity.Owin;
-    using Microsoft.Owin.Security;
 
     using JALNOVO.Common.Web;
     using NordeFen.UnattendedWeighing.Entities.Membership;

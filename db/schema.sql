@@ -1,0 +1,44 @@
+-- The program's MariaDB schema. run.sh start loads it on every start: tables are created when
+-- missing, and the first admin (login admin, password Admin@123) is added when missing.
+SET NAMES utf8mb4;
+
+-- step 1: system users, roles, functions, dictionaries, logs
+CREATE TABLE IF NOT EXISTS SystemUser (
+  Id varchar(32) PRIMARY KEY, LoginName varchar(50) NOT NULL UNIQUE, UserName varchar(50), PasswordHash char(64) NOT NULL,
+  Salt varchar(32) NOT NULL, Phone varchar(30), Email varchar(100), IsEnabled bit NOT NULL DEFAULT 1, Remark varchar(500),
+  CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS UserToken (Id varchar(32) PRIMARY KEY, UserId varchar(32) NOT NULL, ExpireTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS Role (Id varchar(32) PRIMARY KEY, Name varchar(50) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS UserRole (Id int AUTO_INCREMENT PRIMARY KEY, UserId varchar(32) NOT NULL, RoleId varchar(32) NOT NULL);
+CREATE TABLE IF NOT EXISTS `Function` (
+  Id varchar(32) PRIMARY KEY, Name varchar(50) NOT NULL, Code varchar(50), ParentId varchar(32), Url varchar(200),
+  Icon varchar(100), Sort int NOT NULL DEFAULT 0, IsMenu bit NOT NULL DEFAULT 1, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS RoleFunction (Id int AUTO_INCREMENT PRIMARY KEY, RoleId varchar(32) NOT NULL, FunctionId varchar(32) NOT NULL);
+CREATE TABLE IF NOT EXISTS DictType (Id int AUTO_INCREMENT PRIMARY KEY, Type varchar(50) NOT NULL UNIQUE, TypeName varchar(100), Remark varchar(500));
+CREATE TABLE IF NOT EXISTS DictionaryItem (
+  Id int AUTO_INCREMENT PRIMARY KEY, DictType varchar(50) NOT NULL, Code varchar(50) NOT NULL, Name varchar(100) NOT NULL,
+  Sort int NOT NULL DEFAULT 0, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS Log (
+  Id int AUTO_INCREMENT PRIMARY KEY, Date datetime NOT NULL, Thread varchar(255), Level varchar(50), Logger varchar(255),
+  Message varchar(4000), Exception varchar(4000));
+CREATE TABLE IF NOT EXISTS OperationLog (
+  Id int AUTO_INCREMENT PRIMARY KEY, CommandName varchar(100), Content text, Operator varchar(50), CreateTime datetime NOT NULL);
+
+
+-- step 2
+
+-- step 3
+
+-- step 4
+
+-- step 5
+
+-- step 6
+
+-- step 7
+
+-- step 8
+
+-- the first admin
+INSERT IGNORE INTO SystemUser (Id, LoginName, UserName, PasswordHash, Salt, IsEnabled, CreateTime)
+VALUES ('admin', 'admin', '系统管理员', SHA2('adminAdmin@123', 256), 'admin', 1, NOW());

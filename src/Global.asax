@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="NordeFen.UnattendedWeighing.Web.API.WebApiApplication" Language="C#" %>

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Linq;
+using Dapper;
+using JALNOVO.Common.Data;
+using MySqlConnector;
+using NordeFen.UnattendedWeighing.QueryService.DTO;
+
+namespace NordeFen.UnattendedWeighing.QueryService.DTO
+{
+    /// <summary>
+    /// What every paging query takes: the page (from 1), its size and the view model property to
+    /// order by.
+    /// </summary>
+    public class PageDtoBase
+    {
+        public int PageNumber { get; set; }
+        public int PerPageResults { get; set; }
+        public string OrderProperty { get; set; }
+    }
+}
+
+namespace NordeFen.UnattendedWeighing.QueryService
+{
+    public abstract class QueryServiceBase
+    {
+        protected static IDbConnection Open(string name = "UnattendedWeighing")
+        {
+            return new MySqlConnection(ConfigurationManager.ConnectionStrings[name].ConnectionString);
+        }
+
+        protected static List<T> Query<T>(string sql, object param = null)
+        {
+            using (var db = Open())
+                return db.Query<T>(sql, param).ToList();
+        }
+
+        protected static T QueryFirst<T>(string sql, object param = null)
+        {
+            using (var db = Open())
+                return db.QueryFirstOrDefault<T>(sql, param);
+        }
+
+        /// <summary>
+        /// One page of a select whose values come as parameters. The order column is the DTO's
+        /// OrderProperty only when it names a property of the view model, else defaultOrder;
+        /// a page under 1 is page 1, and a size under 1 is 10.
+        /// </summary>
+        protected static TPage Page<TPage, TItem>(string sql, object param, PageDtoBase dto, string defaultOrder = "Id desc")
+            where TPage : PagedCollection<TItem>, new()
+        {
+            dto = dto ?? new PageDtoBase();
+            var property = typeof(TItem).GetProperties()
+                .FirstOrDefault(p => string.Equals(p.Name, dto.OrderProperty, StringComparison.OrdinalIgnoreCase));
+            var order = property == null ? defaultOrder : "`" + property.Name + "`";
+            var page = new TPage
+            {
+                PageNumber = dto.PageNumber < 1 ? 1 : dto.PageNumber,
+                PerPageResults = dto.PerPageResults < 1 ? 10 : dto.PerPageResults
+            };
+            var parameters = new DynamicParameters(param);
+            parameters.Add("Skip", (page.PageNumber - 1) * page.PerPageResults);
+            parameters.Add("Take", page.PerPageResults);
+            using (var db = Open())
+            {
+                page.TotalCount = db.ExecuteScalar<int>($"select count(*) from ({sql}) t", parameters);
+                page.Items = db.Query<TItem>($"select * from ({sql}) t order by {order} limit @Skip, @Take", parameters).ToList();
+            }
+            return page;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+global using Xunit;
+global using System.Text.Json.Nodes;
+global using static NordeFen.UnattendedWeighing.Tests.Api;
