@@ -78,6 +78,7 @@ stop_service() {
 
 stop() {
   stop_service
+  sed -i "s/Port=[0-9]*;/Port=3307;/g" "$ROOT/src/Web.config"
   [ -f "$RUN/mysql.pid" ] && { kill "$(cat "$RUN/mysql.pid")" 2>/dev/null || true; }
   return 0
 }
