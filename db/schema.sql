@@ -34,6 +34,34 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 -- step 5
 
 -- step 6
+CREATE TABLE IF NOT EXISTS EntryApplication (
+  Id int AUTO_INCREMENT PRIMARY KEY, AggregateRootId varchar(32) NOT NULL UNIQUE, WeChatUserId int, CompanyId int NOT NULL,
+  CompanyName varchar(100), EntryType varchar(50), EntryGate varchar(50), EntryDate date NOT NULL, EntryPeriod varchar(50),
+  Days int NOT NULL DEFAULT 1, Reason varchar(500), CreateTime datetime NOT NULL, KEY (CompanyId));
+CREATE TABLE IF NOT EXISTS EntryApplicationDriver (
+  Id int AUTO_INCREMENT PRIMARY KEY, EntryApplicationId int NOT NULL, DriverName varchar(50) NOT NULL, IdNumber varchar(30) NOT NULL,
+  Phone varchar(30), FaceSendStatus int NOT NULL DEFAULT 0, KEY (EntryApplicationId), KEY (IdNumber));
+CREATE TABLE IF NOT EXISTS EntryApplicationPlate (Id int AUTO_INCREMENT PRIMARY KEY, EntryApplicationId int NOT NULL, PlateNo varchar(20) NOT NULL, KEY (EntryApplicationId));
+CREATE TABLE IF NOT EXISTS FaceEquipment (
+  Id int AUTO_INCREMENT PRIMARY KEY, DeviceId varchar(50) NOT NULL UNIQUE, Name varchar(100) NOT NULL, EquipmentType int NOT NULL,
+  EntranceAndExit int NOT NULL, BelongingGate varchar(50), RemoteHostAddress varchar(100), Port int, LaneId int, Remark varchar(500),
+  CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS FaceLibrary (
+  Id int AUTO_INCREMENT PRIMARY KEY, WeChatUserId int NOT NULL, FacePicture varchar(200) NOT NULL, VerificationStatus int NOT NULL DEFAULT 0,
+  FaceSendStatus int NOT NULL DEFAULT 0, CreateTime datetime NOT NULL, KEY (WeChatUserId));
+CREATE TABLE IF NOT EXISTS FaceSend (
+  Id int AUTO_INCREMENT PRIMARY KEY, FaceLibraryId int NOT NULL, FaceEquipmentId int NOT NULL, FaceSendStatus int NOT NULL DEFAULT 0,
+  UpdateTime datetime NOT NULL, UNIQUE KEY (FaceLibraryId, FaceEquipmentId));
+CREATE TABLE IF NOT EXISTS UserWhitelist (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(50) NOT NULL, IdNumber varchar(30) NOT NULL UNIQUE, Phone varchar(30),
+  CompanyName varchar(100), Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS AccessControlRecord (
+  Id int AUTO_INCREMENT PRIMARY KEY, DeviceId varchar(50) NOT NULL, EmployeeNo varchar(50), RecordDate datetime NOT NULL,
+  RemoteHostAddress varchar(100), Picture varchar(200), CreateTime datetime NOT NULL, KEY (DeviceId));
+CREATE TABLE IF NOT EXISTS AttendanceRecord (
+  Id varchar(32) PRIMARY KEY, EmployeeNo varchar(50) NOT NULL, EmployeeName varchar(50), AttendanceType int NOT NULL, DataSource int NOT NULL,
+  AttendanceTime datetime NOT NULL, DeviceId varchar(50), Remark varchar(500), IsSynced bit NOT NULL DEFAULT 0, SyncTime datetime,
+  CreateTime datetime NOT NULL);
 
 -- step 7
 
