@@ -26,6 +26,27 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 
 
 -- step 2
+CREATE TABLE IF NOT EXISTS Company (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, Code varchar(50), Contact varchar(50), Phone varchar(30),
+  Address varchar(200), Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS AdmittanceSetting (Id int AUTO_INCREMENT PRIMARY KEY, StartTime time NOT NULL, EndTime time NOT NULL, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS SystemParameters (
+  Id int PRIMARY KEY, SiteName varchar(100), TareValidDays int NOT NULL DEFAULT 0, WeighingIntervalMinutes int NOT NULL DEFAULT 0,
+  QueueCallCount int NOT NULL DEFAULT 0, EntryValidHours int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS WeighingSetting (
+  Id int AUTO_INCREMENT PRIMARY KEY, Type int NOT NULL UNIQUE, WeighbridgeIds varchar(500), IsCheckRadiation bit NOT NULL DEFAULT 0,
+  IsNeedSignature bit NOT NULL DEFAULT 0, IsPrint bit NOT NULL DEFAULT 0, MaxWeight decimal(18,3));
+CREATE TABLE IF NOT EXISTS Weighbridge (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, Code varchar(50), Location varchar(50), ConnectionType int NOT NULL DEFAULT 2,
+  RemoteHostAddress varchar(100), Port int, IsUsing bit NOT NULL DEFAULT 1, PendingRequest varchar(50), Remark varchar(500),
+  CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WeighbridgeEquipment (
+  Id int AUTO_INCREMENT PRIMARY KEY, WeighbridgeId int NOT NULL, Name varchar(100) NOT NULL, DeviceType varchar(50),
+  RemoteHostAddress varchar(100), Port int, Remark varchar(500), KEY (WeighbridgeId));
+CREATE TABLE IF NOT EXISTS Printer (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, WeighbridgeId int, RemoteHostAddress varchar(100), Port int, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS RadiationProduct (
+  Id int AUTO_INCREMENT PRIMARY KEY, ProductCode varchar(50), ProductName varchar(100) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
 
 -- step 3
 
