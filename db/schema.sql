@@ -31,7 +31,7 @@ CREATE TABLE IF NOT EXISTS Company (
   Address varchar(200), Remark varchar(500), CreateTime datetime NOT NULL);
 CREATE TABLE IF NOT EXISTS AdmittanceSetting (Id int AUTO_INCREMENT PRIMARY KEY, StartTime time NOT NULL, EndTime time NOT NULL, Remark varchar(500));
 CREATE TABLE IF NOT EXISTS SystemParameters (
-  Id int PRIMARY KEY, SiteName varchar(100), TareValidDays int NOT NULL DEFAULT 0, WeighingIntervalMinutes int NOT NULL DEFAULT 0,
+  Id int AUTO_INCREMENT PRIMARY KEY, SiteName varchar(100), TareValidDays int NOT NULL DEFAULT 0, WeighingIntervalMinutes int NOT NULL DEFAULT 0,
   QueueCallCount int NOT NULL DEFAULT 0, EntryValidHours int NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS WeighingSetting (
   Id int AUTO_INCREMENT PRIMARY KEY, Type int NOT NULL UNIQUE, WeighbridgeIds varchar(500), IsCheckRadiation bit NOT NULL DEFAULT 0,

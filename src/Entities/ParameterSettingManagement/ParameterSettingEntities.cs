@@ -25,7 +25,7 @@ namespace NordeFen.UnattendedWeighing.Entities.ParameterSettingManagement
         public string Remark { get; set; }
     }
 
-    /// <summary>系统参数: one row, Id 1</summary>
+    /// <summary>系统参数: one row</summary>
     public class SystemParameters
     {
         public int Id { get; set; }
