@@ -47,7 +47,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.ParameterSettingManage
         /// <returns></returns>
         [Route("getAllWeighbridgeTypeForSetting")]
         [HttpGet]
-        public IList<WeighingSettingPageViewModel> GetAllWeighbridgeTypeForSetting(WeighbridgeType? type)
+        public IList<WeighingSettingPageViewModel> GetAllWeighbridgeTypeForSetting(WeighbridgeType? type = null)
         {
             return Execute(() => _weighingSettingQueryService.GetAllWeighbridgeTypeForSetting(type));
         }

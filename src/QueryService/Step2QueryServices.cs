@@ -75,6 +75,9 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class WeighingSettingQueryService : QueryServiceBase, IWeighingSettingQueryService
     {
+        /// <summary>The weighbridges set for a type that still exist.</summary>
+        private const string ForType = @"select w.Id, w.Name from Weighbridge w
+            join WeighingSetting s on find_in_set(w.Id, s.WeighbridgeIds) where s.Type=@type order by w.Id";
         private readonly IDropDownQueryService _dropDown;
 
         public WeighingSettingQueryService(IDropDownQueryService dropDown)
@@ -93,13 +96,13 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 {
                     Type = (WeighbridgeType)int.Parse(t.Id),
                     TypeName = t.Name,
-                    Weighbridges = Query<WeighbridgeForSelectViewModel>(@"select w.Id, w.Name from Weighbridge w
-                        join WeighingSetting s on find_in_set(w.Id, s.WeighbridgeIds) where s.Type=@Id order by w.Id", new { Id = int.Parse(t.Id) })
+                    Weighbridges = Query<WeighbridgeForSelectViewModel>(ForType, new { type = int.Parse(t.Id) })
                 }).ToList();
         }
 
         /// <summary>
-        /// The saved setting of a type; a type never set has no weighbridges and nothing asked.
+        /// The saved setting of a type; a type never set has no weighbridges and nothing asked;
+        /// a deleted weighbridge is left out.
         /// </summary>
         public WeighingSettingViewModel GetWeighbridgeSettingByType(WeighbridgeType type)
         {
@@ -107,7 +110,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
             return new WeighingSettingViewModel
             {
                 Type = type,
-                WeighbridgeIds = (setting?.WeighbridgeIds ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList(),
+                WeighbridgeIds = Query<int>(ForType.Replace("w.Id, w.Name", "w.Id"), new { type }),
                 IsCheckRadiation = setting?.IsCheckRadiation ?? false,
                 IsNeedSignature = setting?.IsNeedSignature ?? false,
                 IsPrint = setting?.IsPrint ?? false,

@@ -78,7 +78,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.UnattendedWeighingMana
         /// <param name="name">打印机名称</param>
         /// <returns></returns>
         [Route("getAllPrinter"), HttpGet]
-        public IList<PrinterViewModel> GetAllPrinter(string name)
+        public IList<PrinterViewModel> GetAllPrinter(string name = null)
         {
             // The name filter goes to the query service as is; when the query string omits it, the
             // value is null.
