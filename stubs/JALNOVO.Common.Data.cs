@@ -1,5 +1,5 @@
 // Stand-in for JALNOVO.Common.Data, the maker's shared data library, which is not published.
-// Only what this project uses: the signed-in user's information, the page of a query, and the
+// Only what this project uses: the signed-in user's information and the
 // repository base that stores an entity in the table of its class name by its Id, with Dapper.
 using System;
 using System.Collections.Generic;
@@ -17,14 +17,6 @@ namespace JALNOVO.Common.Data
         public string LoginName { get; set; }
         public string UserName { get; set; }
         public string Token { get; set; }
-    }
-
-    public class PagedCollection<T>
-    {
-        public int PageNumber { get; set; }
-        public int PerPageResults { get; set; }
-        public int TotalCount { get; set; }
-        public List<T> Items { get; set; } = new List<T>();
     }
 
     public abstract class RepositoryBase<T> where T : class

@@ -1,6 +1,6 @@
 // Stand-in for JALNOVO.Common.Web, the maker's shared web library, which is not published.
 // Only the members that this project's controllers use: Execute and its error response, the
-// bearer-token check that [AllowAnonymous] lifts, and the Weixin base controllers.
+// bearer-token check that [AllowAnonymous] lifts, PagedCollection<T>, and the Weixin base controllers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,6 +79,17 @@ namespace JALNOVO.Common.Web
             if (HttpContext.Current != null)
                 HttpContext.Current.User = principal;
         }
+    }
+
+    /// <summary>
+    /// One page of a query's results.
+    /// </summary>
+    public class PagedCollection<T>
+    {
+        public int PageNumber { get; set; }
+        public int PerPageResults { get; set; }
+        public int TotalCount { get; set; }
+        public List<T> Items { get; set; } = new List<T>();
     }
 
     /// <summary>

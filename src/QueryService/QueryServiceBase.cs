@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.Linq;
 using Dapper;
-using JALNOVO.Common.Data;
+using JALNOVO.Common.Web;
 using MySqlConnector;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 

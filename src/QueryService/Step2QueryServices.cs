@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using JALNOVO.Common.Data;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.QueryService.DTO.ParameterSettingManagement;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;

@@ -5,7 +5,6 @@ using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 using log4net;
-using JALNOVO.Common.Data;
 using Microsoft.Ajax.Utilities;
 using System.Collections.Generic;
 using System.Net.Http;

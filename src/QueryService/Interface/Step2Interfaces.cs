@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using JALNOVO.Common.Data;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.QueryService.DTO.ParameterSettingManagement;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
