@@ -28,6 +28,15 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 -- step 2
 
 -- step 3
+CREATE TABLE IF NOT EXISTS WeChatUser (
+  Id int AUTO_INCREMENT PRIMARY KEY, OpenId varchar(64) UNIQUE, WorkUserId varchar(64) UNIQUE, Name varchar(50),
+  PhoneNumber varchar(30), UserType int NOT NULL DEFAULT 1, NickName varchar(100), AvatarUrl varchar(500),
+  IsInBlackList bit NOT NULL DEFAULT 0, CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WeChatPermission (Id int AUTO_INCREMENT PRIMARY KEY, WeChatUserId int NOT NULL, CompanyId int NOT NULL);
+CREATE TABLE IF NOT EXISTS WeixinSession (Id varchar(32) PRIMARY KEY, OpenId varchar(64) NOT NULL, SessionKey varchar(64) NOT NULL, ExpireTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WebAccountConfig (
+  Id int AUTO_INCREMENT PRIMARY KEY, Account varchar(50) NOT NULL UNIQUE, Name varchar(50), PhoneNumber varchar(30),
+  CompanyName varchar(100), Remark varchar(500), CreateTime datetime NOT NULL);
 
 -- step 4
 
