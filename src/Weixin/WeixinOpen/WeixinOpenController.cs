@@ -77,9 +77,8 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         [Route("decode/userinfo"), HttpPost]
         public WeixinOpenUserInfo DecodeUserInfo(string encryptedData, string iv)
         {
-            // Unlike the phone number call, no session key is passed here; the logic layer
-            // receives only the payload and iv.
-            return Execute<WeixinOpenUserInfo>(() => _WeixinOpenLogic.DecodeUserInfo(encryptedData, iv));
+            // Like the phone number call, the data is encrypted with the session key held on CurrentWeixin.
+            return Execute<WeixinOpenUserInfo>(() => _WeixinOpenLogic.DecodeUserInfo(encryptedData, iv, this.CurrentWeixin.SessionKey));
         }
     }
 }

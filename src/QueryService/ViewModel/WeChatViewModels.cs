@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using JALNOVO.Common.Data;
+using NordeFen.UnattendedWeighing.Entities.Enums;
+
+namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
+{
+    /// <summary>
+    /// An enterprise WeChat user: the id its code gave and, when one is bound to it, the WeChat user.
+    /// </summary>
+    public class WeixinAuthViewModel
+    {
+        public string WorkUserId { get; set; }
+        public bool IsRegisted { get; set; }
+        public int? WeChatUserId { get; set; }
+        public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+        public WeChatUserType? UserType { get; set; }
+        public bool IsInBlackList { get; set; }
+    }
+}
+
+namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
+{
+    public class WeChatUserViewModel
+    {
+        public int Id { get; set; }
+        public string OpenId { get; set; }
+        public string WorkUserId { get; set; }
+        public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+        public WeChatUserType UserType { get; set; }
+        public string NickName { get; set; }
+        public string AvatarUrl { get; set; }
+        public bool IsInBlackList { get; set; }
+        public DateTime CreateTime { get; set; }
+    }
+
+    public class WeChatUserPaginationViewModel : PagedCollection<WeChatUserViewModel>
+    {
+    }
+
+    public class WeChatUserDropDownViewModel
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+    }
+
+    /// <summary>A WeChat user with the names of the companies they may act for.</summary>
+    public class WeChatViewModel
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+        public WeChatUserType UserType { get; set; }
+        public string CompanyNames { get; set; }
+    }
+
+    public class WeChatPaginationViewModel : PagedCollection<WeChatViewModel>
+    {
+    }
+
+    public class WeChatPermissionsViewModel : WeChatViewModel
+    {
+        public List<int> CompanyIds { get; set; }
+    }
+
+    public class WebAccountConfigPageViewModel
+    {
+        public int Id { get; set; }
+        public string Account { get; set; }
+        public string Name { get; set; }
+        public string PhoneNumber { get; set; }
+        public string CompanyName { get; set; }
+        public string Remark { get; set; }
+        public DateTime CreateTime { get; set; }
+    }
+
+    public class WebAccountConfigPaginationViewModel : PagedCollection<WebAccountConfigPageViewModel>
+    {
+    }
+}
