@@ -34,6 +34,7 @@ namespace JALNOVO.Common.Web
     /// </summary>
     public class WeixinSessionInformation
     {
+        public string Token { get; set; }
         public string OpenId { get; set; }
         public string SessionKey { get; set; }
         public int? WeChatUserId { get; set; }
