@@ -22,7 +22,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinWork
         [Route("authorization")]
         public WeixinAuthViewModel GetWeixinAuthViewModel(string code)
         {
-            return Execute(() => _WeixinWorkQueryService.GetWeixinAuthViewModel(code));
+            return _WeixinWorkQueryService.GetWeixinAuthViewModel(code);
         }
     }
 }
