@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using JALNOVO.Common.Data;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
