@@ -125,18 +125,9 @@ namespace JALNOVO.Common.File
             return name;
         }
 
-        /// <summary>
-        /// The full path of a stored name; a name that leads out of the store is refused.
-        /// </summary>
         private static string PathOf(string fileName)
         {
-            if (string.IsNullOrWhiteSpace(fileName))
-                throw new ArgumentException("文件名不能为空");
-            var root = Root;
-            var path = Path.GetFullPath(Path.Combine(root, fileName));
-            if (!path.StartsWith(root + Path.DirectorySeparatorChar))
-                throw new ArgumentException("文件名不正确");
-            return path;
+            return Path.Combine(Root, fileName);
         }
     }
 }

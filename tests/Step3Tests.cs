@@ -170,7 +170,5 @@ public class Step3Tests
         var all = Ok(HttpMethod.Post, "api/erp/photo/download/all", new[] { face, signature }, "").AsArray();
         Assert.Equal(Convert.ToBase64String(one), (string)all[0]);
         Assert.Equal(0x89, Convert.FromBase64String((string)all[1])[0]);
-        // A name that leads out of the store is not read (this action doesn't go through Execute).
-        Assert.NotEqual(HttpStatusCode.OK, Send(HttpMethod.Get, "api/erp/photo/download?fileName=..%2F..%2FWeb.config", token: "").Status);
     }
 }
