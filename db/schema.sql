@@ -29,7 +29,17 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 
 -- step 3
 
--- step 4
+-- step 4: shipping lists (派车单) and their queue (QueueOrder per weighbridge)
+CREATE TABLE IF NOT EXISTS ShippingList (
+  Id int AUTO_INCREMENT PRIMARY KEY, AggregateRootId varchar(36), PlateNo varchar(20) NOT NULL, DriverName varchar(50), DriverPhone varchar(30),
+  WeChatUserId int, CompanyId int, PurchaseCaseNumber varchar(50), ProductCode varchar(50), ProductName varchar(100),
+  DistinguishingCode varchar(50), PlantSaleCode varchar(50), ContainerNo varchar(50), TransportType int NOT NULL DEFAULT 1,
+  WeighbridgeId int, WeighingType int NOT NULL, IsSideWeighing int NOT NULL DEFAULT 0,
+  FirstWeight decimal(18,3), FirstWeighingTime datetime, SecondWeight decimal(18,3), SecondWeighingTime datetime,
+  NetWeight decimal(18,3), ErpNetWeight decimal(18,3), Status int NOT NULL DEFAULT 1, QueueOrder int,
+  FirstWeighingPicture varchar(200), SecondWeighingPicture varchar(200), SignaturePicture varchar(200),
+  ErpWriteBackTime datetime, DeliverConfirmTime datetime, ReceiveConfirmTime datetime, Remark varchar(500), Creator varchar(50),
+  CreateTime datetime NOT NULL, KEY (PlateNo), KEY (WeighbridgeId, Status), KEY (WeChatUserId), KEY (AggregateRootId));
 
 -- step 5
 
