@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JALNOVO.Common.Web;
 using System.ComponentModel;
 using System.Linq;
 using NordeFen.UnattendedWeighing.Entities.Enums;

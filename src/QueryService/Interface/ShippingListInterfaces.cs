@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
-    /// <summary>
-    /// The page of a query as the controllers name it (JALNOVO.Common.Data's page).
-    /// </summary>
-    public class PagedCollection<T> : JALNOVO.Common.Data.PagedCollection<T>
-    {
-    }
-
     public class ShippingListPageViewModel
     {
         public int Id { get; set; }
