@@ -9,7 +9,6 @@ using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface;
 using NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
-using NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {

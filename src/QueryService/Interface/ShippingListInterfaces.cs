@@ -4,7 +4,6 @@ using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
-using NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin;
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface
 {

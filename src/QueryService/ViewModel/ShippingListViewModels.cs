@@ -104,13 +104,3 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
         public List<string> PlateNos { get; set; }
     }
 }
-
-namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
-{
-    public class WeChatUserDropDownViewModel
-    {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string PhoneNumber { get; set; }
-    }
-}
