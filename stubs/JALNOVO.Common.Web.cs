@@ -89,7 +89,7 @@ namespace JALNOVO.Common.Web
         public int PageNumber { get; set; }
         public int PerPageResults { get; set; }
         public int TotalCount { get; set; }
-        public List<T> Items { get; set; } = new List<T>();
+        public List<T> Results { get; set; } = new List<T>();
     }
 
     /// <summary>

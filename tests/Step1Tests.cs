@@ -48,13 +48,13 @@ public class Step1Tests
     private static string AddRole(string name)
     {
         Post("api/roles/", new { Name = name, Remark = "r" });
-        return (string)Post("api/roles/pagination", new { Name = name })["Items"][0]["Id"];
+        return (string)Post("api/roles/pagination", new { Name = name })["Results"][0]["Id"];
     }
 
     private static string AddFunction(string name, string parentId = null)
     {
         Post("api/functions/", new { Name = name, ParentId = parentId, Url = "/" + name, Sort = 1 });
-        return (string)Post("api/functions/pagination", new { Name = name })["Items"][0]["Id"];
+        return (string)Post("api/functions/pagination", new { Name = name })["Results"][0]["Id"];
     }
 
     [Fact]
@@ -66,7 +66,7 @@ public class Step1Tests
         Refused(HttpMethod.Post, "api/users/", new { LoginName = "", Password = "p" });
         var page = Post("api/users/pagination", new { LoginName = login, PageNumber = 1, PerPageResults = 5 });
         Assert.Equal(1, (int)page["TotalCount"]);
-        var id = (string)page["Items"][0]["Id"];
+        var id = (string)page["Results"][0]["Id"];
         var role = AddRole(Unique("r"));
         Put("api/users/", new { Id = id, LoginName = login, UserName = "乙", IsEnabled = true, RoleIds = new[] { role } });
         var user = Get("api/users/" + id);
@@ -104,7 +104,7 @@ public class Step1Tests
         var child = AddFunction(Unique("f"), parent);
         Assert.Equal("上级功能不存在", Refused(HttpMethod.Post, "api/functions/", new { Name = "x", ParentId = "none" }));
         var page = Post("api/functions/pagination", new { ParentId = parent, OrderProperty = "Name" });
-        Assert.Equal(child, (string)page["Items"][0]["Id"]);
+        Assert.Equal(child, (string)page["Results"][0]["Id"]);
         Put("api/functions/", new { Id = child, Name = "改名", ParentId = parent, Sort = 3 });
         Assert.Equal("改名", (string)Get("api/functions/" + child)["Name"]);
         Refused(HttpMethod.Delete, "api/functions/" + parent);
@@ -137,7 +137,7 @@ public class Step1Tests
         Assert.Contains("ERROR", Get("api/logs/level").AsArray().Select(l => (string)l));
         var page = Post("api/logs/pagination", new { Level = "ERROR", Message = "用户名或密码错误", PerPageResults = 1 });
         Assert.True((int)page["TotalCount"] >= 1);
-        Assert.Equal("ERROR", (string)page["Items"][0]["Level"]);
+        Assert.Equal("ERROR", (string)page["Results"][0]["Level"]);
     }
 
     [Fact]
@@ -146,7 +146,7 @@ public class Step1Tests
         var name = Unique("r");
         AddRole(name);
         var page = Post("api/operationLog/queryLogByPage", new { CommandName = "AddRoleCommand", Operator = "admin", PerPageResults = 50 });
-        Assert.Contains(page["Items"].AsArray(), e => ((string)e["Content"]).Contains(name));
+        Assert.Contains(page["Results"].AsArray(), e => ((string)e["Content"]).Contains(name));
     }
 
     [Fact]

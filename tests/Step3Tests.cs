@@ -67,7 +67,7 @@ public class Step3Tests
         var name = Unique("w");
         var (_, _, id) = Session(name);
         var page = Post("api/weChatUser/getWeChatUserByPage", new { Name = name, UserType = 2 });
-        Assert.Equal(id, (int)page["Items"][0]["Id"]);
+        Assert.Equal(id, (int)page["Results"][0]["Id"]);
         var work = Unique("work");
         Post("api/weChatUser/updateWeChatUser", new { Id = id, Name = name, PhoneNumber = "13600000000", UserType = 4, WorkUserId = work });
         Assert.Equal(4, (int)Get("api/weChatUser/getWeChatUserById/" + id)["UserType"]);
@@ -95,7 +95,7 @@ public class Step3Tests
         var (token, _, id) = Session(name);
         Put("api/weChats/", new { Id = id, CompanyIds = ids });
         Assert.Equal(ids.OrderBy(i => i), Get("api/weChats/" + id)["CompanyIds"].AsArray().Select(i => (int)i));
-        Assert.Contains(names[0], (string)Post("api/weChats/pagination", new { Name = name })["Items"][0]["CompanyNames"]);
+        Assert.Contains(names[0], (string)Post("api/weChats/pagination", new { Name = name })["Results"][0]["CompanyNames"]);
         Assert.Equal(2, Weixin("api/Weixin/open/login", token)["CompanyIds"].AsArray().Count);
         // An unknown company is refused and the stored list stays.
         Refused(HttpMethod.Put, "api/weChats/", new { Id = id, CompanyIds = new[] { ids[0], -1 } });
@@ -134,12 +134,12 @@ public class Step3Tests
         var account = Unique("acc");
         Post("api/webAccountConfig/addWebAccountConfig", new { Account = account, Name = "王五", CompanyName = "甲" });
         Refused(HttpMethod.Post, "api/webAccountConfig/addWebAccountConfig", new { Account = account });
-        var id = (int)Post("api/webAccountConfig/getWebAccountConfigByPage", new { Account = account })["Items"][0]["Id"];
+        var id = (int)Post("api/webAccountConfig/getWebAccountConfigByPage", new { Account = account })["Results"][0]["Id"];
         Post("api/webAccountConfig/updateWebAccountConfig", new { Id = id, Account = account, Name = "王六" });
         Assert.Equal("王六", (string)Post("api/webAccountConfig/getWebAccountConfigById/" + id)["Name"]);
         var (a, b) = (Unique("imp"), Unique("imp"));
         Assert.Equal(HttpStatusCode.NoContent, Import(Workbook(new[] { a, "甲", "1", "公司A", "" }, new[] { b, "乙" })));
-        Assert.Equal("公司A", (string)Post("api/webAccountConfig/getWebAccountConfigByPage", new { Account = a })["Items"][0]["CompanyName"]);
+        Assert.Equal("公司A", (string)Post("api/webAccountConfig/getWebAccountConfigByPage", new { Account = a })["Results"][0]["CompanyName"]);
         // Nothing is added when a row repeats an account.
         var c = Unique("imp");
         Assert.Equal(HttpStatusCode.BadRequest, Import(Workbook(new[] { c }, new[] { a })));

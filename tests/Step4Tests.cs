@@ -118,7 +118,7 @@ public class Step4Tests
         foreach (var path in new[] { "api/weighingDataModify/getShippingListByPage", "api/WeighingDataModify_ErpN/getShippingListByPage", "api/owner/pagination" })
         {
             var page = Post(path, new { PlateNo = plate, Status = 1, OrderProperty = "PlateNo desc; --" });
-            Assert.Equal(id, (int)page["Items"].AsArray().Single()["Id"]);
+            Assert.Equal(id, (int)page["Results"].AsArray().Single()["Id"]);
             Assert.Equal(0, (int)Post(path, new { PlateNo = plate, Status = 3 })["TotalCount"]);
         }
     }

@@ -66,7 +66,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
             using (var db = Open())
             {
                 page.TotalCount = db.ExecuteScalar<int>($"select count(*) from ({sql}) t", parameters);
-                page.Items = db.Query<TItem>($"select * from ({sql}) t order by {order} limit @Skip, @Take", parameters).ToList();
+                page.Results = db.Query<TItem>($"select * from ({sql}) t order by {order} limit @Skip, @Take", parameters).ToList();
             }
             return page;
         }

@@ -72,7 +72,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             dto = dto ?? new ShippingListByPageDto();
             var page = Page<PagedCollection<ShippingListPageViewModel>, ShippingListPageViewModel>(Filter, dto, dto, "CreateTime desc, Id desc");
-            Named(page.Items);
+            Named(page.Results);
             return page;
         }
 
@@ -80,7 +80,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             dto = dto ?? new ShippingListByPageDto();
             var page = Page<ShippingListPaginationViewModel, ShippingListViewModel>(Filter, dto, dto, "CreateTime desc, Id desc");
-            Named(page.Items);
+            Named(page.Results);
             return page;
         }
     }
