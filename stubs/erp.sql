@@ -19,3 +19,7 @@ INSERT IGNORE INTO ProductStoreroom VALUES
   ('M001', 'A1', 'K01', '一号原料库', 'YL-K01-A1', 3200),
   ('M001', 'A1', 'K02', '二号原料库', 'YL-K02-A1', 900),
   ('M002', 'B1', 'K03', '焦炭库', 'YL-K03-B1', 450);
+-- step 6: the ERP's gate attendance, which api/attendanceRecord/manualSyncAttendanceRecord writes
+CREATE TABLE IF NOT EXISTS HrAttendance (
+  Id varchar(32) PRIMARY KEY, EmployeeNo varchar(50) NOT NULL, EmployeeName varchar(50), AttendanceType int NOT NULL,
+  AttendanceTime datetime NOT NULL, SyncTime datetime NOT NULL);

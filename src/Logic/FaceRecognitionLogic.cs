@@ -1,9 +1,6 @@
 using System;
-using System.Configuration;
 using System.Linq;
-using Dapper;
 using JALNOVO.Common.File;
-using MySqlConnector;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement;
 using NordeFen.UnattendedWeighing.Entities.ParameterSettingManagement;
@@ -11,6 +8,7 @@ using NordeFen.UnattendedWeighing.Logic.Command;
 using NordeFen.UnattendedWeighing.Logic.Interface;
 using NordeFen.UnattendedWeighing.Logic.Interface.DockingAttendance;
 using NordeFen.UnattendedWeighing.Logic.Interface.FaceRecognitionManagement;
+using NordeFen.UnattendedWeighing.Proxy;
 using NordeFen.UnattendedWeighing.UpdateRepository;
 using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
@@ -331,6 +329,7 @@ namespace NordeFen.UnattendedWeighing.Logic
     public partial class ErpLogic : LogicBase, IErpLogic
     {
         private static readonly UpdateRepository<AttendanceRecord> AttendanceRecords = new UpdateRepository<AttendanceRecord>();
+        private static readonly IErpProxy Erp = new ErpProxy();
 
         /// <summary>
         /// Writes the attendance records not yet sent into the ERP's attendance table and marks them sent.
@@ -340,9 +339,7 @@ namespace NordeFen.UnattendedWeighing.Logic
             var records = AttendanceRecords.Find("IsSynced=0");
             if (records.Count == 0)
                 return;
-            using (var erp = new MySqlConnection(ConfigurationManager.ConnectionStrings["Erp"].ConnectionString))
-                erp.Execute(@"insert into HrAttendance (Id, EmployeeNo, EmployeeName, AttendanceType, AttendanceTime, SyncTime)
-                    values (@Id, @EmployeeNo, @EmployeeName, @AttendanceType, @AttendanceTime, now())", records);
+            Erp.InsertAttendanceRecords(records);
             AttendanceRecords.Execute("update AttendanceRecord set IsSynced=1, SyncTime=now() where Id in @Ids", new { Ids = records.Select(r => r.Id) });
             Record(string.Join(",", records.Select(r => r.Id)), "SyncAttendance");
         }
