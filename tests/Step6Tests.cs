@@ -11,7 +11,7 @@ public class Step6Tests
     private static int NewCompany(string name)
     {
         Post("api/companys/add", new { Name = name });
-        return (int)Post("api/companys/pagination", new { Name = name })["Items"][0]["Id"];
+        return (int)Post("api/companys/pagination", new { Name = name })["Results"][0]["Id"];
     }
 
     private static JsonNode NewApplication(int companyId, string idNumber, string plate)
@@ -21,7 +21,7 @@ public class Step6Tests
             CompanyId = companyId, EntryGate = "A", EntryDate = DateTime.Today, EntryPeriod = "P1", Days = 2,
             Drivers = new[] { new { DriverName = "张三", IdNumber = idNumber, Phone = "13800000000" } }, PlateNos = new[] { plate }
         });
-        return Post("api/entryApplication/pagination", new { IdNumber = idNumber })["Items"][0];
+        return Post("api/entryApplication/pagination", new { IdNumber = idNumber })["Results"][0];
     }
 
     private static string Upload()
@@ -33,7 +33,7 @@ public class Step6Tests
     private static int NewEquipment(string deviceId)
     {
         Post("api/faceEquipment/add", new { DeviceId = deviceId, Name = deviceId, EquipmentType = 1, EntranceAndExit = 1 });
-        return (int)Post("api/faceEquipment/getEquipmentByPage", new { Name = deviceId })["Items"][0]["Id"];
+        return (int)Post("api/faceEquipment/getEquipmentByPage", new { Name = deviceId })["Results"][0]["Id"];
     }
 
     [Fact]
@@ -71,7 +71,7 @@ public class Step6Tests
             AggregateRootId = aggregateId, CompanyId = companyId, EntryDate = DateTime.Today, Days = 1,
             Drivers = new[] { new { DriverName = "李四", IdNumber = other } }
         });
-        var app = Post("api/entryApplication/pagination", new { IdNumber = other })["Items"][0];
+        var app = Post("api/entryApplication/pagination", new { IdNumber = other })["Results"][0];
         Assert.Equal(aggregateId, (string)app["AggregateRootId"]);
         Assert.Null((string)app["PlateNos"]);
         Post("api/entryApplication/reIssueDriverInformation?aggregateId=" + aggregateId);
@@ -112,7 +112,7 @@ public class Step6Tests
         var userId = Random.Shared.Next(100000, 900000);
         var picture = Upload();
         Post("api/faceLibrary/verification", new { WeChatUserId = userId, FacePicture = picture });
-        var face = Post("api/faceLibrary/queryFacePictureByPage", new { PerPageResults = 100, VerificationStatus = 1 })["Items"].AsArray()
+        var face = Post("api/faceLibrary/queryFacePictureByPage", new { PerPageResults = 100, VerificationStatus = 1 })["Results"].AsArray()
             .First(f => (int)f["WeChatUserId"] == userId);
         var id = (int)face["Id"];
         Assert.Equal(picture, (string)Get("api/faceLibrary/queryFacePictureById/" + id)["FacePicture"]);
@@ -133,7 +133,7 @@ public class Step6Tests
         var idNumber = Unique("ID");
         Post("api/userWhitelist/addUserWhitelist", new { Name = "王五", IdNumber = idNumber, CompanyName = "某公司" });
         Assert.Equal("该身份证号已在白名单中", Refused(HttpMethod.Post, "api/userWhitelist/addUserWhitelist", new { Name = "王五", IdNumber = idNumber }));
-        var id = (int)Post("api/userWhitelist/getByPage", new { IdNumber = idNumber })["Items"][0]["Id"];
+        var id = (int)Post("api/userWhitelist/getByPage", new { IdNumber = idNumber })["Results"][0]["Id"];
         Assert.Equal("王五", (string)Get("api/userWhitelist/getById/" + id)["Name"]);
         Post("api/userWhitelist/removeUserWhitelist/" + id);
         Assert.Equal("白名单不存在", Refused(HttpMethod.Post, "api/userWhitelist/removeUserWhitelist/" + id));
@@ -156,7 +156,7 @@ public class Step6Tests
         Assert.Equal("考勤类型不正确", Refused(HttpMethod.Post, "api/attendanceRecord/insertAttendanceRecord", new { EmployeeNo = employeeNo, AttendanceType = 5 }));
         var page = Post("api/attendanceRecord/getAttendanceRecordByPage", new { EmployeeNo = employeeNo });
         Assert.Equal(2, (int)page["TotalCount"]);
-        var id = (string)page["Items"][0]["Id"];
+        var id = (string)page["Results"][0]["Id"];
         Assert.Equal(employeeNo, (string)Get("api/attendanceRecord/getAttendanceRecordById/" + id)["EmployeeNo"]);
         Assert.True(Bytes(HttpMethod.Post, "api/attendanceRecord/exportAttendanceRecord", new { EmployeeNo = employeeNo }).Length > 100);
         Post("api/attendanceRecord/manualSyncAttendanceRecord");
