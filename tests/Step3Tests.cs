@@ -152,7 +152,7 @@ public class Step3Tests
         Refused(HttpMethod.Post, "api/webAccountConfig/deleteWebAccountConfig/" + id);
     }
 
-    [Fact(Skip = "WeChatController is built once step 6's IFaceLibraryLogic is in main")]
+    [Fact]
     public void PhotosAreStoredCompressedAndReadBack()
     {
         var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAbElEQVR4nA3JQQEAMAgDMZSgpEqqhOepQAlKqmjLN1VFFypcTLHFFSmqmm7UuJlmm2vSP0QLCYsRK05EP0wbGZsxa87EP4YeNHiYYYcbMj+WXrR4mWWXW7I/jj50+JhjjztyP0IHBYcJGy4kPLAsVIExyOP/AAAAAElFTkSuQmCC");
