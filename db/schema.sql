@@ -35,7 +35,18 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 
 -- step 6
 
--- step 7
+-- step 7: lanes, lane equipment, lane white and black lists, lane records
+CREATE TABLE IF NOT EXISTS Lane (Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(50) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS LaneEquipment (
+  Id int AUTO_INCREMENT PRIMARY KEY, LaneId int NOT NULL, Name varchar(50) NOT NULL, DeviceId varchar(64) NOT NULL UNIQUE,
+  RemoteHostAddress varchar(50), Port int, Direction int NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS LaneList (
+  Id int AUTO_INCREMENT PRIMARY KEY, ListType int NOT NULL, PlateNo varchar(20) NOT NULL, CompanyId int, WeChatUserId int,
+  StartTime datetime, EndTime datetime, Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS LaneRecord (
+  Id int AUTO_INCREMENT PRIMARY KEY, LaneEquipmentId int NOT NULL, CarNoRecognitionDeviceId varchar(64) NOT NULL,
+  PlateNo varchar(20), RecordDate datetime NOT NULL, EntryApplicationId int, EmployeeNo varchar(50), CameraPicture varchar(200),
+  PlateNoPicture varchar(200), FaceEquipmentId char(36), FaceRecognitionTime datetime, FacePicture varchar(200));
 
 -- step 8
 

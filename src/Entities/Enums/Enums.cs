@@ -77,4 +77,11 @@ namespace NordeFen.UnattendedWeighing.Entities.Enums
         [Description("自动")] Automatic = 1,
         [Description("手动")] Manual = 2
     }
+
+    /// <summary>通道名单类型</summary>
+    public enum LaneListType
+    {
+        [Description("白名单")] White = 1,
+        [Description("黑名单")] Black = 2
+    }
 }

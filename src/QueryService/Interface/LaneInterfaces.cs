@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+using NordeFen.UnattendedWeighing.QueryService.DTO.LicensePlateRecognitionManagement;
+using NordeFen.UnattendedWeighing.QueryService.ViewModel;
+
+namespace NordeFen.UnattendedWeighing.QueryService.Interface.LicensePlateRecognitionManagement
+{
+    /// <summary>GetLaneDropDown, which the face device form uses, is declared by step 6.</summary>
+    public partial interface ILaneManagementQueryService
+    {
+        LanePaginationViewModel GetLaneByPage(LaneByPageDto dto);
+        LaneViewModel GetLaneById(int id);
+        LaneEquipmentViewModel GetLaneEquipmentById(int id);
+        IList<LaneEquipmentViewModel> GetLaneEquipmentList(int laneId);
+        IList<DropDownViewModel> QueryFaceEquipmentList();
+    }
+
+    public interface ILaneBlackListQueryService
+    {
+        LaneListPaginationViewModel QueryLaneBlackListByPage(LaneListByPageDto dto);
+        LaneBlackListViewModel GetById(int id);
+    }
+
+    public interface ILaneWhiteListQueryService
+    {
+        LaneListPaginationViewModel GetWhiteListByPage(LaneListByPageDto dto);
+        List<CompanyListModel> GetCompany();
+        LaneListViewModel GetById(int id);
+    }
+
+    public interface ILaneRecordQueryService
+    {
+        LaneRecordPaginationViewModel GetLaneRecordByPage(LaneRecordPageDto dto);
+        LaneRecordPictureViewModel GetLaneRecordPicture(int recordId);
+        MemoryStream Export(LaneRecordPageDto dto);
+    }
+}
