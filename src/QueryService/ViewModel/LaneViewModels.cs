@@ -1,5 +1,5 @@
 using System;
-using JALNOVO.Common.Data;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
