@@ -78,25 +78,36 @@ public class Step7Tests
         No($"api/laneBlackList/deleteLaneBlackList/{id}");
     }
 
+    /// <summary>A registered WeChat user found by the white list's fuzzy search.</summary>
+    private static int WeChatUser(string name)
+    {
+        var token = (string)Ok(HttpMethod.Post, "api/Weixin/open/auth?code=" + Unique("c"), new { }, "");
+        Ok(HttpMethod.Post, "api/Weixin/open/registed", new { Name = name, PhoneNumber = "13900000000", UserType = 1 }, token);
+        var found = Ok(HttpMethod.Get, "api/laneWhiteList/fuzzySearchWeChatUser?searchInput=" + Uri.EscapeDataString(name), token: "").AsArray();
+        return (int)found.Single()["Id"];
+    }
+
     [Fact]
-    public void WhiteListAddUpdatePageGetDeleteWithCompanies()
+    public void WhiteListAddUpdatePageGetDeleteWithCompaniesAndWeChatUsers()
     {
         var plate = Unique("白");
         var company = AddCompany();
-        Post("api/laneWhiteList/addLaneWhiteList", new { PlateNo = plate, CompanyId = company, StartTime = "2026-01-01", EndTime = "2026-12-31" });
+        var driver = Unique("司机");
+        Post("api/laneWhiteList/addLaneWhiteList", new { PlateNo = plate, CompanyId = company, WeChatUserId = WeChatUser(driver), StartTime = "2026-01-01", EndTime = "2026-12-31" });
         No("api/laneWhiteList/addLaneWhiteList", new { PlateNo = plate });
         No("api/laneWhiteList/addLaneWhiteList", new { PlateNo = Unique("白"), CompanyId = -1 });
+        No("api/laneWhiteList/addLaneWhiteList", new { PlateNo = Unique("白"), WeChatUserId = -1 });
         No("api/laneWhiteList/addLaneWhiteList", new { PlateNo = Unique("白"), StartTime = "2026-02-01", EndTime = "2026-01-01" });
-        var id = (int)Plate("white", plate)["Id"];
-        Assert.Equal(id, (int)Items(Post("api/laneWhiteList/getLaneWhiteListByPage", new { CompanyId = company }))[0]["Id"]);
+        var item = Items(Post("api/laneWhiteList/getLaneWhiteListByPage", new { CompanyId = company })).Single();
+        Assert.Equal(driver, (string)item["WeChatUserName"]);
+        var id = (int)item["Id"];
         Post("api/laneWhiteList/updateLaneWhiteList", new { Id = id, PlateNo = plate, Remark = "长期" });
-        var item = Post($"api/laneWhiteList/getLaneWhiteListById/{id}");
+        item = Post($"api/laneWhiteList/getLaneWhiteListById/{id}");
         Assert.Equal("长期", (string)item["Remark"]);
         Assert.Null(item["CompanyId"]);
         Assert.Null(Get($"api/laneBlackList/getLaneBlackListById/{id}"));
         Post($"api/laneWhiteList/deleteLaneWhiteList/{id}");
         No($"api/laneWhiteList/deleteLaneWhiteList/{id}");
-        Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "api/laneWhiteList/fuzzySearchWeChatUser?searchInput=x", token: "").Status);
     }
 
     /// <summary>A workbook of the service (the record export) with its sheet replaced by these rows.</summary>
