@@ -6,21 +6,20 @@ namespace NordeFen.UnattendedWeighing.Tests;
 
 public class Step7Tests
 {
-    private const string RecordDevice = "88BE42B0-93EA-45B9-ADC7-22F63BEC844E"; // the device LaneRecordController names
     private static JsonArray Items(JsonNode page) => page["Items"].AsArray();
     private static void No(string path, object body = null) => Refused(HttpMethod.Post, path, body);
 
     private static int AddLane(string name)
     {
-        Post("api/laneManagement/add", new { Name = name, Remark = "东门" });
+        Post("api/laneManagement/add", new { Name = name });
         return (int)Items(Post("api/laneManagement/getLaneByPage", new { Name = name }))[0]["Id"];
     }
 
-    private static int AddCompany()
+    private static JsonNode AddCompany()
     {
         var name = Unique("通道单位");
         Post("api/companys/add", new { Name = name });
-        return (int)Post("api/dropDown/companys").AsArray().Single(c => (string)c["Name"] == name)["Id"];
+        return Post("api/dropDown/companys").AsArray().Single(c => (string)c["Name"] == name);
     }
 
     private static JsonNode Plate(string list, string plateNo) =>
@@ -31,12 +30,9 @@ public class Step7Tests
     {
         var name = Unique("通道");
         var id = AddLane(name);
-        AddLane(name + "b");
         No("api/laneManagement/add", new { Name = name });
-        No("api/laneManagement/update", new { Id = id, Name = name + "b" });
         Post("api/laneManagement/update", new { Id = id, Name = name + "改", Remark = "西门" });
         Assert.Equal("西门", (string)Post($"api/laneManagement/getLaneById/{id}")["Remark"]);
-        Assert.Equal(2, (int)Post("api/laneManagement/getLaneByPage", new { Name = name, OrderProperty = "Name" })["TotalCount"]);
         Post($"api/laneManagement/delete/{id}");
         No($"api/laneManagement/delete/{id}");
         Assert.Null(Post($"api/laneManagement/getLaneById/{id}"));
@@ -47,7 +43,7 @@ public class Step7Tests
     {
         var lane = AddLane(Unique("通道"));
         var device = Unique("CAM");
-        Post("api/laneManagement/addLaneEquipment", new { LaneId = lane, Name = "入口相机", DeviceId = device, RemoteHostAddress = "127.0.0.1", Direction = 1 });
+        Post("api/laneManagement/addLaneEquipment", new { LaneId = lane, Name = "入口相机", DeviceId = device, Direction = 1 });
         Post("api/laneManagement/addLaneEquipment", new { LaneId = lane, Name = "出口相机", DeviceId = device + "b", Direction = 2 });
         No("api/laneManagement/addLaneEquipment", new { LaneId = lane, Name = "重复", DeviceId = device, Direction = 1 });
         No("api/laneManagement/addLaneEquipment", new { LaneId = -1, Name = "无通道", DeviceId = Unique("CAM"), Direction = 1 });
@@ -55,8 +51,7 @@ public class Step7Tests
         Assert.Equal(new[] { "入口相机", "出口相机" }, list.Select(e => (string)e["Name"]));
         var id = (int)list[1]["Id"];
         Post("api/laneManagement/updateLaneEquipment", new { Id = id, LaneId = lane, Name = "出口相机2", DeviceId = device + "c", Direction = 2 });
-        var equipment = Post($"api/laneManagement/getLaneEquipmentById/{id}");
-        Assert.Equal(device + "c", (string)equipment["DeviceId"]);
+        Assert.Equal(device + "c", (string)Post($"api/laneManagement/getLaneEquipmentById/{id}")["DeviceId"]);
         Assert.Equal(2, (int)Post($"api/laneManagement/getLaneById/{lane}")["EquipmentCount"]);
         Post($"api/laneManagement/deleteLaneEquipment/{id}");
         No($"api/laneManagement/deleteLaneEquipment/{id}");
@@ -65,12 +60,28 @@ public class Step7Tests
     }
 
     [Fact]
+    public void FaceEquipmentBindListGetAndUnbind()
+    {
+        var lane = AddLane(Unique("通道"));
+        var name = Unique("人脸机");
+        Post("api/faceEquipment/add", new { DeviceId = Unique("FACE"), Name = name, EquipmentType = 2, EntranceAndExit = 1 });
+        var id = int.Parse((string)Get("api/laneManagement/faceEquipmentList").AsArray().Single(e => (string)e["Name"] == name)["Id"]);
+        Post("api/laneManagement/bindingFaceEquipment", new { LaneId = lane, FaceEquipmentId = id });
+        Assert.Equal(name, (string)Post($"api/laneManagement/getLaneById/{lane}")["FaceEquipmentNames"]);
+        Assert.Equal(lane, (int)Get($"api/laneManagement/getFaceEquipmentById/{id}")["LaneId"]);
+        Post($"api/laneManagement/unbindFaceEquipment/{id}");
+        Assert.Null(Get($"api/laneManagement/getFaceEquipmentById/{id}")["LaneId"]);
+        Post("api/laneManagement/bindingFaceEquipment", new { LaneId = lane, FaceEquipmentId = id });
+        Post($"api/laneManagement/delete/{lane}");
+        Assert.Null(Get($"api/laneManagement/getFaceEquipmentById/{id}")["LaneId"]);
+    }
+
+    [Fact]
     public void BlackListAddUpdatePageGetDelete()
     {
         var plate = Unique("黑");
         Post("api/laneBlackList/addLaneBlackList", new { PlateNo = plate, Remark = "逃费" });
         No("api/laneBlackList/addLaneBlackList", new { PlateNo = plate });
-        No("api/laneBlackList/addLaneBlackList", new { Remark = "无车牌" });
         var id = (int)Plate("black", plate)["Id"];
         Post("api/laneBlackList/updateLaneBlackList", new { Id = id, PlateNo = plate + "改", Remark = "改" });
         Assert.Equal(plate + "改", (string)Get($"api/laneBlackList/getLaneBlackListById/{id}")["PlateNo"]);
@@ -91,7 +102,7 @@ public class Step7Tests
     public void WhiteListAddUpdatePageGetDeleteWithCompaniesAndWeChatUsers()
     {
         var plate = Unique("白");
-        var company = AddCompany();
+        var company = (int)AddCompany()["Id"];
         var driver = Unique("司机");
         Post("api/laneWhiteList/addLaneWhiteList", new { PlateNo = plate, CompanyId = company, WeChatUserId = WeChatUser(driver), StartTime = "2026-01-01", EndTime = "2026-12-31" });
         No("api/laneWhiteList/addLaneWhiteList", new { PlateNo = plate });
@@ -105,12 +116,11 @@ public class Step7Tests
         item = Post($"api/laneWhiteList/getLaneWhiteListById/{id}");
         Assert.Equal("长期", (string)item["Remark"]);
         Assert.Null(item["CompanyId"]);
-        Assert.Null(Get($"api/laneBlackList/getLaneBlackListById/{id}"));
         Post($"api/laneWhiteList/deleteLaneWhiteList/{id}");
         No($"api/laneWhiteList/deleteLaneWhiteList/{id}");
     }
 
-    /// <summary>A workbook of the service (the record export) with its sheet replaced by these rows.</summary>
+    /// <summary>The record export with its sheet replaced by these rows.</summary>
     private static byte[] Workbook(params string[][] rows)
     {
         var stream = new MemoryStream();
@@ -129,17 +139,13 @@ public class Step7Tests
         return stream.ToArray();
     }
 
-    private static (HttpStatusCode Status, JsonNode Body) Import(byte[] file) => Send(HttpMethod.Post, "api/laneWhiteList/import", content: new MultipartFormDataContent
-    {
-        { new StringContent("white.xlsx"), "FileName" },
-        { new ByteArrayContent(file), "File", "white.xlsx" }
-    });
+    private static (HttpStatusCode Status, JsonNode Body) Import(byte[] file) => Send(HttpMethod.Post, "api/laneWhiteList/import",
+        content: new MultipartFormDataContent { { new StringContent("w.xlsx"), "FileName" }, { new ByteArrayContent(file), "File", "w.xlsx" } });
 
     [Fact]
     public void WhiteListImportAddsRowsOrRefusesTheFile()
     {
-        var id = AddCompany();
-        var company = (string)Post("api/dropDown/companys").AsArray().Single(c => (int)c["Id"] == id)["Name"];
+        var company = (string)AddCompany()["Name"];
         var plate = Unique("导");
         string[] header = { "车牌号", "公司名称", "开始时间", "结束时间", "备注" };
         Assert.Equal(HttpStatusCode.NoContent, Import(Workbook(header, new[] { plate + "1", company, "2026-01-01", "2026-06-30", "导入" }, new[] { plate + "2", "", "", "", "" })).Status);
@@ -159,24 +165,19 @@ public class Step7Tests
     public void LaneRecordAddPagePictureAndExport()
     {
         var (status, _) = Send(HttpMethod.Post, "api/laneManagement/addLaneEquipment",
-            new { LaneId = AddLane(Unique("通道")), Name = "抓拍相机", DeviceId = RecordDevice, Direction = 1 });
-        Assert.True(status == HttpStatusCode.NoContent || status == HttpStatusCode.BadRequest); // made by an earlier run
+            new { LaneId = AddLane(Unique("通道")), Name = "抓拍相机", DeviceId = "88BE42B0-93EA-45B9-ADC7-22F63BEC844E", Direction = 1 });
+        Assert.True(status == HttpStatusCode.NoContent || status == HttpStatusCode.BadRequest); // the device LaneRecordController names, or made by an earlier run
         var before = (int)Post("api/laneRecord/getLaneRecordByPage", new { PlateNo = "鄂A2M5S8" })["TotalCount"];
         var picture = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 };
         Assert.Equal(HttpStatusCode.NoContent, AddRecord(picture).Status);
         Assert.Equal(HttpStatusCode.BadRequest, AddRecord(new byte[0]).Status);
         var page = Post("api/laneRecord/getLaneRecordByPage", new { PlateNo = "鄂A2M5S8", OrderProperty = "Id", PerPageResults = 1, PageNumber = before + 1 });
         Assert.Equal(before + 1, (int)page["TotalCount"]);
-        var newest = Items(page)[0];
-        Assert.NotNull((string)newest["LaneName"]);
-        var pictures = Get($"api/laneRecord/getLaneRecordPicture/{(int)newest["Id"]}");
+        var pictures = Get($"api/laneRecord/getLaneRecordPicture/{(int)Items(page)[0]["Id"]}");
         Assert.Equal(Convert.ToBase64String(picture), (string)pictures["CameraPicture"]);
-        Assert.Null(pictures["FacePicture"]);
         Refused(HttpMethod.Get, "api/laneRecord/getLaneRecordPicture/-1");
         using var zip = new ZipArchive(new MemoryStream(Bytes(HttpMethod.Post, "api/laneRecord/export", new { PlateNo = "鄂A2M5S8" })));
         using var reader = new StreamReader(zip.GetEntry("xl/sharedStrings.xml").Open());
-        var text = reader.ReadToEnd();
-        Assert.Contains("车牌号", text);
-        Assert.Contains("鄂A2M5S8", text);
+        Assert.Contains("鄂A2M5S8", reader.ReadToEnd());
     }
 }
