@@ -10,7 +10,8 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {
-    public class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
+    /// <summary>Step 6 adds GetLaneDropDown, which the face device form uses, in a file of its own.</summary>
+    public partial class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
     {
         private const string SelectLane = @"select l.Id, l.Name, l.Remark, l.CreateTime,
             (select count(*) from LaneEquipment e where e.LaneId=l.Id) EquipmentCount,
@@ -29,11 +30,6 @@ namespace NordeFen.UnattendedWeighing.QueryService
         public LaneViewModel GetLaneById(int id)
         {
             return QueryFirst<LaneViewModel>(SelectLane + " where l.Id=@id", new { id });
-        }
-
-        public IList<LaneDropDownViewModel> GetLaneDropDown()
-        {
-            return Query<LaneDropDownViewModel>("select Id, Name from Lane order by Name");
         }
 
         public LaneEquipmentViewModel GetLaneEquipmentById(int id)

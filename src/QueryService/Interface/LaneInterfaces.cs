@@ -5,7 +5,7 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface.LicensePlateRecognitionManagement
 {
-    /// <summary>GetLaneDropDown, which the face device form uses, is declared by step 6.</summary>
+    /// <summary>Step 6 declares GetLaneDropDown, which the face device form uses.</summary>
     public partial interface ILaneManagementQueryService
     {
         LanePaginationViewModel GetLaneByPage(LaneByPageDto dto);
