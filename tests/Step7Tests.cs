@@ -6,7 +6,7 @@ namespace NordeFen.UnattendedWeighing.Tests;
 
 public class Step7Tests
 {
-    private static JsonArray Items(JsonNode page) => page["Items"].AsArray();
+    private static JsonArray Items(JsonNode page) => page["Results"].AsArray();
     private static void No(string path, object body = null) => Refused(HttpMethod.Post, path, body);
 
     private static int AddLane(string name)
