@@ -157,14 +157,6 @@ namespace NordeFen.UnattendedWeighing.QueryService
         }
     }
 
-    public partial class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
-    {
-        public IList<LaneDropDownViewModel> GetLaneDropDown()
-        {
-            return Query<LaneDropDownViewModel>("select Id, Name from Lane order by Name");
-        }
-    }
-
     /// <summary>What the picture reads share: a stored name read back through IFileOperator.</summary>
     public abstract class PictureQueryServiceBase : QueryServiceBase
     {

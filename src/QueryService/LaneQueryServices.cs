@@ -10,9 +10,13 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {
-    /// <summary>Step 6 adds GetLaneDropDown, which the face device form uses, in a file of its own.</summary>
-    public partial class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
+    public class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
     {
+        public IList<LaneDropDownViewModel> GetLaneDropDown()
+        {
+            return Query<LaneDropDownViewModel>("select Id, Name from Lane order by Name");
+        }
+
         private const string SelectLane = @"select l.Id, l.Name, l.Remark, l.CreateTime,
             (select count(*) from LaneEquipment e where e.LaneId=l.Id) EquipmentCount,
             (select group_concat(f.Name order by f.Name) from FaceEquipment f where f.LaneId=l.Id) FaceEquipmentNames from Lane l";

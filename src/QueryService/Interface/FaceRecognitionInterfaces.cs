@@ -79,12 +79,3 @@ namespace NordeFen.UnattendedWeighing.QueryService.Interface.DockingAttendance
         MemoryStream Export(AttendanceRecordByPageDto dto);
     }
 }
-
-namespace NordeFen.UnattendedWeighing.QueryService.Interface.LicensePlateRecognitionManagement
-{
-    /// <summary>Step 7 owns the lane queries and adds its members in a file of its own.</summary>
-    public partial interface ILaneManagementQueryService
-    {
-        IList<LaneDropDownViewModel> GetLaneDropDown();
-    }
-}

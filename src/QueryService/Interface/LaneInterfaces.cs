@@ -5,9 +5,9 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface.LicensePlateRecognitionManagement
 {
-    /// <summary>Step 6 declares GetLaneDropDown, which the face device form uses.</summary>
-    public partial interface ILaneManagementQueryService
+    public interface ILaneManagementQueryService
     {
+        IList<LaneDropDownViewModel> GetLaneDropDown();
         LanePaginationViewModel GetLaneByPage(LaneByPageDto dto);
         LaneViewModel GetLaneById(int id);
         LaneEquipmentViewModel GetLaneEquipmentById(int id);
