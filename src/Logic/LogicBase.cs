@@ -45,4 +45,21 @@ namespace NordeFen.UnattendedWeighing.Logic
                 throw new ArgumentException(message);
         }
     }
+
+    /// <summary>
+    /// Copies the properties of a command onto the entity that have the same name and type.
+    /// </summary>
+    internal static class CommandCopy
+    {
+        public static T CopyTo<T>(this object command, T entity)
+        {
+            foreach (var source in command.GetType().GetProperties())
+            {
+                var target = typeof(T).GetProperty(source.Name);
+                if (target != null && target.CanWrite && target.PropertyType == source.PropertyType)
+                    target.SetValue(entity, source.GetValue(command));
+            }
+            return entity;
+        }
+    }
 }

@@ -11,23 +11,6 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
 namespace NordeFen.UnattendedWeighing.Logic
 {
-    /// <summary>
-    /// Copies the properties of a command onto the entity that have the same name and type.
-    /// </summary>
-    internal static class CommandCopy
-    {
-        public static T CopyTo<T>(this object command, T entity)
-        {
-            foreach (var source in command.GetType().GetProperties())
-            {
-                var target = typeof(T).GetProperty(source.Name);
-                if (target != null && target.CanWrite && target.PropertyType == source.PropertyType)
-                    target.SetValue(entity, source.GetValue(command));
-            }
-            return entity;
-        }
-    }
-
     public class CompanyLogic : LogicBase, ICompanyLogic
     {
         private readonly IUpdateRepository<Company> _companies;
