@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using JALNOVO.Common.Web;
+using NordeFen.UnattendedWeighing.Entities;
+using NordeFen.UnattendedWeighing.Entities.Membership;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
@@ -22,12 +24,8 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     {
     }
 
-    public class RoleViewModel
+    public class RoleViewModel : Role
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
     public class RolePaginationViewModel : PagedCollection<RoleViewModel>
@@ -46,18 +44,9 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
         public List<string> FunctionIds { get; set; }
     }
 
-    public class FunctionViewModel
+    public class FunctionViewModel : Function
     {
-        public string Id { get; set; }
-        public string Name { get; set; }
-        public string Code { get; set; }
-        public string ParentId { get; set; }
         public string ParentName { get; set; }
-        public string Url { get; set; }
-        public string Icon { get; set; }
-        public int Sort { get; set; }
-        public bool IsMenu { get; set; }
-        public string Remark { get; set; }
     }
 
     public class FunctionPaginationViewModel : PagedCollection<FunctionViewModel>
@@ -90,13 +79,8 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     {
     }
 
-    public class OperationLogViewModel
+    public class OperationLogViewModel : OperationLog
     {
-        public int Id { get; set; }
-        public string CommandName { get; set; }
-        public string Content { get; set; }
-        public string Operator { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
     public class OperationLogPaginationViewModel : PagedCollection<OperationLogViewModel>
@@ -117,15 +101,9 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
         public string Remark { get; set; }
     }
 
-    public class DictionaryViewModel
+    public class DictionaryViewModel : DictionaryItem
     {
-        public int Id { get; set; }
-        public string DictType { get; set; }
         public string TypeName { get; set; }
-        public string Code { get; set; }
-        public string Name { get; set; }
-        public int Sort { get; set; }
-        public string Remark { get; set; }
     }
 
     public class DictionaryPaginationViewModel : PagedCollection<DictionaryViewModel>
