@@ -1,7 +1,6 @@
 // Stand-in for JALNOVO.Common.File, the maker's shared file library, which is not published.
-// Only the members this project's controllers call: files (snapshots, faces, signatures) are kept
-// under the folder that the FileStorePath setting of Web.config names (relative to the web root),
-// each under a new name that is returned; the same name reads it back.
+// Files (snapshots, faces, signatures) are kept under the folder that the FileStorePath setting of
+// Web.config names (relative to the web root), each under a new name that is returned and reads it back.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -34,15 +33,6 @@ namespace JALNOVO.Common.File
         /// <summary>The longest side a compressed image keeps, by upload type.</summary>
         private static readonly int[] MaxSides = { 1280, 600, 640 };
 
-        private static string Root
-        {
-            get
-            {
-                var path = ConfigurationManager.AppSettings["FileStorePath"] ?? "App_Data/Files";
-                return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
-            }
-        }
-
         public string UploadFileStream(byte[] data, string fileName) => Save(data, fileName, Snap);
 
         public string UploadFaceFileStream(byte[] data, string fileName) => Save(data, fileName, Face);
@@ -52,10 +42,8 @@ namespace JALNOVO.Common.File
         public string CompressAndUploadImageStream(byte[] data, string fileName, int uploadType = Face)
             => CompressAndUploadImageStreamRefactor(data, fileName, uploadType);
 
-        /// <summary>
-        /// Stores the image scaled down to the longest side of its upload type: a signature stays a
-        /// PNG (it may be transparent), other pictures become JPEG of quality 75.
-        /// </summary>
+        /// <summary>Scaled down to the type's longest side: a signature stays a PNG (it may be transparent),
+        /// other pictures become JPEG of quality 75.</summary>
         public string CompressAndUploadImageStreamRefactor(byte[] data, string fileName, int uploadType)
         {
             if (uploadType < 0 || uploadType >= Folders.Length)
@@ -69,30 +57,27 @@ namespace JALNOVO.Common.File
             {
                 throw new ArgumentException("上传的文件不是图片");
             }
+            var scale = Math.Min(1.0, (double)MaxSides[uploadType] / Math.Max(image.Width, image.Height));
             using (image)
+            using (var bitmap = new Bitmap(Math.Max(1, (int)(image.Width * scale)), Math.Max(1, (int)(image.Height * scale))))
+            using (var output = new MemoryStream())
             {
-                var scale = Math.Min(1.0, (double)MaxSides[uploadType] / Math.Max(image.Width, image.Height));
-                using (var bitmap = new Bitmap(Math.Max(1, (int)(image.Width * scale)), Math.Max(1, (int)(image.Height * scale))))
-                using (var output = new MemoryStream())
+                using (var g = Graphics.FromImage(bitmap))
                 {
-                    using (var g = Graphics.FromImage(bitmap))
-                    {
-                        g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                        if (uploadType != Signature)
-                            g.Clear(Color.White);
-                        g.DrawImage(image, 0, 0, bitmap.Width, bitmap.Height);
-                    }
-                    if (uploadType == Signature)
-                    {
-                        bitmap.Save(output, ImageFormat.Png);
-                        return Save(output.ToArray(), ".png", uploadType);
-                    }
-                    var jpeg = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
+                    g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                    if (uploadType != Signature)
+                        g.Clear(Color.White);
+                    g.DrawImage(image, 0, 0, bitmap.Width, bitmap.Height);
+                }
+                if (uploadType == Signature)
+                    bitmap.Save(output, ImageFormat.Png);
+                else
+                {
                     var parameters = new EncoderParameters(1);
                     parameters.Param[0] = new EncoderParameter(Encoder.Quality, 75L);
-                    bitmap.Save(output, jpeg, parameters);
-                    return Save(output.ToArray(), ".jpg", uploadType);
+                    bitmap.Save(output, ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid), parameters);
                 }
+                return Save(output.ToArray(), uploadType == Signature ? ".png" : ".jpg", uploadType);
             }
         }
 
@@ -104,15 +89,10 @@ namespace JALNOVO.Common.File
             return System.IO.File.ReadAllBytes(path);
         }
 
-        public List<byte[]> ReadAllFileStream(List<string> fileNames)
-        {
-            return (fileNames ?? new List<string>()).Select(ReadFileStream).ToList();
-        }
+        public List<byte[]> ReadAllFileStream(List<string> fileNames) => (fileNames ?? new List<string>()).Select(ReadFileStream).ToList();
 
-        /// <summary>
-        /// Writes the bytes under the type's folder and the day, with a new name that keeps the
-        /// extension of the given file name; returns that name relative to the store.
-        /// </summary>
+        /// <summary>Writes the bytes under the type's folder and the day, with a new name that keeps the
+        /// extension of the given file name; returns that name relative to the store.</summary>
         private static string Save(byte[] data, string fileName, int uploadType)
         {
             if (data == null || data.Length == 0)
@@ -125,9 +105,7 @@ namespace JALNOVO.Common.File
             return name;
         }
 
-        private static string PathOf(string fileName)
-        {
-            return Path.Combine(Root, fileName);
-        }
+        private static string PathOf(string fileName) => Path.Combine(Path.GetFullPath(Path.Combine(
+            AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["FileStorePath"] ?? "App_Data/Files")), fileName);
     }
 }

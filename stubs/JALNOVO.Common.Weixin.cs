@@ -1,8 +1,6 @@
-// Stand-in for the Weixin part of JALNOVO.Common.Web / .Data, the maker's shared library, which is
-// not published: the base controllers of the mini-program and enterprise WeChat APIs, the session
-// check they do themselves ("Authorization: Bearer <Weixin session token>", with [AllowNotRegisted]
-// letting in a session whose user has not registered), and the signed-in WeChat user's information.
-// The program hands in how a token is turned into a session by implementing IWeixinSessionStore.
+// Stand-in for the Weixin part of JALNOVO.Common.Web / .Data, the maker's unpublished shared library: the
+// base controllers of the mini-program and enterprise WeChat APIs, their own session check (Bearer <Weixin
+// session token>; the program implements IWeixinSessionStore), and the signed-in WeChat user's information.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -21,20 +19,15 @@ namespace JALNOVO.Common.Data
         public string PhoneNumber { get; set; }
         public int UserType { get; set; }
         public bool IsInBlackList { get; set; }
-        /// <summary>The companies the user may act for.</summary>
         public List<int> CompanyIds { get; set; } = new List<int>();
     }
 }
 
 namespace JALNOVO.Common.Web
 {
-    /// <summary>
-    /// A mini-program session: its token, the user's OpenId and session key, and the registered
-    /// WeChat user's id (null before registration).
-    /// </summary>
+    /// <summary>A mini-program session; WeChatUserId is null before registration.</summary>
     public class WeixinSessionInformation
     {
-        public string Token { get; set; }
         public string OpenId { get; set; }
         public string SessionKey { get; set; }
         public int? WeChatUserId { get; set; }
@@ -42,33 +35,24 @@ namespace JALNOVO.Common.Web
 
     public interface IWeixinSessionStore
     {
-        /// <summary>The live session of a token, or null.</summary>
         WeixinSessionInformation Find(string token);
     }
 
     /// <summary>Lets a session whose user has not registered reach the action.</summary>
     [System.AttributeUsage(System.AttributeTargets.Method | System.AttributeTargets.Class)]
-    public class AllowNotRegistedAttribute : System.Attribute
-    {
-    }
+    public class AllowNotRegistedAttribute : System.Attribute { }
 
     [WeixinSessionAuthorize]
     public abstract class BaseWeixinOpenApiController : BaseApiController, IOwnSessionController
     {
         internal const string SessionKey = "WeixinSession";
 
-        /// <summary>The session of the request's token.</summary>
         protected WeixinSessionInformation CurrentWeixin
             => Request.Properties.TryGetValue(SessionKey, out var session) ? (WeixinSessionInformation)session : null;
     }
 
-    /// <summary>
-    /// The enterprise WeChat API: its entry turns an enterprise code into the user itself, so it
-    /// needs neither the web token nor a mini-program session.
-    /// </summary>
-    public abstract class BaseWeixinWorkApiController : BaseApiController, IOwnSessionController
-    {
-    }
+    /// <summary>Its entry turns an enterprise code into the user, so it needs neither the web token nor a session.</summary>
+    public abstract class BaseWeixinWorkApiController : BaseApiController, IOwnSessionController { }
 
     public class WeixinSessionAuthorizeAttribute : AuthorizationFilterAttribute
     {

@@ -13,14 +13,8 @@ namespace NordeFen.UnattendedWeighing.Stubs
     {
         public WeixinCodeSession CodeToSession(string code)
         {
-            if (string.IsNullOrWhiteSpace(code))
-                throw new ArgumentException("code 不能为空");
             using (var md5 = MD5.Create())
-                return new WeixinCodeSession
-                {
-                    OpenId = "openid-" + code,
-                    SessionKey = Convert.ToBase64String(md5.ComputeHash(Encoding.UTF8.GetBytes(code)))
-                };
+                return new WeixinCodeSession { OpenId = "openid-" + code, SessionKey = Convert.ToBase64String(md5.ComputeHash(Encoding.UTF8.GetBytes(code))) };
         }
     }
 

@@ -11,97 +11,94 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
 namespace NordeFen.UnattendedWeighing.Logic
 {
-    public class CompanyLogic : LogicBase, ICompanyLogic
+    /// <summary>The writes of a Logic class over one table: each is recorded; a missing row is refused with the given message.</summary>
+    public abstract class TableLogic<T> : LogicBase where T : class
     {
-        private readonly IUpdateRepository<Company> _companies;
+        protected readonly IUpdateRepository<T> Rows;
+        private readonly string _missing;
 
-        public CompanyLogic(IUpdateRepository<Company> companies)
+        protected TableLogic(IUpdateRepository<T> rows, string missing)
         {
-            _companies = companies;
+            Rows = rows;
+            _missing = missing;
         }
+
+        protected T Stored(object id)
+        {
+            var row = Rows.Get(id);
+            Require(row != null, _missing);
+            return row;
+        }
+
+        protected int Inserted(T row, object command)
+        {
+            var id = (int)Rows.Insert(row);
+            Record(command);
+            return id;
+        }
+
+        protected void Updated(T row, object command)
+        {
+            Rows.Update(row);
+            Record(command);
+        }
+
+        protected void Deleted(int id, string operation)
+        {
+            Require(Rows.Delete(id) > 0, _missing);
+            Record(id, operation);
+        }
+    }
+
+    public class CompanyLogic : TableLogic<Company>, ICompanyLogic
+    {
+        public CompanyLogic(IUpdateRepository<Company> companies) : base(companies, "单位不存在") { }
 
         public void Add(AddCompanyCommand command)
         {
             Require(!string.IsNullOrWhiteSpace(command?.Name), "单位名称不能为空");
-            _companies.Insert(command.CopyTo(new Company { CreateTime = DateTime.Now }));
-            Record(command);
+            Inserted(command.CopyTo(new Company { CreateTime = DateTime.Now }), command);
         }
 
         public void Update(UpdateCompanyCommand command)
         {
             Require(!string.IsNullOrWhiteSpace(command?.Name), "单位名称不能为空");
-            var company = _companies.Get(command.Id);
-            Require(company != null, "单位不存在");
-            _companies.Update(command.CopyTo(company));
-            Record(command);
+            Updated(command.CopyTo(Stored(command.Id)), command);
         }
 
-        public void Delete(int id)
-        {
-            Require(_companies.Delete(id) > 0, "单位不存在");
-            Record(id.ToString(), "DeleteCompany");
-        }
+        public void Delete(int id) => Deleted(id, "DeleteCompany");
 
-        /// <summary>
-        /// Adds a company for each row of the template (单位名称, 单位编码, 联系人, 联系电话, 地址, 备注);
-        /// nothing is added when a row has no name.
-        /// </summary>
+        /// <summary>A company for each row of the template; nothing is added when a row has no name.</summary>
         public void Import(Stream stream, string fileName)
         {
-            var rows = ExcelHelper.Read(stream);
+            var rows = ExcelHelper.Read(stream).Select(r => r.Concat(Enumerable.Repeat("", 6)).Select(c => c.Length > 0 ? c : null).ToArray()).ToList();
             Require(rows.Count > 0, "导入的文件中没有单位");
             for (var i = 0; i < rows.Count; i++)
-                Require(rows[i].Length > 0 && rows[i][0].Length > 0, $"第{i + 2}行单位名称不能为空");
-            string Cell(string[] row, int c) => c < row.Length && row[c].Length > 0 ? row[c] : null;
-            foreach (var row in rows)
-                _companies.Insert(new Company
-                {
-                    Name = row[0], Code = Cell(row, 1), Contact = Cell(row, 2), Phone = Cell(row, 3),
-                    Address = Cell(row, 4), Remark = Cell(row, 5), CreateTime = DateTime.Now
-                });
+                Require(rows[i][0] != null, $"第{i + 2}行单位名称不能为空");
+            foreach (var r in rows)
+                Rows.Insert(new Company { Name = r[0], Code = r[1], Contact = r[2], Phone = r[3], Address = r[4], Remark = r[5], CreateTime = DateTime.Now });
             Record(new { FileName = fileName, Count = rows.Count }, "ImportCompany");
         }
     }
 
-    public class AdmittanceSettingLogic : LogicBase, IAdmittanceSettingLogic
+    public class AdmittanceSettingLogic : TableLogic<AdmittanceSetting>, IAdmittanceSettingLogic
     {
-        private readonly IUpdateRepository<AdmittanceSetting> _settings;
-
-        public AdmittanceSettingLogic(IUpdateRepository<AdmittanceSetting> settings)
-        {
-            _settings = settings;
-        }
+        public AdmittanceSettingLogic(IUpdateRepository<AdmittanceSetting> settings) : base(settings, "禁止进厂时间段不存在") { }
 
         private static AdmittanceSetting Check(AddAdmittanceCommand command, AdmittanceSetting setting)
         {
             Require(command?.StartTime != null && command.EndTime != null, "开始时间和结束时间不能为空");
             Require(command.StartTime < command.EndTime, "开始时间必须早于结束时间");
-            setting.StartTime = command.StartTime.Value;
+            command.CopyTo(setting).StartTime = command.StartTime.Value;
             setting.EndTime = command.EndTime.Value;
-            setting.Remark = command.Remark;
             return setting;
         }
 
-        public int Add(AddAdmittanceCommand command)
-        {
-            var id = (int)_settings.Insert(Check(command, new AdmittanceSetting()));
-            Record(command);
-            return id;
-        }
+        public int Add(AddAdmittanceCommand command) => Inserted(Check(command, new AdmittanceSetting()), command);
 
-        public void Update(UpdateAdmittanceCommand command)
-        {
-            var setting = _settings.Get(command?.Id ?? 0);
-            Require(setting != null, "禁止进厂时间段不存在");
-            _settings.Update(Check(command, setting));
-            Record(command);
-        }
+        public void Update(UpdateAdmittanceCommand command) => Updated(Check(command, Stored(command?.Id ?? 0)), command);
 
-        public void DeleteById(int id)
-        {
-            Require(_settings.Delete(id) > 0, "禁止进厂时间段不存在");
-            Record(id.ToString(), "DeleteAdmittanceSetting");
-        }
+        public void DeleteById(int id) => Deleted(id, "DeleteAdmittanceSetting");
     }
 
     public class SystemParametersLogic : LogicBase, ISystemParametersLogic
@@ -139,10 +136,9 @@ namespace NordeFen.UnattendedWeighing.Logic
         public void SettingWeighing(WeighingSettingCommand command)
         {
             Require(command != null && Enum.IsDefined(typeof(WeighbridgeType), command.Type), "地磅类型不正确");
-            var ids = (command.WeighbridgeIds ?? new System.Collections.Generic.List<int>()).Distinct().ToList();
+            var ids = (command.WeighbridgeIds ?? Enumerable.Empty<int>()).Distinct().ToList();
             Require(ids.All(id => _weighbridges.Get(id) != null), "地磅不存在");
-            var setting = _settings.Find("Type=@Type", new { command.Type }).FirstOrDefault() ?? new WeighingSetting();
-            command.CopyTo(setting);
+            var setting = command.CopyTo(_settings.Find("Type=@Type", new { command.Type }).FirstOrDefault() ?? new WeighingSetting());
             setting.WeighbridgeIds = string.Join(",", ids);
             if (setting.Id == 0)
                 _settings.Insert(setting);

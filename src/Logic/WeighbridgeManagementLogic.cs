@@ -6,48 +6,38 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
 namespace NordeFen.UnattendedWeighing.Logic
 {
-    public class WeighbridgeManagementLogic : LogicBase, IWeighbridgeManagementLogic
+    public class WeighbridgeManagementLogic : TableLogic<Weighbridge>, IWeighbridgeManagementLogic
     {
-        private readonly IUpdateRepository<Weighbridge> _weighbridges;
         private readonly IUpdateRepository<WeighbridgeEquipment> _equipments;
 
         public WeighbridgeManagementLogic(IUpdateRepository<Weighbridge> weighbridges, IUpdateRepository<WeighbridgeEquipment> equipments)
+            : base(weighbridges, "地磅不存在")
         {
-            _weighbridges = weighbridges;
             _equipments = equipments;
         }
 
         public int Add(AddWeighbridgeCommand command)
         {
             Require(!string.IsNullOrWhiteSpace(command?.Name), "地磅名称不能为空");
-            var id = (int)_weighbridges.Insert(command.CopyTo(new Weighbridge { CreateTime = DateTime.Now }));
-            Record(command);
-            return id;
+            return Inserted(command.CopyTo(new Weighbridge { CreateTime = DateTime.Now }), command);
         }
 
         public void Update(UpdateWeighbridgeCommand command)
         {
             Require(!string.IsNullOrWhiteSpace(command?.Name), "地磅名称不能为空");
-            var weighbridge = _weighbridges.Get(command.Id);
-            Require(weighbridge != null, "地磅不存在");
-            _weighbridges.Update(command.CopyTo(weighbridge));
-            Record(command);
+            Updated(command.CopyTo(Stored(command.Id)), command);
         }
 
-        /// <summary>
-        /// Deletes the weighbridge with its equipment.
-        /// </summary>
         public void DeleteById(int id)
         {
-            Require(_weighbridges.Delete(id) > 0, "地磅不存在");
+            Deleted(id, "DeleteWeighbridge");
             _equipments.Execute("delete from WeighbridgeEquipment where WeighbridgeId=@id", new { id });
-            Record(id.ToString(), "DeleteWeighbridge");
         }
 
         private WeighbridgeEquipment CheckEquipment(AddWeighbridgeEquipmentCommand command, WeighbridgeEquipment equipment)
         {
             Require(!string.IsNullOrWhiteSpace(command?.Name), "设备名称不能为空");
-            Require(_weighbridges.Get(command.WeighbridgeId) != null, "地磅不存在");
+            Stored(command.WeighbridgeId);
             return command.CopyTo(equipment);
         }
 
@@ -69,18 +59,16 @@ namespace NordeFen.UnattendedWeighing.Logic
         public void DeleteEquipmentById(int id)
         {
             Require(_equipments.Delete(id) > 0, "地磅设备不存在");
-            Record(id.ToString(), "DeleteWeighbridgeEquipment");
+            Record(id, "DeleteWeighbridgeEquipment");
         }
     }
 
-    public class PrinterManagementLogic : LogicBase, IPrinterManagementLogic
+    public class PrinterManagementLogic : TableLogic<Printer>, IPrinterManagementLogic
     {
-        private readonly IUpdateRepository<Printer> _printers;
         private readonly IUpdateRepository<Weighbridge> _weighbridges;
 
-        public PrinterManagementLogic(IUpdateRepository<Printer> printers, IUpdateRepository<Weighbridge> weighbridges)
+        public PrinterManagementLogic(IUpdateRepository<Printer> printers, IUpdateRepository<Weighbridge> weighbridges) : base(printers, "打印机不存在")
         {
-            _printers = printers;
             _weighbridges = weighbridges;
         }
 
@@ -91,48 +79,23 @@ namespace NordeFen.UnattendedWeighing.Logic
             return command.CopyTo(printer);
         }
 
-        public int Add(AddPrinterCommand command)
-        {
-            var id = (int)_printers.Insert(Check(command, new Printer()));
-            Record(command);
-            return id;
-        }
+        public int Add(AddPrinterCommand command) => Inserted(Check(command, new Printer()), command);
 
-        public void Update(UpdatePrinterCommand command)
-        {
-            var printer = _printers.Get(command?.Id ?? 0);
-            Require(printer != null, "打印机不存在");
-            _printers.Update(Check(command, printer));
-            Record(command);
-        }
+        public void Update(UpdatePrinterCommand command) => Updated(Check(command, Stored(command?.Id ?? 0)), command);
 
-        public void DeleteById(int id)
-        {
-            Require(_printers.Delete(id) > 0, "打印机不存在");
-            Record(id.ToString(), "DeletePrinter");
-        }
+        public void DeleteById(int id) => Deleted(id, "DeletePrinter");
     }
 
-    public class RadiationProductLogic : LogicBase, IRadiationProductLogic
+    public class RadiationProductLogic : TableLogic<RadiationProduct>, IRadiationProductLogic
     {
-        private readonly IUpdateRepository<RadiationProduct> _products;
-
-        public RadiationProductLogic(IUpdateRepository<RadiationProduct> products)
-        {
-            _products = products;
-        }
+        public RadiationProductLogic(IUpdateRepository<RadiationProduct> products) : base(products, "放射源产品不存在") { }
 
         public void AddRadiationProduct(RadiationProductCommand command)
         {
             Require(!string.IsNullOrWhiteSpace(command?.ProductName), "产品名称不能为空");
-            _products.Insert(command.CopyTo(new RadiationProduct { CreateTime = DateTime.Now }));
-            Record(command);
+            Inserted(command.CopyTo(new RadiationProduct { CreateTime = DateTime.Now }), command);
         }
 
-        public void RemoveRadiationProduct(int id)
-        {
-            Require(_products.Delete(id) > 0, "放射源产品不存在");
-            Record(id.ToString(), "RemoveRadiationProduct");
-        }
+        public void RemoveRadiationProduct(int id) => Deleted(id, "RemoveRadiationProduct");
     }
 }

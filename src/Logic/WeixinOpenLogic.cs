@@ -15,11 +15,8 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
 namespace NordeFen.UnattendedWeighing.Logic
 {
-    /// <summary>
-    /// Mini-program sign-in: a code becomes a session (token, OpenId, session key); the session's
-    /// OpenId finds or registers the WeChat user; data the mini program encrypted with the session
-    /// key (AES-128-CBC, key, iv and data in base64) is decrypted here.
-    /// </summary>
+    /// <summary>Mini-program sign-in: a code becomes a session whose OpenId finds or registers the WeChat user;
+    /// what the mini program encrypted with the session key (AES-128-CBC, all in base64) is decrypted here.</summary>
     public class WeixinOpenLogic : LogicBase, IWeixinOpenLogic, IWeixinSessionStore
     {
         private readonly IWeixinOpenServer _server;
@@ -39,28 +36,14 @@ namespace NordeFen.UnattendedWeighing.Logic
         public string Auth(string code)
         {
             Require(!string.IsNullOrWhiteSpace(code), "code 不能为空");
-            var answer = _server.CodeToSession(code);
             var hours = int.Parse(ConfigurationManager.AppSettings["TokenExpireHours"] ?? "12");
-            return (string)_sessions.Insert(new WeixinSession
-            {
-                OpenId = answer.OpenId,
-                SessionKey = answer.SessionKey,
-                ExpireTime = DateTime.Now.AddHours(hours)
-            });
+            return (string)_sessions.Insert(_server.CodeToSession(code).CopyTo(new WeixinSession { ExpireTime = DateTime.Now.AddHours(hours) }));
         }
 
         public WeixinSessionInformation Find(string token)
         {
             var session = _sessions.Find("Id=@token and ExpireTime>@now", new { token, now = DateTime.Now }).FirstOrDefault();
-            if (session == null)
-                return null;
-            return new WeixinSessionInformation
-            {
-                Token = session.Id,
-                OpenId = session.OpenId,
-                SessionKey = session.SessionKey,
-                WeChatUserId = FindUser(session.OpenId)?.Id
-            };
+            return session?.CopyTo(new WeixinSessionInformation { WeChatUserId = FindUser(session.OpenId)?.Id });
         }
 
         public WeChatLoginUserInformation Login(string openId)
@@ -74,60 +57,34 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.Name) && !string.IsNullOrWhiteSpace(command.PhoneNumber), "姓名和手机号不能为空");
             Require(FindUser(openId) == null, "该微信用户已注册");
-            var user = new WeChatUser
-            {
-                OpenId = openId,
-                Name = command.Name,
-                PhoneNumber = command.PhoneNumber,
-                UserType = command.UserType,
-                NickName = command.NickName,
-                AvatarUrl = command.AvatarUrl,
-                CreateTime = DateTime.Now
-            };
+            var user = command.CopyTo(new WeChatUser { OpenId = openId, CreateTime = DateTime.Now });
             _users.Insert(user);
             Record(new { OpenId = openId, command }, nameof(WeixinRegisterCommand));
             return Information(user);
         }
 
         public WeixinOpenPhoneNumber DecodePhoneNumber(string encryptedData, string iv, string sessionKey)
-        {
-            return Decrypt<WeixinOpenPhoneNumber>(encryptedData, iv, sessionKey);
-        }
+            => Decrypt<WeixinOpenPhoneNumber>(encryptedData, iv, sessionKey);
 
         public WeixinOpenUserInfo DecodeUserInfo(string encryptedData, string iv, string sessionKey)
-        {
-            return Decrypt<WeixinOpenUserInfo>(encryptedData, iv, sessionKey);
-        }
+            => Decrypt<WeixinOpenUserInfo>(encryptedData, iv, sessionKey);
 
-        private WeChatUser FindUser(string openId)
-        {
-            return _users.Find("OpenId=@openId", new { openId }).FirstOrDefault();
-        }
+        private WeChatUser FindUser(string openId) => _users.Find("OpenId=@openId", new { openId }).FirstOrDefault();
 
-        private WeChatLoginUserInformation Information(WeChatUser user)
+        private WeChatLoginUserInformation Information(WeChatUser user) => user.CopyTo(new WeChatLoginUserInformation
         {
-            return new WeChatLoginUserInformation
-            {
-                Id = user.Id,
-                OpenId = user.OpenId,
-                Name = user.Name,
-                PhoneNumber = user.PhoneNumber,
-                UserType = (int)user.UserType,
-                IsInBlackList = user.IsInBlackList,
-                CompanyIds = _permissions.Find("WeChatUserId=@Id", new { user.Id }).Select(p => p.CompanyId).ToList()
-            };
-        }
+            UserType = (int)user.UserType,
+            CompanyIds = _permissions.Find("WeChatUserId=@Id", new { user.Id }).Select(p => p.CompanyId).ToList()
+        });
 
         private static T Decrypt<T>(string encryptedData, string iv, string sessionKey) where T : class
         {
             Require(!string.IsNullOrEmpty(encryptedData) && !string.IsNullOrEmpty(iv), "加密数据和iv不能为空");
-            T result;
+            T result = null;
             try
             {
-                using (var aes = Aes.Create())
+                using (var aes = Aes.Create()) // CBC with PKCS7 padding are Aes's defaults
                 {
-                    aes.Mode = CipherMode.CBC;
-                    aes.Padding = PaddingMode.PKCS7;
                     aes.Key = Convert.FromBase64String(sessionKey);
                     aes.IV = Convert.FromBase64String(iv);
                     var data = Convert.FromBase64String(encryptedData);
@@ -137,7 +94,6 @@ namespace NordeFen.UnattendedWeighing.Logic
             }
             catch (Exception)
             {
-                result = null;
             }
             Require(result != null, "解密失败，数据或iv不正确");
             return result;

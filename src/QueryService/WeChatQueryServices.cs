@@ -13,29 +13,25 @@ namespace NordeFen.UnattendedWeighing.QueryService
 {
     public class WeChatUserQueryService : QueryServiceBase, IWeChatUserQueryService
     {
-        private const string Select = "select Id, OpenId, WorkUserId, Name, PhoneNumber, UserType, NickName, AvatarUrl, IsInBlackList, CreateTime from WeChatUser";
+        private const string Select = "select * from WeChatUser";
+        internal const string NameAndPhone = @" where (@Name is null or Name like concat('%',@Name,'%'))
+                and (@PhoneNumber is null or PhoneNumber like concat('%',@PhoneNumber,'%'))";
 
         public WeChatUserPaginationViewModel GetWeChatUserByPage(WeChatUserByPageDto dto)
         {
             dto = dto ?? new WeChatUserByPageDto();
-            return Page<WeChatUserPaginationViewModel, WeChatUserViewModel>(Select + @"
-                where (@Name is null or Name like concat('%',@Name,'%'))
-                and (@PhoneNumber is null or PhoneNumber like concat('%',@PhoneNumber,'%'))
+            return Page<WeChatUserPaginationViewModel, WeChatUserViewModel>(Select + NameAndPhone + @"
                 and (@UserType is null or UserType=@UserType)
                 and (@IsInBlackList is null or IsInBlackList=@IsInBlackList)", dto, dto, "CreateTime desc");
         }
 
         public WeChatUserViewModel GetWeChatUserById(int id)
-        {
-            return QueryFirst<WeChatUserViewModel>(Select + " where Id=@id", new { id });
-        }
+            => QueryFirst<WeChatUserViewModel>(Select + " where Id=@id", new { id });
 
         public IList<WeChatUserDropDownViewModel> QueryWeChatUser(string searchInput)
-        {
-            return Query<WeChatUserDropDownViewModel>(@"select Id, Name, PhoneNumber from WeChatUser
+            => Query<WeChatUserDropDownViewModel>(@"select Id, Name, PhoneNumber from WeChatUser
                 where @searchInput is null or Name like concat('%',@searchInput,'%') or PhoneNumber like concat('%',@searchInput,'%')
                 order by Name limit 50", new { searchInput });
-        }
     }
 
     public class WeChatPermissionsQueryService : QueryServiceBase, IWeChatPermissionsQueryService
@@ -47,9 +43,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         public WeChatPaginationViewModel GetWeChatByPage(WeChatByPageDto dto)
         {
             dto = dto ?? new WeChatByPageDto();
-            return Page<WeChatPaginationViewModel, WeChatViewModel>(Select + @"
-                where (@Name is null or u.Name like concat('%',@Name,'%'))
-                and (@PhoneNumber is null or u.PhoneNumber like concat('%',@PhoneNumber,'%'))", dto, dto, "Id desc");
+            return Page<WeChatPaginationViewModel, WeChatViewModel>(Select + WeChatUserQueryService.NameAndPhone, dto, dto, "Id desc");
         }
 
         public WeChatPermissionsViewModel GetWeChatById(int id)
@@ -63,7 +57,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class WebAccountConfigQueryService : QueryServiceBase, IWebAccountConfigQueryService
     {
-        private const string Select = "select Id, Account, Name, PhoneNumber, CompanyName, Remark, CreateTime from WebAccountConfig";
+        private const string Select = "select * from WebAccountConfig";
         private static readonly string[] Headers = { "账号", "姓名", "手机号", "单位名称", "备注" };
 
         public WebAccountConfigPaginationViewModel GetWebAccountConfigPagination(WebAccountConfigByPageDto dto)
@@ -76,26 +70,17 @@ namespace NordeFen.UnattendedWeighing.QueryService
         }
 
         public WebAccountConfigPageViewModel GetWebAccountConfigById(int id)
-        {
-            return QueryFirst<WebAccountConfigPageViewModel>(Select + " where Id=@id", new { id });
-        }
+            => QueryFirst<WebAccountConfigPageViewModel>(Select + " where Id=@id", new { id });
 
         public MemoryStream GetExcel()
-        {
-            return ExcelHelper.Write(Headers.Concat(new[] { "创建时间" }).ToArray(), Query<WebAccountConfigPageViewModel>(Select + " order by Account")
+            => ExcelHelper.Write(Headers.Concat(new[] { "创建时间" }).ToArray(), Query<WebAccountConfigPageViewModel>(Select + " order by Account")
                 .Select(a => new object[] { a.Account, a.Name, a.PhoneNumber, a.CompanyName, a.Remark, a.CreateTime }));
-        }
 
         public MemoryStream GetTemplate()
-        {
-            return ExcelHelper.Write(Headers);
-        }
+            => ExcelHelper.Write(Headers);
     }
 
-    /// <summary>
-    /// An enterprise WeChat code: the user id that enterprise WeChat gives for it, and the WeChat
-    /// user bound to that id.
-    /// </summary>
+    /// <summary>An enterprise WeChat code: the user id enterprise WeChat gives for it, and the WeChat user bound to it.</summary>
     public class WeixinWorkQueryService : QueryServiceBase, IWeixinWorkQueryService
     {
         private readonly IWeixinWorkServer _server;

@@ -36,12 +36,11 @@ namespace NordeFen.UnattendedWeighing.Entities.ParameterSettingManagement
         public int EntryValidHours { get; set; }
     }
 
-    /// <summary>地磅设置: what weighing of one weighbridge type asks, and the weighbridges serving it</summary>
+    /// <summary>地磅设置 of one weighbridge type; WeighbridgeIds: comma-separated Weighbridge ids</summary>
     public class WeighingSetting
     {
         public int Id { get; set; }
         public WeighbridgeType Type { get; set; }
-        /// <summary>comma-separated Weighbridge ids</summary>
         public string WeighbridgeIds { get; set; }
         public bool IsCheckRadiation { get; set; }
         public bool IsNeedSignature { get; set; }

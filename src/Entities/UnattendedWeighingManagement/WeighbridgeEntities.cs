@@ -3,19 +3,18 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement
 {
-    /// <summary>地磅. IsUsing and PendingRequest are the state the on-site terminal reads.</summary>
+    /// <summary>地磅. IsUsing and PendingRequest (what the API asks and the terminal has not done yet) are
+    /// the state the on-site terminal reads; Location is a WeighbridgeLocation dictionary code.</summary>
     public class Weighbridge
     {
         public int Id { get; set; }
         public string Name { get; set; }
         public string Code { get; set; }
-        /// <summary>dictionary WeighbridgeLocation code</summary>
         public string Location { get; set; }
         public ConnectionType ConnectionType { get; set; }
         public string RemoteHostAddress { get; set; }
         public int? Port { get; set; }
         public bool IsUsing { get; set; } = true;
-        /// <summary>what the API asks of the terminal and it has not done yet</summary>
         public string PendingRequest { get; set; }
         public string Remark { get; set; }
         public DateTime CreateTime { get; set; }
@@ -33,7 +32,6 @@ namespace NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement
         public string Remark { get; set; }
     }
 
-    /// <summary>打印机</summary>
     public class Printer
     {
         public int Id { get; set; }

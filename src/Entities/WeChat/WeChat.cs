@@ -3,9 +3,7 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Entities.WeChat
 {
-    /// <summary>
-    /// A user of the mini program (by OpenId) or of enterprise WeChat (by WorkUserId).
-    /// </summary>
+    /// <summary>A user of the mini program (by OpenId) or of enterprise WeChat (by WorkUserId).</summary>
     public class WeChatUser
     {
         public int Id { get; set; }
@@ -20,9 +18,7 @@ namespace NordeFen.UnattendedWeighing.Entities.WeChat
         public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>
-    /// A company (step 2's Company) that a WeChat user may act for.
-    /// </summary>
+    /// <summary>A company that a WeChat user may act for.</summary>
     public class WeChatPermission
     {
         public int Id { get; set; }
@@ -30,9 +26,7 @@ namespace NordeFen.UnattendedWeighing.Entities.WeChat
         public int CompanyId { get; set; }
     }
 
-    /// <summary>
-    /// A mini-program session: the token handed out by api/Weixin/open/auth.
-    /// </summary>
+    /// <summary>A mini-program session: Id is the token api/Weixin/open/auth hands out.</summary>
     public class WeixinSession
     {
         public string Id { get; set; }
@@ -41,9 +35,6 @@ namespace NordeFen.UnattendedWeighing.Entities.WeChat
         public DateTime ExpireTime { get; set; }
     }
 
-    /// <summary>
-    /// A web account of a company's contact.
-    /// </summary>
     public class WebAccountConfig
     {
         public int Id { get; set; }

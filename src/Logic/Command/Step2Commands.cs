@@ -14,10 +14,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class UpdateCompanyCommand : AddCompanyCommand
-    {
-        public int Id { get; set; }
-    }
+    public class UpdateCompanyCommand : AddCompanyCommand { public int Id { get; set; } }
 
     public class AddAdmittanceCommand
     {
@@ -26,10 +23,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class UpdateAdmittanceCommand : AddAdmittanceCommand
-    {
-        public int Id { get; set; }
-    }
+    public class UpdateAdmittanceCommand : AddAdmittanceCommand { public int Id { get; set; } }
 
     public class SystemParametersCommand
     {
@@ -61,10 +55,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class UpdateWeighbridgeCommand : AddWeighbridgeCommand
-    {
-        public int Id { get; set; }
-    }
+    public class UpdateWeighbridgeCommand : AddWeighbridgeCommand { public int Id { get; set; } }
 
     public class AddWeighbridgeEquipmentCommand
     {
@@ -76,10 +67,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class UpdateWeighbridgeEquipmentCommand : AddWeighbridgeEquipmentCommand
-    {
-        public int Id { get; set; }
-    }
+    public class UpdateWeighbridgeEquipmentCommand : AddWeighbridgeEquipmentCommand { public int Id { get; set; } }
 
     public class AddPrinterCommand
     {
@@ -90,10 +78,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class UpdatePrinterCommand : AddPrinterCommand
-    {
-        public int Id { get; set; }
-    }
+    public class UpdatePrinterCommand : AddPrinterCommand { public int Id { get; set; } }
 
     public class RadiationProductCommand
     {

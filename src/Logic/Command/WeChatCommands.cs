@@ -21,7 +21,6 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Name { get; set; }
         public string PhoneNumber { get; set; }
         public WeChatUserType UserType { get; set; }
-        /// <summary>The user's id in enterprise WeChat, if any.</summary>
         public string WorkUserId { get; set; }
     }
 
@@ -47,10 +46,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    public class EditWebAccountConfigCommand : AddWebAccountConfigCommand
-    {
-        public int Id { get; set; }
-    }
+    public class EditWebAccountConfigCommand : AddWebAccountConfigCommand { public int Id { get; set; } }
 }
 
 namespace NordeFen.UnattendedWeighing.Logic.DTO.Weixin.WeixinOpen

@@ -12,7 +12,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Interface.Weixin
         WeixinCodeSession CodeToSession(string code);
     }
 
-    /// <summary>Enterprise WeChat's code-to-user call: the user id of a code.</summary>
+    /// <summary>Enterprise WeChat's code-to-user call.</summary>
     public interface IWeixinWorkServer
     {
         string GetUserId(string code);

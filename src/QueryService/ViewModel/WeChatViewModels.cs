@@ -1,13 +1,11 @@
-using System;
 using System.Collections.Generic;
 using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
+using NordeFen.UnattendedWeighing.Entities.WeChat;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
 {
-    /// <summary>
-    /// An enterprise WeChat user: the id its code gave and, when one is bound to it, the WeChat user.
-    /// </summary>
+    /// <summary>An enterprise WeChat user: the id its code gave and, when one is bound to it, the WeChat user.</summary>
     public class WeixinAuthViewModel
     {
         public string WorkUserId { get; set; }
@@ -22,23 +20,9 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
-    public class WeChatUserViewModel
-    {
-        public int Id { get; set; }
-        public string OpenId { get; set; }
-        public string WorkUserId { get; set; }
-        public string Name { get; set; }
-        public string PhoneNumber { get; set; }
-        public WeChatUserType UserType { get; set; }
-        public string NickName { get; set; }
-        public string AvatarUrl { get; set; }
-        public bool IsInBlackList { get; set; }
-        public DateTime CreateTime { get; set; }
-    }
+    public class WeChatUserViewModel : WeChatUser { }
 
-    public class WeChatUserPaginationViewModel : PagedCollection<WeChatUserViewModel>
-    {
-    }
+    public class WeChatUserPaginationViewModel : PagedCollection<WeChatUserViewModel> { }
 
     public class WeChatUserDropDownViewModel
     {
@@ -48,36 +32,20 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     }
 
     /// <summary>A WeChat user with the names of the companies they may act for.</summary>
-    public class WeChatViewModel
+    public class WeChatViewModel : WeChatUserDropDownViewModel
     {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string PhoneNumber { get; set; }
         public WeChatUserType UserType { get; set; }
         public string CompanyNames { get; set; }
     }
 
-    public class WeChatPaginationViewModel : PagedCollection<WeChatViewModel>
-    {
-    }
+    public class WeChatPaginationViewModel : PagedCollection<WeChatViewModel> { }
 
     public class WeChatPermissionsViewModel : WeChatViewModel
     {
         public List<int> CompanyIds { get; set; }
     }
 
-    public class WebAccountConfigPageViewModel
-    {
-        public int Id { get; set; }
-        public string Account { get; set; }
-        public string Name { get; set; }
-        public string PhoneNumber { get; set; }
-        public string CompanyName { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
-    }
+    public class WebAccountConfigPageViewModel : WebAccountConfig { }
 
-    public class WebAccountConfigPaginationViewModel : PagedCollection<WebAccountConfigPageViewModel>
-    {
-    }
+    public class WebAccountConfigPaginationViewModel : PagedCollection<WebAccountConfigPageViewModel> { }
 }
