@@ -88,7 +88,7 @@ test_all() {
   stop; sleep 2; rm -rf "$DATA"
   start
   local rc=0
-  (cd "$ROOT/tests" && API_URL="http://127.0.0.1:$PORT" dotnet test -nologo) || rc=$?
+  (cd "$ROOT/tests" && API_URL="http://127.0.0.1:$PORT" DB_PORT="$DB_PORT" dotnet test -nologo) || rc=$?
   stop
   return $rc
 }

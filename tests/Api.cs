@@ -73,6 +73,21 @@ public static class Api
         return message;
     }
 
+    /// <summary>
+    /// Writes rows straight into the service's database (DB_PORT, else 3307), for the fixed ids
+    /// that TestController's actions expect.
+    /// </summary>
+    public static void Sql(string sql, params (string Name, object Value)[] values)
+    {
+        var port = Environment.GetEnvironmentVariable("DB_PORT") ?? "3307";
+        using var connection = new MySqlConnector.MySqlConnection($"Server=127.0.0.1;Port={port};Database=unattended_weighing;User ID=weighing;Password=weighing");
+        connection.Open();
+        using var command = new MySqlConnector.MySqlCommand(sql, connection);
+        foreach (var (name, value) in values)
+            command.Parameters.AddWithValue(name, value);
+        command.ExecuteNonQuery();
+    }
+
     public static byte[] Bytes(HttpMethod method, string path, object body = null)
     {
         var request = new HttpRequestMessage(method, path);
