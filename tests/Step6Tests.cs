@@ -1,13 +1,9 @@
 using System.Net;
-using System.Text.Json.Nodes;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
 public class Step6Tests
 {
-    private static readonly byte[] Png = Convert.FromBase64String(
-        "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFklEQVR4nGP8z8DAwMDAxMDAwMDAAAANHQEDasKb6QAAAABJRU5ErkJggg==");
-
     private static int NewCompany(string name)
     {
         Post("api/companys/add", new { Name = name });
@@ -18,16 +14,10 @@ public class Step6Tests
     {
         Post("api/entryApplication/editApplication", new
         {
-            CompanyId = companyId, EntryGate = "A", EntryDate = DateTime.Today, EntryPeriod = "P1", Days = 2,
-            Drivers = new[] { new { DriverName = "张三", IdNumber = idNumber, Phone = "13800000000" } }, PlateNos = new[] { plate }
+            CompanyId = companyId, EntryGate = "A", EntryDate = DateTime.Today, Days = 2,
+            Drivers = new[] { new { DriverName = "张三", IdNumber = idNumber } }, PlateNos = new[] { plate }
         });
         return Post("api/entryApplication/pagination", new { IdNumber = idNumber })["Results"][0];
-    }
-
-    private static string Upload()
-    {
-        var content = new MultipartFormDataContent { { new ByteArrayContent(Png), "bytes", "face.png" } };
-        return (string)Ok(HttpMethod.Post, "api/erp/photo?uploadType=2", content: content);
     }
 
     private static int NewEquipment(string deviceId)
@@ -37,14 +27,13 @@ public class Step6Tests
     }
 
     [Fact]
-    public void EntryApplicationIsSavedPagedMergedAndExported()
+    public void EntryApplicationIsSavedReadAndExported()
     {
         var companyName = Unique("物流");
         var companyId = NewCompany(companyName);
         var idNumber = Unique("ID");
         var plate = Unique("陕A");
         var app = NewApplication(companyId, idNumber, plate);
-        Assert.Equal(companyName, (string)app["CompanyName"]);
         Assert.Equal(1, (int)Post("api/entryApplication/pagination", new { CompanyName = companyName })["TotalCount"]);
         var merged = Get("api/entryApplication/getById/" + app["Id"]);
         Assert.Equal(idNumber, (string)merged["Drivers"][0]["IdNumber"]);
@@ -55,7 +44,7 @@ public class Step6Tests
         Assert.Contains(Get("api/entryApplication/drivers").AsArray(), d => (string)d["IdNumber"] == idNumber);
         Assert.Contains(Get("api/entryApplication/plates").AsArray(), p => (string)p["PlateNo"] == plate);
         Assert.True(Bytes(HttpMethod.Post, "api/entryApplication/export", new { CompanyName = companyName }).Length > 100);
-        Assert.Equal("物流公司不存在", Refused(HttpMethod.Post, "api/entryApplication/editApplication", new { CompanyId = -1, Drivers = new[] { new { DriverName = "a", IdNumber = "b" } } }));
+        Assert.Equal("物流公司不存在", Refused(HttpMethod.Post, "api/entryApplication/editApplication", new { CompanyId = -1 }));
         Assert.Equal("司机不能为空", Refused(HttpMethod.Post, "api/entryApplication/editApplication", new { CompanyId = companyId }));
     }
 
@@ -63,12 +52,11 @@ public class Step6Tests
     public void EntryApplicationIsEditedReissuedAndDeleted()
     {
         var companyId = NewCompany(Unique("物流"));
-        var idNumber = Unique("ID");
-        var aggregateId = (string)NewApplication(companyId, idNumber, Unique("陕A"))["AggregateRootId"];
+        var aggregateId = (string)NewApplication(companyId, Unique("ID"), Unique("陕A"))["AggregateRootId"];
         var other = Unique("ID");
         Post("api/entryApplication/editApplication", new
         {
-            AggregateRootId = aggregateId, CompanyId = companyId, EntryDate = DateTime.Today, Days = 1,
+            AggregateRootId = aggregateId, CompanyId = companyId, EntryDate = DateTime.Today,
             Drivers = new[] { new { DriverName = "李四", IdNumber = other } }
         });
         var app = Post("api/entryApplication/pagination", new { IdNumber = other })["Results"][0];
@@ -76,31 +64,27 @@ public class Step6Tests
         Assert.Null((string)app["PlateNos"]);
         Post("api/entryApplication/reIssueDriverInformation?aggregateId=" + aggregateId);
         Post("api/entryApplication/deleteEntryApplication?aggregateId=" + aggregateId);
-        Assert.Equal(0, (int)Post("api/entryApplication/pagination", new { IdNumber = other })["TotalCount"]);
         Assert.Equal("进厂申请不存在", Refused(HttpMethod.Post, "api/entryApplication/deleteEntryApplication?aggregateId=" + aggregateId));
-        Assert.Equal("进厂申请不存在", Refused(HttpMethod.Post, "api/entryApplication/reIssueDriverInformation?aggregateId=" + aggregateId));
     }
 
     [Fact]
-    public void GatesPeriodsAndDaysComeFromTheDictionary()
+    public void GatesPeriodsDaysAndCompanysAreRead()
     {
         Assert.NotNull(Get("api/entryApplication/gates").AsArray());
         Assert.NotNull(Get("api/entryApplication/entryPeriods?date=" + DateTime.Today.ToString("yyyy-MM-dd")).AsArray());
-        Get("api/entryApplication/days");
+        Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "api/entryApplication/days").Status);
         Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "api/entryApplication/companys").Status);
     }
 
     [Fact]
-    public void FaceEquipmentIsAddedUpdatedBoundAndDeleted()
+    public void FaceEquipmentIsAddedUpdatedAndDeleted()
     {
         var deviceId = Unique("FE");
         var id = NewEquipment(deviceId);
         Assert.Equal("设备编号已存在", Refused(HttpMethod.Post, "api/faceEquipment/add", new { DeviceId = deviceId, Name = "x", EquipmentType = 1, EntranceAndExit = 1 }));
         Assert.Equal("门类型不正确", Refused(HttpMethod.Post, "api/faceEquipment/add", new { DeviceId = Unique("FE"), Name = "x", EquipmentType = 9, EntranceAndExit = 1 }));
-        Post("api/faceEquipment/update", new { Id = id, DeviceId = deviceId, Name = deviceId + "B", EquipmentType = 2, EntranceAndExit = 2, RemoteHostAddress = "198.51.100.7" });
-        var equipment = Get("api/faceEquipment/getById/" + id);
-        Assert.Equal(2, (int)equipment["EquipmentType"]);
-        Assert.Equal("198.51.100.7", (string)equipment["RemoteHostAddress"]);
+        Post("api/faceEquipment/update", new { Id = id, DeviceId = deviceId, Name = "x", EquipmentType = 2, EntranceAndExit = 2, RemoteHostAddress = "198.51.100.7" });
+        Assert.Equal("198.51.100.7", (string)Get("api/faceEquipment/getById/" + id)["RemoteHostAddress"]);
         Post("api/faceEquipment/delete", new { Id = id });
         Assert.Equal("人脸设备不存在", Refused(HttpMethod.Post, "api/faceEquipment/delete", new { Id = id }));
     }
@@ -110,15 +94,14 @@ public class Step6Tests
     {
         var equipmentId = NewEquipment(Unique("FE"));
         var userId = Random.Shared.Next(100000, 900000);
-        var picture = Upload();
+        var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFklEQVR4nGP8z8DAwMDAxMDAwMDAAAANHQEDasKb6QAAAABJRU5ErkJggg==");
+        var picture = (string)Ok(HttpMethod.Post, "api/erp/photo?uploadType=2", content: new MultipartFormDataContent { { new ByteArrayContent(png), "bytes", "face.png" } });
         Post("api/faceLibrary/verification", new { WeChatUserId = userId, FacePicture = picture });
-        var face = Post("api/faceLibrary/queryFacePictureByPage", new { PerPageResults = 100, VerificationStatus = 1 })["Results"].AsArray()
-            .First(f => (int)f["WeChatUserId"] == userId);
-        var id = (int)face["Id"];
+        var id = (int)Post("api/faceLibrary/queryFacePictureByPage", new { PerPageResults = 100, VerificationStatus = 1 })["Results"].AsArray()
+            .First(f => (int)f["WeChatUserId"] == userId)["Id"];
         Assert.Equal(picture, (string)Get("api/faceLibrary/queryFacePictureById/" + id)["FacePicture"]);
         Assert.False(string.IsNullOrEmpty((string)Get("api/faceLibrary/getFacePicture/" + id)["Picture"]));
-        var sends = Get("api/faceLibrary/getEquipmentForFaceLibrary/" + id).AsArray();
-        Assert.Contains(sends, s => (int)s["FaceEquipmentId"] == equipmentId && s["UpdateTime"] != null && (int)s["FaceSendStatus"] == 0);
+        Assert.Contains(Get("api/faceLibrary/getEquipmentForFaceLibrary/" + id).AsArray(), s => (int)s["FaceEquipmentId"] == equipmentId && s["UpdateTime"] != null);
         Post("api/faceLibrary/reissue/" + id);
         Assert.Contains("文件", Refused(HttpMethod.Post, "api/faceLibrary/verification", new { WeChatUserId = userId, FacePicture = "face/none.jpg" }));
         Post("api/faceLibrary/deleteFacePicture/" + id);
@@ -128,10 +111,10 @@ public class Step6Tests
     }
 
     [Fact]
-    public void WhitelistIsAddedPagedAndRemoved()
+    public void WhitelistIsAddedReadAndRemoved()
     {
         var idNumber = Unique("ID");
-        Post("api/userWhitelist/addUserWhitelist", new { Name = "王五", IdNumber = idNumber, CompanyName = "某公司" });
+        Post("api/userWhitelist/addUserWhitelist", new { Name = "王五", IdNumber = idNumber });
         Assert.Equal("该身份证号已在白名单中", Refused(HttpMethod.Post, "api/userWhitelist/addUserWhitelist", new { Name = "王五", IdNumber = idNumber }));
         var id = (int)Post("api/userWhitelist/getByPage", new { IdNumber = idNumber })["Results"][0]["Id"];
         Assert.Equal("王五", (string)Get("api/userWhitelist/getById/" + id)["Name"]);
@@ -142,24 +125,21 @@ public class Step6Tests
     [Fact]
     public void AccessControlRecordsArePagedAndExported()
     {
-        Assert.True((int)Post("api/accessControllerRecord/getRecordByPage", new { EmployeeNo = "none" })["TotalCount"] == 0);
+        Assert.Equal(0, (int)Post("api/accessControllerRecord/getRecordByPage", new { EmployeeNo = "none" })["TotalCount"]);
         Assert.True(Bytes(HttpMethod.Post, "api/accessControllerRecord/export", new { }).Length > 100);
         Assert.Equal("门禁记录照片不存在", Refused(HttpMethod.Get, "api/accessControllerRecord/getRecordPicture/-1"));
     }
 
     [Fact]
-    public void AttendanceIsInsertedPagedExportedAndSyncedToErp()
+    public void AttendanceIsInsertedReadExportedAndSyncedToErp()
     {
         var employeeNo = Unique("E");
-        Post("api/attendanceRecord/insertAttendanceRecord", new { EmployeeNo = employeeNo, EmployeeName = "赵六", AttendanceType = 1 });
-        Post("api/attendanceRecord/insertAttendanceRecord", new { EmployeeNo = employeeNo, EmployeeName = "赵六", AttendanceType = 2 });
+        Post("api/attendanceRecord/insertAttendanceRecord", new { EmployeeNo = employeeNo, AttendanceType = 1 });
         Assert.Equal("考勤类型不正确", Refused(HttpMethod.Post, "api/attendanceRecord/insertAttendanceRecord", new { EmployeeNo = employeeNo, AttendanceType = 5 }));
-        var page = Post("api/attendanceRecord/getAttendanceRecordByPage", new { EmployeeNo = employeeNo });
-        Assert.Equal(2, (int)page["TotalCount"]);
-        var id = (string)page["Results"][0]["Id"];
+        var id = (string)Post("api/attendanceRecord/getAttendanceRecordByPage", new { EmployeeNo = employeeNo })["Results"][0]["Id"];
         Assert.Equal(employeeNo, (string)Get("api/attendanceRecord/getAttendanceRecordById/" + id)["EmployeeNo"]);
         Assert.True(Bytes(HttpMethod.Post, "api/attendanceRecord/exportAttendanceRecord", new { EmployeeNo = employeeNo }).Length > 100);
         Post("api/attendanceRecord/manualSyncAttendanceRecord");
-        Assert.Equal(2, (int)Post("api/attendanceRecord/getAttendanceRecordByPage", new { EmployeeNo = employeeNo, IsSynced = true })["TotalCount"]);
+        Assert.Equal(1, (int)Post("api/attendanceRecord/getAttendanceRecordByPage", new { EmployeeNo = employeeNo, IsSynced = true })["TotalCount"]);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JALNOVO.Common.File;
 using NordeFen.UnattendedWeighing.Entities.Enums;
@@ -16,6 +17,8 @@ namespace NordeFen.UnattendedWeighing.Logic
 {
     public class EntryApplicationLogic : LogicBase, IEntryApplicationLogic
     {
+        private const string DeleteDriversAndPlates = @"delete from EntryApplicationDriver where EntryApplicationId=@Id;
+            delete from EntryApplicationPlate where EntryApplicationId=@Id;";
         private readonly IUpdateRepository<EntryApplication> _applications;
         private readonly IUpdateRepository<EntryApplicationDriver> _drivers;
         private readonly IUpdateRepository<EntryApplicationPlate> _plates;
@@ -39,21 +42,15 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         public void DeleteEntryApplication(string aggregateId)
         {
-            var application = Get(aggregateId);
-            _drivers.Execute("delete from EntryApplicationDriver where EntryApplicationId=@Id", application);
-            _plates.Execute("delete from EntryApplicationPlate where EntryApplicationId=@Id", application);
-            _applications.Delete(application.Id);
+            _applications.Execute(DeleteDriversAndPlates + "delete from EntryApplication where Id=@Id", Get(aggregateId));
             Record(aggregateId, "DeleteEntryApplication");
         }
 
-        /// <summary>
-        /// Sends the application's drivers to the face devices again: the terminals pick up what is not sent.
-        /// </summary>
+        /// <summary>The terminals send again the drivers that are not sent.</summary>
         public void ReIssueDriverInformation(string aggregateId)
         {
-            var application = Get(aggregateId);
             _drivers.Execute("update EntryApplicationDriver set FaceSendStatus=@NotSent where EntryApplicationId=@Id",
-                new { application.Id, NotSent = FaceSendStatus.NotSent });
+                new { Get(aggregateId).Id, NotSent = FaceSendStatus.NotSent });
             Record(aggregateId, "ReIssueDriverInformation");
         }
 
@@ -65,29 +62,23 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(command.Drivers != null && command.Drivers.Any(), "司机不能为空");
             Require(command.Drivers.All(d => !string.IsNullOrWhiteSpace(d.DriverName) && !string.IsNullOrWhiteSpace(d.IdNumber)), "司机姓名和身份证号不能为空");
             Require(command.Days > 0, "进厂天数必须大于0");
-            var application = string.IsNullOrEmpty(command.AggregateRootId)
-                ? new EntryApplication { AggregateRootId = Guid.NewGuid().ToString("N"), CreateTime = DateTime.Now }
-                : Get(command.AggregateRootId);
-            application.WeChatUserId = command.WeChatUserId;
-            application.CompanyId = company.Id;
+            var isNew = string.IsNullOrEmpty(command.AggregateRootId);
+            var application = command.CopyTo(isNew ? new EntryApplication { CreateTime = DateTime.Now } : Get(command.AggregateRootId));
             application.CompanyName = company.Name;
-            application.EntryType = command.EntryType;
-            application.EntryGate = command.EntryGate;
             application.EntryDate = command.EntryDate.Date;
-            application.EntryPeriod = command.EntryPeriod;
-            application.Days = command.Days;
-            application.Reason = command.Reason;
-            if (application.Id == 0)
+            if (isNew)
+            {
+                application.AggregateRootId = Guid.NewGuid().ToString("N");
                 _applications.Insert(application);
+            }
             else
             {
                 _applications.Update(application);
-                _drivers.Execute("delete from EntryApplicationDriver where EntryApplicationId=@Id", application);
-                _plates.Execute("delete from EntryApplicationPlate where EntryApplicationId=@Id", application);
+                _applications.Execute(DeleteDriversAndPlates, application);
             }
-            foreach (var d in command.Drivers)
-                _drivers.Insert(new EntryApplicationDriver { EntryApplicationId = application.Id, DriverName = d.DriverName, IdNumber = d.IdNumber, Phone = d.Phone });
-            foreach (var plateNo in (command.PlateNos ?? new System.Collections.Generic.List<string>()).Where(p => !string.IsNullOrWhiteSpace(p)).Distinct())
+            foreach (var driver in command.Drivers)
+                _drivers.Insert(driver.CopyTo(new EntryApplicationDriver { EntryApplicationId = application.Id }));
+            foreach (var plateNo in (command.PlateNos ?? new List<string>()).Where(p => !string.IsNullOrWhiteSpace(p)).Distinct())
                 _plates.Insert(new EntryApplicationPlate { EntryApplicationId = application.Id, PlateNo = plateNo });
             Record(command);
         }
@@ -117,42 +108,24 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(!_equipments.Find("DeviceId=@DeviceId and Id<>@id", new { command.DeviceId, id }).Any(), "设备编号已存在");
         }
 
-        private static void Copy(AddFaceEquipmentCommand command, FaceEquipment equipment)
-        {
-            equipment.DeviceId = command.DeviceId;
-            equipment.Name = command.Name;
-            equipment.EquipmentType = command.EquipmentType;
-            equipment.EntranceAndExit = command.EntranceAndExit;
-            equipment.BelongingGate = command.BelongingGate;
-            equipment.RemoteHostAddress = command.RemoteHostAddress;
-            equipment.Port = command.Port;
-            equipment.Remark = command.Remark;
-        }
-
         public void Add(AddFaceEquipmentCommand command)
         {
             Check(command, 0);
-            var equipment = new FaceEquipment { CreateTime = DateTime.Now };
-            Copy(command, equipment);
-            _equipments.Insert(equipment);
+            _equipments.Insert(command.CopyTo(new FaceEquipment { CreateTime = DateTime.Now }));
             Record(command);
         }
 
         public void Update(UpdateFaceEquipmentCommand command)
         {
             Check(command, command?.Id ?? 0);
-            var equipment = Get(command.Id);
-            Copy(command, equipment);
-            _equipments.Update(equipment);
+            _equipments.Update(command.CopyTo(Get(command.Id)));
             Record(command);
         }
 
         public void Delete(DeleteFaceEquipmentCommand command)
         {
-            Require(command != null, "人脸设备不存在");
-            Get(command.Id);
-            _equipments.Execute("delete from FaceSend where FaceEquipmentId=@Id", command);
-            _equipments.Delete(command.Id);
+            Get(command?.Id ?? 0);
+            _equipments.Execute("delete from FaceSend where FaceEquipmentId=@Id; delete from FaceEquipment where Id=@Id", command);
             Record(command);
         }
 
@@ -166,8 +139,7 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         public void bindFaceEquipment(BindingFaceEquipmentCommand command)
         {
-            Require(command != null, "人脸设备不存在");
-            var equipment = Get(command.FaceEquipmentId);
+            var equipment = Get(command?.FaceEquipmentId ?? 0);
             Require(equipment.LaneId == null || equipment.LaneId == command.LaneId, "人脸设备已绑定其他通道");
             equipment.LaneId = command.LaneId;
             _equipments.Update(equipment);
@@ -188,27 +160,22 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         public void Add(AddFaceLibraryCommand command)
         {
-            Save(command?.WeChatUserId ?? 0, command?.FacePicture, VerificationStatus.Unverified);
+            Save(command, VerificationStatus.Unverified);
             Record(command);
         }
 
-        /// <summary>
-        /// The picture must be in the store; the user's entry takes it, passes and is queued to every device.
-        /// </summary>
+        /// <summary>The picture must be in the store; the user's entry takes it, passes and is queued to every device.</summary>
         public void Verification(VerificationFacePhotoCommand command)
         {
-            var face = Save(command?.WeChatUserId ?? 0, command?.FacePicture, VerificationStatus.Passed);
-            Send(face);
+            Send(Save(command, VerificationStatus.Passed));
             Record(command);
         }
 
-        private FaceLibrary Save(int weChatUserId, string facePicture, VerificationStatus status)
+        private FaceLibrary Save(AddFaceLibraryCommand command, VerificationStatus status)
         {
-            Require(!string.IsNullOrWhiteSpace(facePicture), "人脸图片不能为空");
-            _fileOperator.ReadFileStream(facePicture);
-            var face = _faces.Find("WeChatUserId=@weChatUserId", new { weChatUserId }).FirstOrDefault()
-                ?? new FaceLibrary { WeChatUserId = weChatUserId, CreateTime = DateTime.Now };
-            face.FacePicture = facePicture;
+            Require(!string.IsNullOrWhiteSpace(command?.FacePicture), "人脸图片不能为空");
+            _fileOperator.ReadFileStream(command.FacePicture);
+            var face = command.CopyTo(_faces.Find("WeChatUserId=@WeChatUserId", command).FirstOrDefault() ?? new FaceLibrary { CreateTime = DateTime.Now });
             face.VerificationStatus = status;
             face.FaceSendStatus = FaceSendStatus.NotSent;
             if (face.Id == 0)
@@ -235,9 +202,7 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         public void Delete(int id)
         {
-            Get(id);
-            _faces.Execute("delete from FaceSend where FaceLibraryId=@id", new { id });
-            _faces.Delete(id);
+            _faces.Execute("delete from FaceSend where FaceLibraryId=@Id; delete from FaceLibrary where Id=@Id", Get(id));
             Record(id.ToString(), "DeleteFaceLibrary");
         }
 
@@ -263,11 +228,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.Name) && !string.IsNullOrWhiteSpace(command.IdNumber), "姓名和身份证号不能为空");
             Require(!_whitelist.Find("IdNumber=@IdNumber", command).Any(), "该身份证号已在白名单中");
-            _whitelist.Insert(new UserWhitelist
-            {
-                Name = command.Name, IdNumber = command.IdNumber, Phone = command.Phone, CompanyName = command.CompanyName,
-                Remark = command.Remark, CreateTime = DateTime.Now
-            });
+            _whitelist.Insert(command.CopyTo(new UserWhitelist { CreateTime = DateTime.Now }));
             Record(command);
         }
 
@@ -292,12 +253,10 @@ namespace NordeFen.UnattendedWeighing.Logic
         public void Add(AddAccessControlRecordCommand command)
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.DeviceId), "设备编号不能为空");
-            _records.Insert(new AccessControlRecord
-            {
-                DeviceId = command.DeviceId, EmployeeNo = command.EmployeeNo, RecordDate = command.RecordDate,
-                RemoteHostAddress = command.RemoteHostAddress, CreateTime = DateTime.Now,
-                Picture = command.PictureData == null ? null : _fileOperator.CompressAndUploadImageStream(command.PictureData, ".jpg", FileOperator.Snap)
-            });
+            var record = command.CopyTo(new AccessControlRecord { CreateTime = DateTime.Now });
+            record.Picture = command.PictureData == null ? null : _fileOperator.CompressAndUploadImageStream(command.PictureData, ".jpg", FileOperator.Snap);
+            _records.Insert(record);
+            // The log leaves the picture's bytes out.
             Record(new { command.DeviceId, command.EmployeeNo, command.RecordDate, command.RemoteHostAddress }, command.GetType().Name);
         }
     }
@@ -316,12 +275,7 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(command != null && !string.IsNullOrWhiteSpace(command.EmployeeNo), "工号不能为空");
             Require(Enum.IsDefined(typeof(AttendanceType), command.AttendanceType), "考勤类型不正确");
             Require(Enum.IsDefined(typeof(DataSource), command.DataSource), "数据来源不正确");
-            _records.Insert(new AttendanceRecord
-            {
-                EmployeeNo = command.EmployeeNo, EmployeeName = command.EmployeeName, AttendanceType = command.AttendanceType,
-                DataSource = command.DataSource, AttendanceTime = command.AttendanceTime ?? DateTime.Now, DeviceId = command.DeviceId,
-                Remark = command.Remark, CreateTime = DateTime.Now
-            });
+            _records.Insert(command.CopyTo(new AttendanceRecord { AttendanceTime = command.AttendanceTime ?? DateTime.Now, CreateTime = DateTime.Now }));
             Record(command);
         }
     }
@@ -331,9 +285,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         private static readonly UpdateRepository<AttendanceRecord> AttendanceRecords = new UpdateRepository<AttendanceRecord>();
         private static readonly IErpProxy Erp = new ErpProxy();
 
-        /// <summary>
-        /// Writes the attendance records not yet sent into the ERP's attendance table and marks them sent.
-        /// </summary>
+        /// <summary>Writes the attendance records not yet sent into the ERP and marks them sent.</summary>
         public void SyncAttendance()
         {
             var records = AttendanceRecords.Find("IsSynced=0");

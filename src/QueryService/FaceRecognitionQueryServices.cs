@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using JALNOVO.Common.File;
+using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.DTO.DockingAttendance;
 using NordeFen.UnattendedWeighing.QueryService.DTO.FaceRecognitionManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface;
 using NordeFen.UnattendedWeighing.QueryService.Interface.DockingAttendance;
 using NordeFen.UnattendedWeighing.QueryService.Interface.FaceRecognitionManagement;
-using NordeFen.UnattendedWeighing.QueryService.Interface.LicensePlateRecognitionManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface.Weixin.WeixinWeb;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin;
@@ -19,9 +19,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
 {
     public class EntryApplicationQueryService : QueryServiceBase, IEntryApplicationQueryService
     {
-        private const string Select = @"select a.Id, a.AggregateRootId, a.WeChatUserId, a.CompanyId, a.CompanyName, a.EntryType, a.EntryGate,
-            (select Name from DictionaryItem where DictType='EntryGate' and Code=a.EntryGate limit 1) EntryGateName, a.EntryDate, a.EntryPeriod,
-            a.Days, a.Reason, a.CreateTime,
+        private const string Select = @"select a.*, (select Name from DictionaryItem where DictType='EntryGate' and Code=a.EntryGate limit 1) EntryGateName,
             (select group_concat(d.DriverName) from EntryApplicationDriver d where d.EntryApplicationId=a.Id) DriverNames,
             (select group_concat(p.PlateNo) from EntryApplicationPlate p where p.EntryApplicationId=a.Id) PlateNos
             from EntryApplication a";
@@ -33,14 +31,19 @@ namespace NordeFen.UnattendedWeighing.QueryService
             and (@EntryGate is null or a.EntryGate=@EntryGate)
             and (@StartDate is null or a.EntryDate>=@StartDate) and (@EndDate is null or a.EntryDate<=@EndDate)";
 
-        private static object Filter(EntryApplicationByPageDto dto, string companyName)
-        {
-            return new { CompanyName = companyName, dto.DriverName, dto.IdNumber, dto.PlateNo, dto.EntryGate, dto.StartDate, dto.EndDate };
-        }
+        /// <summary>The drivers or plates (rows of table) with their application's company.</summary>
+        internal static string SelectPart(string table) =>
+            $"select x.*, a.CompanyId, a.CompanyName from {table} x join EntryApplication a on a.Id=x.EntryApplicationId";
+
+        /// <summary>Each driver or plate once (by key), as its latest application (of the company, if given) gives it.</summary>
+        internal static List<T> Latest<T>(string table, string key, string order, int? companyId) => Query<T>(SelectPart(table) +
+            $@" where x.Id in (select max(y.Id) from {table} y join EntryApplication b on b.Id=y.EntryApplicationId
+            where @companyId is null or b.CompanyId=@companyId group by y.{key}) order by x.{order}", new { companyId });
 
         public EntryApplicationPaginationViewModel GetEntryApplicationByPage(EntryApplicationByPageDto dto, string companyName)
         {
-            return Page<EntryApplicationPaginationViewModel, EntryApplicationViewModel>(Select + Where, Filter(dto, companyName), dto, "CreateTime desc");
+            dto.CompanyName = companyName;
+            return Page<EntryApplicationPaginationViewModel, EntryApplicationViewModel>(Select + Where, dto, dto, "CreateTime desc");
         }
 
         public EntryApplicationMergeDataViewModel GetEntryApplicationMergeDataById(int id)
@@ -48,24 +51,21 @@ namespace NordeFen.UnattendedWeighing.QueryService
             var application = QueryFirst<EntryApplicationMergeDataViewModel>(Select + " where a.Id=@id", new { id });
             if (application != null)
             {
-                application.Drivers = Query<DriverPageViewModel>(DriverQueryService.Select + " where d.EntryApplicationId=@id", new { id });
-                application.Plates = Query<PlatePageViewModel>(PlateQueryService.Select + " where p.EntryApplicationId=@id", new { id });
+                application.Drivers = Query<DriverPageViewModel>(SelectPart("EntryApplicationDriver") + " where x.EntryApplicationId=@id", new { id });
+                application.Plates = Query<PlatePageViewModel>(SelectPart("EntryApplicationPlate") + " where x.EntryApplicationId=@id", new { id });
             }
             return application;
         }
 
         public MemoryStream Export(EntryApplicationByPageDto dto)
         {
-            dto = dto ?? new EntryApplicationByPageDto();
-            var rows = Query<EntryApplicationViewModel>(Select + Where + " order by a.CreateTime desc", Filter(dto, dto.CompanyName));
+            var rows = Query<EntryApplicationViewModel>(Select + Where + " order by a.CreateTime desc", dto ?? new EntryApplicationByPageDto());
             return ExcelHelper.Write(new[] { "物流公司", "司机", "车牌号", "进厂类型", "进厂门", "进厂日期", "进厂时段", "天数", "事由", "申请时间" },
                 rows.Select(r => new object[] { r.CompanyName, r.DriverNames, r.PlateNos, r.EntryType, r.EntryGateName ?? r.EntryGate,
                     r.EntryDate.ToString("yyyy-MM-dd"), r.EntryPeriod, r.Days, r.Reason, r.CreateTime }));
         }
 
-        /// <summary>
-        /// The latest application (entry or supplementary) holding the driver whose days cover today.
-        /// </summary>
+        /// <summary>The latest application holding the driver whose days cover today.</summary>
         public EntryApplicationViewModel GetEffectiveEntryApplicationByIdNumber(string idNumber)
         {
             return QueryFirst<EntryApplicationViewModel>(Select + @" where exists (select 1 from EntryApplicationDriver d where d.EntryApplicationId=a.Id and d.IdNumber=@idNumber)
@@ -75,61 +75,37 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class DriverQueryService : QueryServiceBase, IDriverQueryService
     {
-        internal const string Select = @"select d.Id, d.EntryApplicationId, d.DriverName, d.IdNumber, d.Phone, d.FaceSendStatus, a.CompanyId, a.CompanyName
-            from EntryApplicationDriver d join EntryApplication a on a.Id=d.EntryApplicationId";
+        public List<DriverPageViewModel> GetAllDrivers() => LatestDrivers(null);
 
-        /// <summary>Each driver once (by ID number), as their latest application gives them.</summary>
-        public List<DriverPageViewModel> GetAllDrivers()
-        {
-            return Query<DriverPageViewModel>(Select + " where d.Id in (select max(Id) from EntryApplicationDriver group by IdNumber) order by d.DriverName");
-        }
+        public List<DriverPageViewModel> GetDriversByCompanyId(int companyId) => LatestDrivers(companyId);
 
-        public List<DriverPageViewModel> GetDriversByCompanyId(int companyId)
-        {
-            return Query<DriverPageViewModel>(Select + @" where d.Id in (select max(x.Id) from EntryApplicationDriver x join EntryApplication y on y.Id=x.EntryApplicationId
-                where y.CompanyId=@companyId group by x.IdNumber) order by d.DriverName", new { companyId });
-        }
+        private static List<DriverPageViewModel> LatestDrivers(int? companyId) =>
+            EntryApplicationQueryService.Latest<DriverPageViewModel>("EntryApplicationDriver", "IdNumber", "DriverName", companyId);
     }
 
     public class PlateQueryService : QueryServiceBase, IPlateQueryService
     {
-        internal const string Select = @"select p.Id, p.EntryApplicationId, p.PlateNo, a.CompanyId, a.CompanyName
-            from EntryApplicationPlate p join EntryApplication a on a.Id=p.EntryApplicationId";
+        public List<PlatePageViewModel> GetAllPlates() => LatestPlates(null);
 
-        public List<PlatePageViewModel> GetAllPlates()
-        {
-            return Query<PlatePageViewModel>(Select + " where p.Id in (select max(Id) from EntryApplicationPlate group by PlateNo) order by p.PlateNo");
-        }
+        public List<PlatePageViewModel> GetPlatesByCompanyId(int companyId) => LatestPlates(companyId);
 
-        public List<PlatePageViewModel> GetPlatesByCompanyId(int companyId)
-        {
-            return Query<PlatePageViewModel>(Select + @" where p.Id in (select max(x.Id) from EntryApplicationPlate x join EntryApplication y on y.Id=x.EntryApplicationId
-                where y.CompanyId=@companyId group by x.PlateNo) order by p.PlateNo", new { companyId });
-        }
+        private static List<PlatePageViewModel> LatestPlates(int? companyId) =>
+            EntryApplicationQueryService.Latest<PlatePageViewModel>("EntryApplicationPlate", "PlateNo", "PlateNo", companyId);
     }
 
     public class ApplyInFactoryQueryService : QueryServiceBase, IApplyInFactoryQueryService
     {
-        public List<EntryGateViewModel> GetGates()
-        {
-            return Query<EntryGateViewModel>("select Code, Name from DictionaryItem where DictType='EntryGate' order by Sort, Code");
-        }
+        public List<EntryGateViewModel> GetGates() =>
+            Query<EntryGateViewModel>("select Code, Name from DictionaryItem where DictType='EntryGate' order by Sort, Code");
 
         /// <summary>The periods of the dictionary type EntryPeriod, each with the applications of the date that hold it.</summary>
-        public List<EntryPeriodViewModel> GetEntryPeriods(string date)
-        {
-            var day = DateTime.Parse(date).Date;
-            return Query<EntryPeriodViewModel>(@"select i.Code, i.Name,
-                (select count(*) from EntryApplication a where a.EntryDate=@day and a.EntryPeriod=i.Code) ApplicationCount
-                from DictionaryItem i where i.DictType='EntryPeriod' order by i.Sort, i.Code", new { day });
-        }
+        public List<EntryPeriodViewModel> GetEntryPeriods(string date) => Query<EntryPeriodViewModel>(@"select i.Code, i.Name,
+            (select count(*) from EntryApplication a where a.EntryDate=@day and a.EntryPeriod=i.Code) ApplicationCount
+            from DictionaryItem i where i.DictType='EntryPeriod' order by i.Sort, i.Code", new { day = DateTime.Parse(date).Date });
 
-        /// <summary>The days an application may cover: the dictionary type EntryDays's first item, null when none is set.</summary>
-        public int? GetDays()
-        {
-            var days = QueryFirst<string>("select Name from DictionaryItem where DictType='EntryDays' order by Sort limit 1");
-            return int.TryParse(days, out var value) ? value : (int?)null;
-        }
+        /// <summary>The dictionary type EntryDays's first item, null when none is set.</summary>
+        public int? GetDays() => int.TryParse(QueryFirst<string>("select Name from DictionaryItem where DictType='EntryDays' order by Sort limit 1"),
+            out var days) ? days : (int?)null;
     }
 
     public class FaceEquipmentQueryService : QueryServiceBase, IFaceEquipmentQueryService
@@ -144,17 +120,11 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 and (@EquipmentType is null or e.EquipmentType=@EquipmentType) and (@BelongingGate is null or e.BelongingGate=@BelongingGate)", dto, dto, "CreateTime desc");
         }
 
-        public EquipmentViewModel GetById(int id)
-        {
-            return QueryFirst<EquipmentViewModel>(Select + " where e.Id=@id", new { id });
-        }
+        public EquipmentViewModel GetById(int id) => QueryFirst<EquipmentViewModel>(Select + " where e.Id=@id", new { id });
 
-        public IList<EquipmentForFaceLibraryViewModel> GetEquipmentForFaceLibrary(int faceId)
-        {
-            return Query<EquipmentForFaceLibraryViewModel>(@"select e.Id FaceEquipmentId, e.DeviceId, e.Name, e.RemoteHostAddress,
-                coalesce(s.FaceSendStatus, 0) FaceSendStatus, s.UpdateTime from FaceEquipment e
-                left join FaceSend s on s.FaceEquipmentId=e.Id and s.FaceLibraryId=@faceId order by e.Name", new { faceId });
-        }
+        public IList<EquipmentForFaceLibraryViewModel> GetEquipmentForFaceLibrary(int faceId) => Query<EquipmentForFaceLibraryViewModel>(
+            @"select e.Id FaceEquipmentId, e.DeviceId, e.Name, e.RemoteHostAddress, coalesce(s.FaceSendStatus, 0) FaceSendStatus, s.UpdateTime
+            from FaceEquipment e left join FaceSend s on s.FaceEquipmentId=e.Id and s.FaceLibraryId=@faceId order by e.Name", new { faceId });
     }
 
     /// <summary>What the picture reads share: a stored name read back through IFileOperator.</summary>
@@ -177,17 +147,13 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class FaceLibraryQueryService : PictureQueryServiceBase, IFaceLibraryQueryService
     {
-        private const string Select = @"select f.Id, f.WeChatUserId, u.Name, u.PhoneNumber, f.FacePicture, f.VerificationStatus, f.FaceSendStatus, f.CreateTime
-            from FaceLibrary f left join WeChatUser u on u.Id=f.WeChatUserId";
+        private const string Select = "select f.*, u.Name, u.PhoneNumber from FaceLibrary f left join WeChatUser u on u.Id=f.WeChatUserId";
 
         public FaceLibraryQueryService(IFileOperator fileOperator) : base(fileOperator)
         {
         }
 
-        public FaceLibraryViewModel QueryById(int id)
-        {
-            return QueryFirst<FaceLibraryViewModel>(Select + " where f.Id=@id", new { id });
-        }
+        public FaceLibraryViewModel QueryById(int id) => QueryFirst<FaceLibraryViewModel>(Select + " where f.Id=@id", new { id });
 
         public FaceLibraryPaginationViewModel QueryByPage(FaceLibraryPageDto dto)
         {
@@ -198,10 +164,8 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 dto, dto, "CreateTime desc");
         }
 
-        public PictureViewModel GetFacePicture(int id)
-        {
-            return Picture(QueryFirst<string>("select FacePicture from FaceLibrary where Id=@id", new { id }), "人脸图片不存在");
-        }
+        public PictureViewModel GetFacePicture(int id) =>
+            Picture(QueryFirst<string>("select FacePicture from FaceLibrary where Id=@id", new { id }), "人脸图片不存在");
     }
 
     public class UserWhitelistQueryService : QueryServiceBase, IUserWhitelistQueryService
@@ -214,10 +178,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 and (@CompanyName is null or CompanyName like concat('%',@CompanyName,'%'))", dto, dto, "CreateTime desc");
         }
 
-        public UserWhitelistViewModel GetById(int id)
-        {
-            return QueryFirst<UserWhitelistViewModel>("select * from UserWhitelist where Id=@id", new { id });
-        }
+        public UserWhitelistViewModel GetById(int id) => QueryFirst<UserWhitelistViewModel>("select * from UserWhitelist where Id=@id", new { id });
     }
 
     public class AccessControlRecordQueryService : PictureQueryServiceBase, IAccessControlRecordQueryService
@@ -231,16 +192,11 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
         }
 
-        public AccessControlRecordPaginationViewModel GetRecordByPage(AccessControlRecordPageDto dto)
-        {
-            dto = dto ?? new AccessControlRecordPageDto();
-            return Page<AccessControlRecordPaginationViewModel, AccessControlRecordViewModel>(Select, dto, dto, "RecordDate desc");
-        }
+        public AccessControlRecordPaginationViewModel GetRecordByPage(AccessControlRecordPageDto dto) =>
+            Page<AccessControlRecordPaginationViewModel, AccessControlRecordViewModel>(Select, dto ?? new AccessControlRecordPageDto(), dto, "RecordDate desc");
 
-        public PictureViewModel GetRecordPicture(int recordId)
-        {
-            return Picture(QueryFirst<string>("select Picture from AccessControlRecord where Id=@recordId", new { recordId }), "门禁记录照片不存在");
-        }
+        public PictureViewModel GetRecordPicture(int recordId) =>
+            Picture(QueryFirst<string>("select Picture from AccessControlRecord where Id=@recordId", new { recordId }), "门禁记录照片不存在");
 
         public MemoryStream Export(AccessControlRecordPageDto dto)
         {
@@ -257,23 +213,18 @@ namespace NordeFen.UnattendedWeighing.QueryService
             and (@AttendanceType is null or AttendanceType=@AttendanceType) and (@DataSource is null or DataSource=@DataSource)
             and (@IsSynced is null or IsSynced=@IsSynced) and (@StartTime is null or AttendanceTime>=@StartTime) and (@EndTime is null or AttendanceTime<=@EndTime)";
 
-        public AttendanceRecordPaginationViewModel GetAttendanceRecordByPage(AttendanceRecordByPageDto dto)
-        {
-            dto = dto ?? new AttendanceRecordByPageDto();
-            return Page<AttendanceRecordPaginationViewModel, AttendanceRecordViewModel>(Select, dto, dto, "AttendanceTime desc");
-        }
+        public AttendanceRecordPaginationViewModel GetAttendanceRecordByPage(AttendanceRecordByPageDto dto) =>
+            Page<AttendanceRecordPaginationViewModel, AttendanceRecordViewModel>(Select, dto ?? new AttendanceRecordByPageDto(), dto, "AttendanceTime desc");
 
-        public AttendanceRecordViewModel GetAttendanceRecordById(string aggregateRootId)
-        {
-            return QueryFirst<AttendanceRecordViewModel>("select * from AttendanceRecord where Id=@aggregateRootId", new { aggregateRootId });
-        }
+        public AttendanceRecordViewModel GetAttendanceRecordById(string aggregateRootId) =>
+            QueryFirst<AttendanceRecordViewModel>("select * from AttendanceRecord where Id=@aggregateRootId", new { aggregateRootId });
 
         public MemoryStream Export(AttendanceRecordByPageDto dto)
         {
             var rows = Query<AttendanceRecordViewModel>(Select + " order by AttendanceTime desc", dto ?? new AttendanceRecordByPageDto());
             return ExcelHelper.Write(new[] { "工号", "姓名", "考勤类型", "数据来源", "考勤时间", "设备编号", "已同步ERP", "备注" },
-                rows.Select(r => new object[] { r.EmployeeNo, r.EmployeeName, r.AttendanceType == Entities.Enums.AttendanceType.OnDuty ? "上班" : "下班",
-                    r.DataSource == Entities.Enums.DataSource.Manual ? "手动" : "自动", r.AttendanceTime, r.DeviceId, r.IsSynced ? "是" : "否", r.Remark }));
+                rows.Select(r => new object[] { r.EmployeeNo, r.EmployeeName, r.AttendanceType == AttendanceType.OnDuty ? "上班" : "下班",
+                    r.DataSource == DataSource.Manual ? "手动" : "自动", r.AttendanceTime, r.DeviceId, r.IsSynced ? "是" : "否", r.Remark }));
         }
     }
 }

@@ -3,9 +3,7 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement
 {
-    /// <summary>
-    /// A driver's application to enter the plant (from the WeChat side); its drivers and plates are rows of their own.
-    /// </summary>
+    /// <summary>A driver's application to enter the plant; its drivers and plates are rows of their own.</summary>
     public class EntryApplication
     {
         public int Id { get; set; }
@@ -29,7 +27,7 @@ namespace NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement
         public string DriverName { get; set; }
         public string IdNumber { get; set; }
         public string Phone { get; set; }
-        /// <summary>Whether the driver's information has reached the face devices (the terminals read and set it).</summary>
+        /// <summary>Whether the driver has reached the face devices (the terminals read and set it).</summary>
         public FaceSendStatus FaceSendStatus { get; set; }
     }
 
@@ -40,10 +38,7 @@ namespace NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement
         public string PlateNo { get; set; }
     }
 
-    /// <summary>
-    /// A face-recognition device (gate, attendance machine). Nothing connects to it: LaneId and the send
-    /// states are what the on-site terminal reads.
-    /// </summary>
+    /// <summary>A face-recognition device; LaneId and the send states are what its terminal reads.</summary>
     public class FaceEquipment
     {
         public int Id { get; set; }
@@ -67,16 +62,6 @@ namespace NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement
         public VerificationStatus VerificationStatus { get; set; }
         public FaceSendStatus FaceSendStatus { get; set; }
         public DateTime CreateTime { get; set; }
-    }
-
-    /// <summary>The send state of one face picture on one device.</summary>
-    public class FaceSend
-    {
-        public int Id { get; set; }
-        public int FaceLibraryId { get; set; }
-        public int FaceEquipmentId { get; set; }
-        public FaceSendStatus FaceSendStatus { get; set; }
-        public DateTime UpdateTime { get; set; }
     }
 
     public class UserWhitelist

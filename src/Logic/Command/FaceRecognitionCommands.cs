@@ -4,9 +4,7 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Logic.Command
 {
-    /// <summary>
-    /// The WeChat side's application form: a new application when AggregateRootId is empty, else an edit of it.
-    /// </summary>
+    /// <summary>The WeChat side's application: a new one when AggregateRootId is empty, else an edit of it.</summary>
     public class EditEntryApplicationWeiXinCommand
     {
         public string AggregateRootId { get; set; }
@@ -51,24 +49,21 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public int Id { get; set; }
     }
 
-    /// <summary>Binds a face device to a lane (LaneManagementController).</summary>
     public class BindingFaceEquipmentCommand
     {
         public int LaneId { get; set; }
         public int FaceEquipmentId { get; set; }
     }
 
-    /// <summary>A WeChat user's face picture (a name IFileOperator stored) to check and send to the devices.</summary>
-    public class VerificationFacePhotoCommand
+    /// <summary>A WeChat user's face picture (a name IFileOperator stored).</summary>
+    public class AddFaceLibraryCommand
     {
         public int WeChatUserId { get; set; }
         public string FacePicture { get; set; }
     }
 
-    public class AddFaceLibraryCommand
+    public class VerificationFacePhotoCommand : AddFaceLibraryCommand
     {
-        public int WeChatUserId { get; set; }
-        public string FacePicture { get; set; }
     }
 
     public class AddUserWhitelistCommand
@@ -80,7 +75,7 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    /// <summary>What a face device reports of a person passing (TestController).</summary>
+    /// <summary>What a face device reports of a person passing.</summary>
     public class AddAccessControlRecordCommand
     {
         public string DeviceId { get; set; }
