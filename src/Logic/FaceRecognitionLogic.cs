@@ -17,8 +17,8 @@ namespace NordeFen.UnattendedWeighing.Logic
 {
     public class EntryApplicationLogic : LogicBase, IEntryApplicationLogic
     {
-        private const string DeleteDriversAndPlates = @"delete from EntryApplicationDriver where EntryApplicationId=@Id;
-            delete from EntryApplicationPlate where EntryApplicationId=@Id;";
+        private const string DeleteDriversAndPlates =
+            "delete from EntryApplicationDriver where EntryApplicationId=@Id; delete from EntryApplicationPlate where EntryApplicationId=@Id;";
         private readonly IUpdateRepository<EntryApplication> _applications;
         private readonly IUpdateRepository<EntryApplicationDriver> _drivers;
         private readonly IUpdateRepository<EntryApplicationPlate> _plates;
@@ -46,11 +46,10 @@ namespace NordeFen.UnattendedWeighing.Logic
             Record(aggregateId, "DeleteEntryApplication");
         }
 
-        /// <summary>The terminals send again the drivers that are not sent.</summary>
+        /// <summary>The terminals send again the drivers that are not sent (0).</summary>
         public void ReIssueDriverInformation(string aggregateId)
         {
-            _drivers.Execute("update EntryApplicationDriver set FaceSendStatus=@NotSent where EntryApplicationId=@Id",
-                new { Get(aggregateId).Id, NotSent = FaceSendStatus.NotSent });
+            _drivers.Execute("update EntryApplicationDriver set FaceSendStatus=0 where EntryApplicationId=@Id", Get(aggregateId));
             Record(aggregateId, "ReIssueDriverInformation");
         }
 
@@ -131,9 +130,7 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         public void UnbindFaceEquipment(int id)
         {
-            var equipment = Get(id);
-            equipment.LaneId = null;
-            _equipments.Update(equipment);
+            _equipments.Execute("update FaceEquipment set LaneId=null where Id=@Id", Get(id));
             Record(id.ToString(), "UnbindFaceEquipment");
         }
 
@@ -141,8 +138,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             var equipment = Get(command?.FaceEquipmentId ?? 0);
             Require(equipment.LaneId == null || equipment.LaneId == command.LaneId, "人脸设备已绑定其他通道");
-            equipment.LaneId = command.LaneId;
-            _equipments.Update(equipment);
+            _equipments.Execute("update FaceEquipment set LaneId=@LaneId where Id=@FaceEquipmentId", command);
             Record(command);
         }
     }
@@ -164,7 +160,7 @@ namespace NordeFen.UnattendedWeighing.Logic
             Record(command);
         }
 
-        /// <summary>The picture must be in the store; the user's entry takes it, passes and is queued to every device.</summary>
+        /// <summary>The picture must be in the store; it passes and is queued to every device.</summary>
         public void Verification(VerificationFacePhotoCommand command)
         {
             Send(Save(command, VerificationStatus.Passed));

@@ -17,7 +17,8 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin.WeixinWeb;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {
-    public class EntryApplicationQueryService : QueryServiceBase, IEntryApplicationQueryService
+    /// <summary>Entry applications, their drivers and plates, and the options of the application form.</summary>
+    public class EntryApplicationQueryService : QueryServiceBase, IEntryApplicationQueryService, IDriverQueryService, IPlateQueryService, IApplyInFactoryQueryService
     {
         private const string Select = @"select a.*, (select Name from DictionaryItem where DictType='EntryGate' and Code=a.EntryGate limit 1) EntryGateName,
             (select group_concat(d.DriverName) from EntryApplicationDriver d where d.EntryApplicationId=a.Id) DriverNames,
@@ -31,12 +32,11 @@ namespace NordeFen.UnattendedWeighing.QueryService
             and (@EntryGate is null or a.EntryGate=@EntryGate)
             and (@StartDate is null or a.EntryDate>=@StartDate) and (@EndDate is null or a.EntryDate<=@EndDate)";
 
-        /// <summary>The drivers or plates (rows of table) with their application's company.</summary>
-        internal static string SelectPart(string table) =>
+        private static string SelectPart(string table) =>
             $"select x.*, a.CompanyId, a.CompanyName from {table} x join EntryApplication a on a.Id=x.EntryApplicationId";
 
         /// <summary>Each driver or plate once (by key), as its latest application (of the company, if given) gives it.</summary>
-        internal static List<T> Latest<T>(string table, string key, string order, int? companyId) => Query<T>(SelectPart(table) +
+        private static List<T> Latest<T>(string table, string key, string order, int? companyId) => Query<T>(SelectPart(table) +
             $@" where x.Id in (select max(y.Id) from {table} y join EntryApplication b on b.Id=y.EntryApplicationId
             where @companyId is null or b.CompanyId=@companyId group by y.{key}) order by x.{order}", new { companyId });
 
@@ -71,39 +71,23 @@ namespace NordeFen.UnattendedWeighing.QueryService
             return QueryFirst<EntryApplicationViewModel>(Select + @" where exists (select 1 from EntryApplicationDriver d where d.EntryApplicationId=a.Id and d.IdNumber=@idNumber)
                 and a.EntryDate<=curdate() and date_add(a.EntryDate, interval a.Days day)>curdate() order by a.CreateTime desc limit 1", new { idNumber });
         }
-    }
 
-    public class DriverQueryService : QueryServiceBase, IDriverQueryService
-    {
-        public List<DriverPageViewModel> GetAllDrivers() => LatestDrivers(null);
+        public List<DriverPageViewModel> GetAllDrivers() => GetDriversByCompanyId(null);
 
-        public List<DriverPageViewModel> GetDriversByCompanyId(int companyId) => LatestDrivers(companyId);
+        public List<DriverPageViewModel> GetDriversByCompanyId(int? companyId) => Latest<DriverPageViewModel>("EntryApplicationDriver", "IdNumber", "DriverName", companyId);
 
-        private static List<DriverPageViewModel> LatestDrivers(int? companyId) =>
-            EntryApplicationQueryService.Latest<DriverPageViewModel>("EntryApplicationDriver", "IdNumber", "DriverName", companyId);
-    }
+        public List<PlatePageViewModel> GetAllPlates() => GetPlatesByCompanyId(null);
 
-    public class PlateQueryService : QueryServiceBase, IPlateQueryService
-    {
-        public List<PlatePageViewModel> GetAllPlates() => LatestPlates(null);
+        public List<PlatePageViewModel> GetPlatesByCompanyId(int? companyId) => Latest<PlatePageViewModel>("EntryApplicationPlate", "PlateNo", "PlateNo", companyId);
 
-        public List<PlatePageViewModel> GetPlatesByCompanyId(int companyId) => LatestPlates(companyId);
-
-        private static List<PlatePageViewModel> LatestPlates(int? companyId) =>
-            EntryApplicationQueryService.Latest<PlatePageViewModel>("EntryApplicationPlate", "PlateNo", "PlateNo", companyId);
-    }
-
-    public class ApplyInFactoryQueryService : QueryServiceBase, IApplyInFactoryQueryService
-    {
         public List<EntryGateViewModel> GetGates() =>
             Query<EntryGateViewModel>("select Code, Name from DictionaryItem where DictType='EntryGate' order by Sort, Code");
 
-        /// <summary>The periods of the dictionary type EntryPeriod, each with the applications of the date that hold it.</summary>
         public List<EntryPeriodViewModel> GetEntryPeriods(string date) => Query<EntryPeriodViewModel>(@"select i.Code, i.Name,
             (select count(*) from EntryApplication a where a.EntryDate=@day and a.EntryPeriod=i.Code) ApplicationCount
             from DictionaryItem i where i.DictType='EntryPeriod' order by i.Sort, i.Code", new { day = DateTime.Parse(date).Date });
 
-        /// <summary>The dictionary type EntryDays's first item, null when none is set.</summary>
+        /// <summary>The first item of the dictionary type EntryDays.</summary>
         public int? GetDays() => int.TryParse(QueryFirst<string>("select Name from DictionaryItem where DictType='EntryDays' order by Sort limit 1"),
             out var days) ? days : (int?)null;
     }
@@ -113,12 +97,9 @@ namespace NordeFen.UnattendedWeighing.QueryService
         private const string Select = @"select e.*, (select Name from DictionaryItem where DictType='EntryGate' and Code=e.BelongingGate limit 1) BelongingGateName
             from FaceEquipment e";
 
-        public EquipmentPaginationViewModel GetEquipmentByPage(FaceEquipmentDto dto)
-        {
-            dto = dto ?? new FaceEquipmentDto();
-            return Page<EquipmentPaginationViewModel, EquipmentViewModel>(Select + @" where (@Name is null or e.Name like concat('%',@Name,'%'))
-                and (@EquipmentType is null or e.EquipmentType=@EquipmentType) and (@BelongingGate is null or e.BelongingGate=@BelongingGate)", dto, dto, "CreateTime desc");
-        }
+        public EquipmentPaginationViewModel GetEquipmentByPage(FaceEquipmentDto dto) =>
+            Page<EquipmentPaginationViewModel, EquipmentViewModel>(Select + @" where (@Name is null or e.Name like concat('%',@Name,'%'))
+                and (@EquipmentType is null or e.EquipmentType=@EquipmentType) and (@BelongingGate is null or e.BelongingGate=@BelongingGate)", dto ?? new FaceEquipmentDto(), dto, "CreateTime desc");
 
         public EquipmentViewModel GetById(int id) => QueryFirst<EquipmentViewModel>(Select + " where e.Id=@id", new { id });
 
@@ -127,7 +108,6 @@ namespace NordeFen.UnattendedWeighing.QueryService
             from FaceEquipment e left join FaceSend s on s.FaceEquipmentId=e.Id and s.FaceLibraryId=@faceId order by e.Name", new { faceId });
     }
 
-    /// <summary>What the picture reads share: a stored name read back through IFileOperator.</summary>
     public abstract class PictureQueryServiceBase : QueryServiceBase
     {
         private readonly IFileOperator _fileOperator;
@@ -155,14 +135,11 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
         public FaceLibraryViewModel QueryById(int id) => QueryFirst<FaceLibraryViewModel>(Select + " where f.Id=@id", new { id });
 
-        public FaceLibraryPaginationViewModel QueryByPage(FaceLibraryPageDto dto)
-        {
-            dto = dto ?? new FaceLibraryPageDto();
-            return Page<FaceLibraryPaginationViewModel, FaceLibraryViewModel>(Select + @" where (@Name is null or u.Name like concat('%',@Name,'%'))
+        public FaceLibraryPaginationViewModel QueryByPage(FaceLibraryPageDto dto) =>
+            Page<FaceLibraryPaginationViewModel, FaceLibraryViewModel>(Select + @" where (@Name is null or u.Name like concat('%',@Name,'%'))
                 and (@PhoneNumber is null or u.PhoneNumber like concat('%',@PhoneNumber,'%'))
                 and (@VerificationStatus is null or f.VerificationStatus=@VerificationStatus) and (@FaceSendStatus is null or f.FaceSendStatus=@FaceSendStatus)",
-                dto, dto, "CreateTime desc");
-        }
+                dto ?? new FaceLibraryPageDto(), dto, "CreateTime desc");
 
         public PictureViewModel GetFacePicture(int id) =>
             Picture(QueryFirst<string>("select FacePicture from FaceLibrary where Id=@id", new { id }), "人脸图片不存在");
@@ -170,13 +147,10 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class UserWhitelistQueryService : QueryServiceBase, IUserWhitelistQueryService
     {
-        public UserWhitelistPaginationViewModel GetByPage(UserWhitelistPageDto dto)
-        {
-            dto = dto ?? new UserWhitelistPageDto();
-            return Page<UserWhitelistPaginationViewModel, UserWhitelistViewModel>(@"select * from UserWhitelist
+        public UserWhitelistPaginationViewModel GetByPage(UserWhitelistPageDto dto) =>
+            Page<UserWhitelistPaginationViewModel, UserWhitelistViewModel>(@"select * from UserWhitelist
                 where (@Name is null or Name like concat('%',@Name,'%')) and (@IdNumber is null or IdNumber like concat('%',@IdNumber,'%'))
-                and (@CompanyName is null or CompanyName like concat('%',@CompanyName,'%'))", dto, dto, "CreateTime desc");
-        }
+                and (@CompanyName is null or CompanyName like concat('%',@CompanyName,'%'))", dto ?? new UserWhitelistPageDto(), dto, "CreateTime desc");
 
         public UserWhitelistViewModel GetById(int id) => QueryFirst<UserWhitelistViewModel>("select * from UserWhitelist where Id=@id", new { id });
     }

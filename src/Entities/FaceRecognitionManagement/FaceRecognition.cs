@@ -3,7 +3,6 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Entities.FaceRecognitionManagement
 {
-    /// <summary>A driver's application to enter the plant; its drivers and plates are rows of their own.</summary>
     public class EntryApplication
     {
         public int Id { get; set; }

@@ -75,7 +75,6 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public string Remark { get; set; }
     }
 
-    /// <summary>What a face device reports of a person passing.</summary>
     public class AddAccessControlRecordCommand
     {
         public string DeviceId { get; set; }

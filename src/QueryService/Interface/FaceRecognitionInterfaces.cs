@@ -20,13 +20,13 @@ namespace NordeFen.UnattendedWeighing.QueryService.Interface
     public interface IDriverQueryService
     {
         List<DriverPageViewModel> GetAllDrivers();
-        List<DriverPageViewModel> GetDriversByCompanyId(int companyId);
+        List<DriverPageViewModel> GetDriversByCompanyId(int? companyId);
     }
 
     public interface IPlateQueryService
     {
         List<PlatePageViewModel> GetAllPlates();
-        List<PlatePageViewModel> GetPlatesByCompanyId(int companyId);
+        List<PlatePageViewModel> GetPlatesByCompanyId(int? companyId);
     }
 }
 

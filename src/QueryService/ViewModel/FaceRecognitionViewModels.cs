@@ -118,14 +118,12 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin.WeixinWeb
 {
-    /// <summary>An entry gate (dictionary type EntryGate).</summary>
     public class EntryGateViewModel
     {
         public string Code { get; set; }
         public string Name { get; set; }
     }
 
-    /// <summary>An entry period (dictionary type EntryPeriod) and how many applications of the date hold it.</summary>
     public class EntryPeriodViewModel
     {
         public string Code { get; set; }
