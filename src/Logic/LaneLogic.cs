@@ -15,6 +15,7 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface.LicensePlateRecogni
 
 namespace NordeFen.UnattendedWeighing.Logic
 {
+    /// <summary>Each Save takes the id of an update, null for an add.</summary>
     public class LaneManagementLogic : LogicBase, ILaneManagementLogic
     {
         private readonly IUpdateRepository<Lane> _lanes;
@@ -26,27 +27,11 @@ namespace NordeFen.UnattendedWeighing.Logic
             _equipments = equipments;
         }
 
-        public void Add(AddLaneCommand command)
-        {
-            CheckLane(command, 0);
-            _lanes.Insert(new Lane { Name = command.Name, Remark = command.Remark, CreateTime = DateTime.Now });
-            Record(command);
-        }
+        public void Add(AddLaneCommand command) => Save(command, null);
 
-        public void Update(UpdateLaneCommand command)
-        {
-            CheckLane(command, command?.Id ?? 0);
-            var lane = _lanes.Get(command.Id);
-            Require(lane != null, "通道不存在");
-            lane.Name = command.Name;
-            lane.Remark = command.Remark;
-            _lanes.Update(lane);
-            Record(command);
-        }
+        public void Update(UpdateLaneCommand command) => Save(command, command?.Id);
 
-        /// <summary>
-        /// Deletes the lane with its plate cameras; the face devices bound to it are unbound.
-        /// </summary>
+        /// <summary>Deletes the lane with its plate cameras; the face devices bound to it are unbound.</summary>
         public void Delete(int id)
         {
             Require(_lanes.Get(id) != null, "通道不存在");
@@ -55,24 +40,9 @@ namespace NordeFen.UnattendedWeighing.Logic
             Record(id.ToString(), "DeleteLane");
         }
 
-        public void AddLaneEquipment(AddLaneEquipmentCommand command)
-        {
-            CheckEquipment(command, 0);
-            var equipment = new LaneEquipment { CreateTime = DateTime.Now };
-            Fill(equipment, command);
-            _equipments.Insert(equipment);
-            Record(command);
-        }
+        public void AddLaneEquipment(AddLaneEquipmentCommand command) => Save(command, null);
 
-        public void UpdateLaneEquipment(UpdateLaneEquipmentCommand command)
-        {
-            CheckEquipment(command, command?.Id ?? 0);
-            var equipment = _equipments.Get(command.Id);
-            Require(equipment != null, "通道设备不存在");
-            Fill(equipment, command);
-            _equipments.Update(equipment);
-            Record(command);
-        }
+        public void UpdateLaneEquipment(UpdateLaneEquipmentCommand command) => Save(command, command?.Id);
 
         public void DeleteLaneEquipment(int id)
         {
@@ -80,133 +50,57 @@ namespace NordeFen.UnattendedWeighing.Logic
             Record(id.ToString(), "DeleteLaneEquipment");
         }
 
-        private void CheckLane(AddLaneCommand command, int id)
+        private void Save(AddLaneCommand command, int? id)
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.Name), "通道名称不能为空");
-            Require(!_lanes.Find("Name=@Name and Id<>@id", new { command.Name, id }).Any(), "通道名称已存在");
+            Require(!_lanes.Find("Name=@Name and Id<>@id", new { command.Name, id = id ?? 0 }).Any(), "通道名称已存在");
+            var lane = id == null ? new Lane { CreateTime = DateTime.Now } : _lanes.Get(id);
+            Require(lane != null, "通道不存在");
+            command.CopyTo(lane);
+            if (id == null) _lanes.Insert(lane); else _lanes.Update(lane);
+            Record(command);
         }
 
-        private void CheckEquipment(AddLaneEquipmentCommand command, int id)
+        private void Save(AddLaneEquipmentCommand command, int? id)
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.Name), "设备名称不能为空");
             Require(!string.IsNullOrWhiteSpace(command.DeviceId), "设备编号不能为空");
             Require(Enum.IsDefined(typeof(EntranceAndExit), command.Direction), "出入方向不正确");
             Require(_lanes.Get(command.LaneId) != null, "通道不存在");
-            Require(!_equipments.Find("DeviceId=@DeviceId and Id<>@id", new { command.DeviceId, id }).Any(), "设备编号已存在");
-        }
-
-        private static void Fill(LaneEquipment equipment, AddLaneEquipmentCommand command)
-        {
-            equipment.LaneId = command.LaneId;
-            equipment.Name = command.Name;
-            equipment.DeviceId = command.DeviceId;
-            equipment.RemoteHostAddress = command.RemoteHostAddress;
-            equipment.Port = command.Port;
-            equipment.Direction = command.Direction;
-            equipment.Remark = command.Remark;
-        }
-    }
-
-    /// <summary>
-    /// The white list and the black list: plates of LaneList, each plate once in a list.
-    /// </summary>
-    public abstract class LaneListLogicBase : LogicBase
-    {
-        protected readonly IUpdateRepository<LaneList> Lists;
-        private readonly LaneListType _listType;
-
-        protected LaneListLogicBase(IUpdateRepository<LaneList> lists, LaneListType listType)
-        {
-            Lists = lists;
-            _listType = listType;
-        }
-
-        protected void CheckPlate(string plateNo, int id)
-        {
-            Require(!string.IsNullOrWhiteSpace(plateNo), "车牌号不能为空");
-            Require(!Lists.Find("ListType=@ListType and PlateNo=@plateNo and Id<>@id", new { ListType = _listType, plateNo, id }).Any(),
-                $"车牌号{plateNo}已在名单中");
-        }
-
-        protected LaneList Existing(int id)
-        {
-            var item = Lists.Get(id);
-            Require(item != null && item.ListType == _listType, "名单不存在");
-            return item;
-        }
-
-        protected void Remove(int id)
-        {
-            Existing(id);
-            Lists.Delete(id);
-            Record(id.ToString(), "Delete" + _listType + "LaneList");
-        }
-    }
-
-    public class LaneBlackListLogic : LaneListLogicBase, ILaneBlackListLogic
-    {
-        public LaneBlackListLogic(IUpdateRepository<LaneList> lists) : base(lists, LaneListType.Black)
-        {
-        }
-
-        public void Add(AddLaneBlackListCommand command)
-        {
-            CheckPlate(command?.PlateNo, 0);
-            Lists.Insert(new LaneList { ListType = LaneListType.Black, PlateNo = command.PlateNo, Remark = command.Remark, CreateTime = DateTime.Now });
+            Require(!_equipments.Find("DeviceId=@DeviceId and Id<>@id", new { command.DeviceId, id = id ?? 0 }).Any(), "设备编号已存在");
+            var equipment = id == null ? new LaneEquipment { CreateTime = DateTime.Now } : _equipments.Get(id);
+            Require(equipment != null, "通道设备不存在");
+            command.CopyTo(equipment);
+            if (id == null) _equipments.Insert(equipment); else _equipments.Update(equipment);
             Record(command);
         }
-
-        public void Update(EditBlackListCommand command)
-        {
-            CheckPlate(command?.PlateNo, command?.Id ?? 0);
-            var item = Existing(command.Id);
-            item.PlateNo = command.PlateNo;
-            item.Remark = command.Remark;
-            Lists.Update(item);
-            Record(command);
-        }
-
-        public void Delete(int id)
-        {
-            Remove(id);
-        }
     }
 
-    public class LaneWhiteListLogic : LaneListLogicBase, ILaneWhiteListLogic
+    /// <summary>The white list and the black list: plates of LaneList told apart by ListType, each plate once in a list.</summary>
+    public class LaneListLogic : LogicBase, ILaneBlackListLogic, ILaneWhiteListLogic
     {
-        private static readonly string[] ImportHeaders = { "车牌号", "公司名称", "开始时间", "结束时间", "备注" };
+        private readonly IUpdateRepository<LaneList> _lists;
         private readonly IUpdateRepository<Company> _companies;
         private readonly IUpdateRepository<WeChatUser> _weChatUsers;
 
-        public LaneWhiteListLogic(IUpdateRepository<LaneList> lists, IUpdateRepository<Company> companies,
-            IUpdateRepository<WeChatUser> weChatUsers) : base(lists, LaneListType.White)
+        public LaneListLogic(IUpdateRepository<LaneList> lists, IUpdateRepository<Company> companies, IUpdateRepository<WeChatUser> weChatUsers)
         {
+            _lists = lists;
             _companies = companies;
             _weChatUsers = weChatUsers;
         }
 
-        public void AddLane(AddWhiteListCommand command)
-        {
-            Check(command, 0);
-            var item = new LaneList { ListType = LaneListType.White, CreateTime = DateTime.Now };
-            Fill(item, command);
-            Lists.Insert(item);
-            Record(command);
-        }
+        public void Add(AddLaneBlackListCommand command) => Save(LaneListType.Black, command, command?.PlateNo, null);
 
-        public void UpdateLane(EditWhiteListCommand command)
-        {
-            Check(command, command?.Id ?? 0);
-            var item = Existing(command.Id);
-            Fill(item, command);
-            Lists.Update(item);
-            Record(command);
-        }
+        public void Update(EditBlackListCommand command) => Save(LaneListType.Black, command, command?.PlateNo, command?.Id);
 
-        public void DeleteLane(int id)
-        {
-            Remove(id);
-        }
+        public void Delete(int id) => Delete(LaneListType.Black, id);
+
+        public void AddLane(AddWhiteListCommand command) => Save(LaneListType.White, command, command?.PlateNo, null);
+
+        public void UpdateLane(EditWhiteListCommand command) => Save(LaneListType.White, command, command?.PlateNo, command?.Id);
+
+        public void DeleteLane(int id) => Delete(LaneListType.White, id);
 
         /// <summary>
         /// Adds the rows of a workbook (车牌号, 公司名称, 开始时间, 结束时间, 备注) to the white list;
@@ -220,7 +114,7 @@ namespace NordeFen.UnattendedWeighing.Logic
             var commands = new List<AddWhiteListCommand>();
             for (var i = 0; i < rows.Count; i++)
             {
-                var row = rows[i].Concat(new string[ImportHeaders.Length]).ToArray();
+                var row = rows[i].Concat(new string[5]).ToArray();
                 try
                 {
                     var company = string.IsNullOrEmpty(row[1]) ? null : companies.FirstOrDefault(c => c.Name == row[1]);
@@ -230,7 +124,7 @@ namespace NordeFen.UnattendedWeighing.Logic
                         PlateNo = row[0], CompanyId = company?.Id, StartTime = Time(row[2]), EndTime = Time(row[3]),
                         Remark = string.IsNullOrEmpty(row[4]) ? null : row[4]
                     };
-                    Check(command, 0);
+                    Check(LaneListType.White, command.PlateNo, null, command);
                     Require(commands.All(c => c.PlateNo != command.PlateNo), $"车牌号{command.PlateNo}重复");
                     commands.Add(command);
                 }
@@ -240,11 +134,7 @@ namespace NordeFen.UnattendedWeighing.Logic
                 }
             }
             foreach (var command in commands)
-            {
-                var item = new LaneList { ListType = LaneListType.White, CreateTime = DateTime.Now };
-                Fill(item, command);
-                Lists.Insert(item);
-            }
+                _lists.Insert(command.CopyTo(new LaneList { ListType = LaneListType.White, CreateTime = DateTime.Now }));
             Record(new { FileName = fileName, Count = commands.Count }, "ImportLaneWhiteList");
         }
 
@@ -256,22 +146,39 @@ namespace NordeFen.UnattendedWeighing.Logic
             return time;
         }
 
-        private void Check(AddWhiteListCommand command, int id)
+        /// <summary>The rules of a plate; a white list command's company, WeChat user and times too.</summary>
+        private void Check(LaneListType listType, string plateNo, int? id, AddWhiteListCommand white)
         {
-            CheckPlate(command?.PlateNo, id);
-            Require(command.CompanyId == null || _companies.Get(command.CompanyId) != null, "公司不存在");
-            Require(command.WeChatUserId == null || _weChatUsers.Get(command.WeChatUserId) != null, "微信用户不存在");
-            Require(command.StartTime == null || command.EndTime == null || command.StartTime <= command.EndTime, "开始时间不能晚于结束时间");
+            Require(!string.IsNullOrWhiteSpace(plateNo), "车牌号不能为空");
+            Require(!_lists.Find("ListType=@listType and PlateNo=@plateNo and Id<>@id", new { listType, plateNo, id = id ?? 0 }).Any(), $"车牌号{plateNo}已在名单中");
+            if (white == null)
+                return;
+            Require(white.CompanyId == null || _companies.Get(white.CompanyId) != null, "公司不存在");
+            Require(white.WeChatUserId == null || _weChatUsers.Get(white.WeChatUserId) != null, "微信用户不存在");
+            Require(white.StartTime == null || white.EndTime == null || white.StartTime <= white.EndTime, "开始时间不能晚于结束时间");
         }
 
-        private static void Fill(LaneList item, AddWhiteListCommand command)
+        private void Save(LaneListType listType, object command, string plateNo, int? id)
         {
-            item.PlateNo = command.PlateNo;
-            item.CompanyId = command.CompanyId;
-            item.WeChatUserId = command.WeChatUserId;
-            item.StartTime = command.StartTime;
-            item.EndTime = command.EndTime;
-            item.Remark = command.Remark;
+            Check(listType, plateNo, id, command as AddWhiteListCommand);
+            var item = id == null ? new LaneList { ListType = listType, CreateTime = DateTime.Now } : Existing(listType, id.Value);
+            command.CopyTo(item);
+            if (id == null) _lists.Insert(item); else _lists.Update(item);
+            Record(command);
+        }
+
+        private void Delete(LaneListType listType, int id)
+        {
+            Existing(listType, id);
+            _lists.Delete(id);
+            Record(id.ToString(), "Delete" + listType + "LaneList");
+        }
+
+        private LaneList Existing(LaneListType listType, int id)
+        {
+            var item = _lists.Get(id);
+            Require(item != null && item.ListType == listType, "名单不存在");
+            return item;
         }
     }
 
@@ -288,46 +195,31 @@ namespace NordeFen.UnattendedWeighing.Logic
             _fileOperator = fileOperator;
         }
 
-        /// <summary>
-        /// Stores a plate the camera of a lane device recognised, with its two pictures.
-        /// </summary>
+        /// <summary>Stores a plate the camera of a lane device recognised, with its two pictures.</summary>
         public void Add(AddLaneRecordCommand command)
         {
             Require(command != null && !string.IsNullOrWhiteSpace(command.PlateNo), "车牌号不能为空");
             var equipment = _equipments.Find("DeviceId=@CarNoRecognitionDeviceId", new { command.CarNoRecognitionDeviceId }).FirstOrDefault();
             Require(equipment != null, "通道设备不存在：" + command.CarNoRecognitionDeviceId);
-            _records.Insert(new LaneRecord
+            _records.Insert(command.CopyTo(new LaneRecord
             {
-                LaneEquipmentId = equipment.Id,
-                CarNoRecognitionDeviceId = command.CarNoRecognitionDeviceId,
-                PlateNo = command.PlateNo,
-                RecordDate = command.RecordDate,
-                EntryApplicationId = command.EntryApplicationId,
-                EmployeeNo = command.EmployeeNo,
-                CameraPicture = Upload(command.CameraPictureData),
-                PlateNoPicture = Upload(command.PlateNoPictureData)
-            });
-            Record(new { command.CarNoRecognitionDeviceId, command.PlateNo, command.RecordDate, command.EntryApplicationId, command.EmployeeNo }, nameof(AddLaneRecordCommand));
+                LaneEquipmentId = equipment.Id, CameraPicture = Upload(command.CameraPictureData), PlateNoPicture = Upload(command.PlateNoPictureData)
+            }));
+            Record(command);
         }
 
-        /// <summary>
-        /// Adds to a record the face recognition that confirmed its driver, with the face picture.
-        /// </summary>
+        /// <summary>Adds to a record the face recognition that confirmed its driver, with the face picture.</summary>
         public void Update(EditLaneRecordCommand command)
         {
             var record = command == null ? null : _records.Get(command.Id);
             Require(record != null, "通道记录不存在");
-            record.FaceEquipmentId = command.FaceEquipmentId;
-            record.EmployeeNo = command.EmployeeNo;
-            record.FaceRecognitionTime = command.FaceRecognitionTime;
-            record.FacePicture = command.FacePictureData == null ? record.FacePicture : _fileOperator.UploadFaceFileStream(command.FacePictureData, ".jpg");
+            command.CopyTo(record);
+            if (command.FacePictureData != null)
+                record.FacePicture = _fileOperator.UploadFaceFileStream(command.FacePictureData, ".jpg");
             _records.Update(record);
-            Record(new { command.Id, command.FaceEquipmentId, command.EmployeeNo, command.FaceRecognitionTime }, nameof(EditLaneRecordCommand));
+            Record(command);
         }
 
-        private string Upload(byte[] data)
-        {
-            return data == null ? null : _fileOperator.UploadFileStream(data, ".jpg");
-        }
+        private string Upload(byte[] data) => data == null ? null : _fileOperator.UploadFileStream(data, ".jpg");
     }
 }

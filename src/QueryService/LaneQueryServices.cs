@@ -12,17 +12,12 @@ namespace NordeFen.UnattendedWeighing.QueryService
 {
     public class LaneManagementQueryService : QueryServiceBase, ILaneManagementQueryService
     {
-        public IList<LaneDropDownViewModel> GetLaneDropDown()
-        {
-            return Query<LaneDropDownViewModel>("select Id, Name from Lane order by Name");
-        }
+        public IList<LaneDropDownViewModel> GetLaneDropDown() => Query<LaneDropDownViewModel>("select Id, Name from Lane order by Name");
 
-        private const string SelectLane = @"select l.Id, l.Name, l.Remark, l.CreateTime,
-            (select count(*) from LaneEquipment e where e.LaneId=l.Id) EquipmentCount,
+        private const string SelectLane = @"select l.*, (select count(*) from LaneEquipment e where e.LaneId=l.Id) EquipmentCount,
             (select group_concat(f.Name order by f.Name) from FaceEquipment f where f.LaneId=l.Id) FaceEquipmentNames from Lane l";
 
-        private const string SelectEquipment = @"select e.Id, e.LaneId, l.Name LaneName, e.Name, e.DeviceId, e.RemoteHostAddress,
-            e.Port, e.Direction, e.Remark, e.CreateTime from LaneEquipment e join Lane l on l.Id=e.LaneId";
+        private const string SelectEquipment = "select e.*, l.Name LaneName from LaneEquipment e join Lane l on l.Id=e.LaneId";
 
         public LanePaginationViewModel GetLaneByPage(LaneByPageDto dto)
         {
@@ -31,78 +26,41 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 " where (@Name is null or l.Name like concat('%',@Name,'%'))", dto, dto, "CreateTime desc");
         }
 
-        public LaneViewModel GetLaneById(int id)
-        {
-            return QueryFirst<LaneViewModel>(SelectLane + " where l.Id=@id", new { id });
-        }
+        public LaneViewModel GetLaneById(int id) => QueryFirst<LaneViewModel>(SelectLane + " where l.Id=@id", new { id });
 
-        public LaneEquipmentViewModel GetLaneEquipmentById(int id)
-        {
-            return QueryFirst<LaneEquipmentViewModel>(SelectEquipment + " where e.Id=@id", new { id });
-        }
+        public LaneEquipmentViewModel GetLaneEquipmentById(int id) => QueryFirst<LaneEquipmentViewModel>(SelectEquipment + " where e.Id=@id", new { id });
 
-        public IList<LaneEquipmentViewModel> GetLaneEquipmentList(int laneId)
-        {
-            return Query<LaneEquipmentViewModel>(SelectEquipment + " where e.LaneId=@laneId order by e.Id", new { laneId });
-        }
+        public IList<LaneEquipmentViewModel> GetLaneEquipmentList(int laneId) => Query<LaneEquipmentViewModel>(SelectEquipment + " where e.LaneId=@laneId order by e.Id", new { laneId });
 
-        /// <summary>
-        /// Every face-recognition device (face, attendance and door devices), by id and name.
-        /// </summary>
-        public IList<DropDownViewModel> QueryFaceEquipmentList()
-        {
-            return Query<DropDownViewModel>("select cast(Id as char) Id, Name from FaceEquipment order by Name");
-        }
+        /// <summary>Every face-recognition device (face, attendance and door devices).</summary>
+        public IList<DropDownViewModel> QueryFaceEquipmentList() => Query<DropDownViewModel>("select cast(Id as char) Id, Name from FaceEquipment order by Name");
     }
 
-    /// <summary>
-    /// The white list and the black list are rows of LaneList told apart by ListType.
-    /// </summary>
-    public abstract class LaneListQueryServiceBase : QueryServiceBase
+    /// <summary>The white list and the black list are rows of LaneList told apart by ListType.</summary>
+    public class LaneListQueryService : QueryServiceBase, ILaneBlackListQueryService, ILaneWhiteListQueryService
     {
-        protected const string Select = @"select x.Id, x.PlateNo, x.CompanyId, c.Name CompanyName, x.WeChatUserId, w.Name WeChatUserName,
-            x.StartTime, x.EndTime, x.Remark, x.CreateTime from LaneList x
+        private const string Select = @"select x.*, c.Name CompanyName, w.Name WeChatUserName from LaneList x
             left join Company c on c.Id=x.CompanyId left join WeChatUser w on w.Id=x.WeChatUserId where x.ListType=@ListType";
 
-        protected static LaneListPaginationViewModel PageOf(LaneListType listType, LaneListByPageDto dto)
+        public LaneListPaginationViewModel QueryLaneBlackListByPage(LaneListByPageDto dto) => Page(LaneListType.Black, dto);
+
+        public LaneListPaginationViewModel GetWhiteListByPage(LaneListByPageDto dto) => Page(LaneListType.White, dto);
+
+        LaneBlackListViewModel ILaneBlackListQueryService.GetById(int id) => GetById<LaneBlackListViewModel>(LaneListType.Black, id);
+
+        public LaneListViewModel GetById(int id) => GetById<LaneListViewModel>(LaneListType.White, id);
+
+        public List<CompanyListModel> GetCompany() => Query<CompanyListModel>("select Id, Name from Company order by Name");
+
+        private static LaneListPaginationViewModel Page(LaneListType listType, LaneListByPageDto dto)
         {
             dto = dto ?? new LaneListByPageDto();
             return Page<LaneListPaginationViewModel, LaneListViewModel>(Select + @"
                 and (@PlateNo is null or x.PlateNo like concat('%',@PlateNo,'%')) and (@CompanyId is null or x.CompanyId=@CompanyId)",
                 new { ListType = listType, dto.PlateNo, dto.CompanyId }, dto, "CreateTime desc");
         }
-    }
 
-    public class LaneBlackListQueryService : LaneListQueryServiceBase, ILaneBlackListQueryService
-    {
-        public LaneListPaginationViewModel QueryLaneBlackListByPage(LaneListByPageDto dto)
-        {
-            return PageOf(LaneListType.Black, dto);
-        }
-
-        public LaneBlackListViewModel GetById(int id)
-        {
-            return QueryFirst<LaneBlackListViewModel>("select Id, PlateNo, Remark, CreateTime from LaneList where Id=@id and ListType=@ListType",
-                new { id, ListType = LaneListType.Black });
-        }
-    }
-
-    public class LaneWhiteListQueryService : LaneListQueryServiceBase, ILaneWhiteListQueryService
-    {
-        public LaneListPaginationViewModel GetWhiteListByPage(LaneListByPageDto dto)
-        {
-            return PageOf(LaneListType.White, dto);
-        }
-
-        public List<CompanyListModel> GetCompany()
-        {
-            return Query<CompanyListModel>("select Id, Name from Company order by Name");
-        }
-
-        public LaneListViewModel GetById(int id)
-        {
-            return QueryFirst<LaneListViewModel>(Select + " and x.Id=@id", new { id, ListType = LaneListType.White });
-        }
+        private static T GetById<T>(LaneListType listType, int id) => QueryFirst<T>(Select + " and x.Id=@id", new { id, ListType = listType });
     }
 
     public class LaneRecordQueryService : QueryServiceBase, ILaneRecordQueryService
@@ -128,21 +86,15 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
         public LaneRecordPictureViewModel GetLaneRecordPicture(int recordId)
         {
-            var names = QueryFirst<LaneRecordPictureViewModel>(
-                "select CameraPicture, PlateNoPicture, FacePicture from LaneRecord where Id=@recordId", new { recordId });
-            if (names == null)
-                throw new KeyNotFoundException("通道记录不存在");
-            return new LaneRecordPictureViewModel
-            {
-                CameraPicture = Read(names.CameraPicture),
-                PlateNoPicture = Read(names.PlateNoPicture),
-                FacePicture = Read(names.FacePicture)
-            };
+            var pictures = QueryFirst<LaneRecordPictureViewModel>("select CameraPicture, PlateNoPicture, FacePicture from LaneRecord where Id=@recordId",
+                new { recordId }) ?? throw new KeyNotFoundException("通道记录不存在");
+            pictures.CameraPicture = Read(pictures.CameraPicture);
+            pictures.PlateNoPicture = Read(pictures.PlateNoPicture);
+            pictures.FacePicture = Read(pictures.FacePicture);
+            return pictures;
         }
 
-        /// <summary>
-        /// Every record that matches the page's filters, newest first.
-        /// </summary>
+        /// <summary>Every record that matches the page's filters, newest first.</summary>
         public MemoryStream Export(LaneRecordPageDto dto)
         {
             var records = Query<LaneRecordViewModel>(Select + " order by r.RecordDate desc", dto ?? new LaneRecordPageDto());
@@ -154,9 +106,6 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 }));
         }
 
-        private string Read(string name)
-        {
-            return string.IsNullOrEmpty(name) ? null : Convert.ToBase64String(_fileOperator.ReadFileStream(name));
-        }
+        private string Read(string name) => string.IsNullOrEmpty(name) ? null : Convert.ToBase64String(_fileOperator.ReadFileStream(name));
     }
 }

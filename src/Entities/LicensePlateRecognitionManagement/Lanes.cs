@@ -3,9 +3,6 @@ using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement
 {
-    /// <summary>
-    /// A licence-plate lane (通道).
-    /// </summary>
     public class Lane
     {
         public int Id { get; set; }
@@ -14,9 +11,7 @@ namespace NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement
         public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>
-    /// A plate camera of a lane; DeviceId is the id the camera sends with its records.
-    /// </summary>
+    /// <summary>A plate camera of a lane; DeviceId is the id the camera sends with its records.</summary>
     public class LaneEquipment
     {
         public int Id { get; set; }
@@ -30,9 +25,7 @@ namespace NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement
         public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>
-    /// A plate of the lanes' white list or black list.
-    /// </summary>
+    /// <summary>A plate of the lanes' white list or black list.</summary>
     public class LaneList
     {
         public int Id { get; set; }
@@ -46,10 +39,7 @@ namespace NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement
         public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>
-    /// A plate a lane camera recognised, with its pictures (names in the file store) and, when a
-    /// face device confirmed the driver afterwards, the face recognition.
-    /// </summary>
+    /// <summary>A recognised plate with its pictures (file store names) and the face recognition that confirmed the driver.</summary>
     public class LaneRecord
     {
         public int Id { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 
 namespace NordeFen.UnattendedWeighing.Logic.Command
@@ -56,29 +57,25 @@ namespace NordeFen.UnattendedWeighing.Logic.Command
         public int Id { get; set; }
     }
 
-    /// <summary>
-    /// A plate a lane camera recognised, with its pictures.
-    /// </summary>
+    /// <summary>The pictures stay out of the OperationLog.</summary>
     public class AddLaneRecordCommand
     {
         public string CarNoRecognitionDeviceId { get; set; }
+        public string PlateNo { get; set; }
+        public DateTime RecordDate { get; set; }
         public int? EntryApplicationId { get; set; }
         public string EmployeeNo { get; set; }
-        public DateTime RecordDate { get; set; }
-        public string PlateNo { get; set; }
-        public byte[] CameraPictureData { get; set; }
-        public byte[] PlateNoPictureData { get; set; }
+        [JsonIgnore] public byte[] CameraPictureData { get; set; }
+        [JsonIgnore] public byte[] PlateNoPictureData { get; set; }
     }
 
-    /// <summary>
-    /// The face recognition that confirmed the driver of a lane record.
-    /// </summary>
+    /// <summary>The face recognition that confirmed the driver of a lane record.</summary>
     public class EditLaneRecordCommand
     {
         public int Id { get; set; }
-        public Guid FaceEquipmentId { get; set; }
+        public Guid? FaceEquipmentId { get; set; }
         public string EmployeeNo { get; set; }
-        public DateTime FaceRecognitionTime { get; set; }
-        public byte[] FacePictureData { get; set; }
+        public DateTime? FaceRecognitionTime { get; set; }
+        [JsonIgnore] public byte[] FacePictureData { get; set; }
     }
 }

@@ -7,9 +7,6 @@ namespace NordeFen.UnattendedWeighing.QueryService.DTO.LicensePlateRecognitionMa
         public string Name { get; set; }
     }
 
-    /// <summary>
-    /// The filters of the white list and black list pages.
-    /// </summary>
     public class LaneListByPageDto : PageDtoBase
     {
         public string PlateNo { get; set; }

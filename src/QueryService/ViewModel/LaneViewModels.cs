@@ -1,52 +1,30 @@
 using System;
 using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
+using NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
-    public class LaneViewModel
+    public class LaneViewModel : Lane
     {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string Remark { get; set; }
         public int EquipmentCount { get; set; }
         public string FaceEquipmentNames { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
     public class LanePaginationViewModel : PagedCollection<LaneViewModel>
     {
     }
 
-    public class LaneEquipmentViewModel
+    public class LaneEquipmentViewModel : LaneEquipment
     {
-        public int Id { get; set; }
-        public int LaneId { get; set; }
         public string LaneName { get; set; }
-        public string Name { get; set; }
-        public string DeviceId { get; set; }
-        public string RemoteHostAddress { get; set; }
-        public int? Port { get; set; }
-        public EntranceAndExit Direction { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>
-    /// A plate of the white list or black list.
-    /// </summary>
-    public class LaneListViewModel
+    /// <summary>A plate of the white list or black list.</summary>
+    public class LaneListViewModel : LaneList
     {
-        public int Id { get; set; }
-        public string PlateNo { get; set; }
-        public int? CompanyId { get; set; }
         public string CompanyName { get; set; }
-        public int? WeChatUserId { get; set; }
         public string WeChatUserName { get; set; }
-        public DateTime? StartTime { get; set; }
-        public DateTime? EndTime { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
     public class LaneListPaginationViewModel : PagedCollection<LaneListViewModel>
@@ -84,9 +62,7 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     {
     }
 
-    /// <summary>
-    /// The pictures of a lane record as base64, null where there is none.
-    /// </summary>
+    /// <summary>The pictures of a lane record as base64, null where there is none.</summary>
     public class LaneRecordPictureViewModel
     {
         public string CameraPicture { get; set; }
