@@ -25,7 +25,6 @@ namespace NordeFen.UnattendedWeighing.Entities.LicensePlateRecognitionManagement
         public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>A plate of the lanes' white list or black list.</summary>
     public class LaneList
     {
         public int Id { get; set; }
