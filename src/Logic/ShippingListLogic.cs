@@ -14,66 +14,16 @@ using NordeFen.UnattendedWeighing.UpdateRepository.Interface.WeighbridgeManageme
 namespace NordeFen.UnattendedWeighing.Logic
 {
     /// <summary>
-    /// The queue of a weighbridge: each active shipping list on it has a QueueOrder, the next one
-    /// after the highest of that weighbridge.
+    /// Shipping lists, the squad centre and weighing corrections. The queue of a weighbridge: each
+    /// active shipping list on it has a QueueOrder, the next one after the highest of that weighbridge.
     /// </summary>
-    public class ShippingListLogic : LogicBase, IShippingListLogic
-    {
-        private readonly IShippingListUpdateRepository _shippingLists;
-
-        public ShippingListLogic(IShippingListUpdateRepository shippingLists)
-        {
-            _shippingLists = shippingLists;
-        }
-
-        public void TestGenerateOrder(int shippingListId)
-        {
-            var shippingList = Active(_shippingLists, shippingListId);
-            GenerateOrder(_shippingLists, shippingList);
-            _shippingLists.Update(shippingList);
-            Record(new { shippingListId, shippingList.QueueOrder }, "GenerateQueueOrder");
-        }
-
-        /// <summary>
-        /// Gives an active shipping list that has no place in its weighbridge's queue the last one.
-        /// </summary>
-        internal static void GenerateOrder(IUpdateRepository<ShippingList> shippingLists, ShippingList shippingList)
-        {
-            Require(shippingList.WeighbridgeId != null, "派车单未指定地磅");
-            if (shippingList.QueueOrder != null)
-                return;
-            shippingList.QueueOrder = (shippingLists.Find("WeighbridgeId=@WeighbridgeId and QueueOrder is not null",
-                new { shippingList.WeighbridgeId }).Max(x => x.QueueOrder) ?? 0) + 1;
-        }
-
-        /// <summary>
-        /// The shipping list, refused when it is missing, or done with (completed or invalid) unless
-        /// allowCompleted.
-        /// </summary>
-        internal static ShippingList Active(IUpdateRepository<ShippingList> shippingLists, int id, bool allowCompleted = false)
-        {
-            var shippingList = shippingLists.Get(id);
-            Require(shippingList != null, "派车单不存在");
-            Require(shippingList.Status != ShippingListStatus.Invalid, "派车单已作废");
-            Require(allowCompleted || shippingList.Status != ShippingListStatus.Completed, "派车单已完成称重");
-            return shippingList;
-        }
-
-        internal static Weighbridge Weighbridge(IUpdateRepository<Weighbridge> weighbridges, int id)
-        {
-            var weighbridge = weighbridges.Get(id);
-            Require(weighbridge != null, "地磅不存在");
-            return weighbridge;
-        }
-    }
-
-    public class SquadCenterLogic : LogicBase, ISquadCenterLogic
+    public class ShippingListLogic : LogicBase, IShippingListLogic, ISquadCenterLogic, IWeighingDataModifyLogic
     {
         private readonly IShippingListUpdateRepository _shippingLists;
         private readonly IUpdateRepository<Weighbridge> _weighbridges;
         private readonly IUpdateRepository<WeChatUser> _weChatUsers;
 
-        public SquadCenterLogic(IShippingListUpdateRepository shippingLists, IUpdateRepository<Weighbridge> weighbridges,
+        public ShippingListLogic(IShippingListUpdateRepository shippingLists, IUpdateRepository<Weighbridge> weighbridges,
             IUpdateRepository<WeChatUser> weChatUsers)
         {
             _shippingLists = shippingLists;
@@ -81,18 +31,25 @@ namespace NordeFen.UnattendedWeighing.Logic
             _weChatUsers = weChatUsers;
         }
 
+        public void TestGenerateOrder(int shippingListId)
+        {
+            var shippingList = Active(shippingListId);
+            GenerateOrder(shippingList);
+            _shippingLists.Update(shippingList);
+            Record(new { shippingListId, shippingList.QueueOrder }, "GenerateQueueOrder");
+        }
+
         public void ChangeScale(ChangeScaleCommand command)
         {
             Require(command != null && command.WeighbridgeId != command.TargetWeighbridgeId, "请选择另一台地磅");
-            ShippingListLogic.Weighbridge(_weighbridges, command.WeighbridgeId);
-            Require(ShippingListLogic.Weighbridge(_weighbridges, command.TargetWeighbridgeId).IsUsing, "目标地磅未在使用中");
-            var queue = _shippingLists.Find("WeighbridgeId=@WeighbridgeId and Status in (1,2) order by QueueOrder is null, QueueOrder, Id",
-                new { command.WeighbridgeId });
-            foreach (var shippingList in queue)
+            Weighbridge(command.WeighbridgeId);
+            Require(Weighbridge(command.TargetWeighbridgeId).IsUsing, "目标地磅未在使用中");
+            foreach (var shippingList in _shippingLists.Find("WeighbridgeId=@WeighbridgeId and Status in (1,2) order by QueueOrder is null, QueueOrder, Id",
+                new { command.WeighbridgeId }))
             {
                 shippingList.WeighbridgeId = command.TargetWeighbridgeId;
                 shippingList.QueueOrder = null;
-                ShippingListLogic.GenerateOrder(_shippingLists, shippingList);
+                GenerateOrder(shippingList);
                 _shippingLists.Update(shippingList);
             }
             Record(command);
@@ -101,7 +58,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         public void ChangeWeighbridgeUsingStatus(ChangeWeighbridgeUsingStatusCommand command)
         {
             Require(command != null, "参数不能为空");
-            var weighbridge = ShippingListLogic.Weighbridge(_weighbridges, command.WeighbridgeId);
+            var weighbridge = Weighbridge(command.WeighbridgeId);
             weighbridge.IsUsing = command.IsUsing;
             _weighbridges.Update(weighbridge);
             Record(command);
@@ -110,22 +67,13 @@ namespace NordeFen.UnattendedWeighing.Logic
         public ManualWeighingDto ManualWeighing(ManualWeighingCommand command)
         {
             Require(command != null && command.Weight > 0, "重量必须大于0");
-            var shippingList = ShippingListLogic.Active(_shippingLists, command.ShippingListId);
+            var shippingList = Active(command.ShippingListId);
             if (command.WeighbridgeId != null)
-                shippingList.WeighbridgeId = ShippingListLogic.Weighbridge(_weighbridges, command.WeighbridgeId.Value).Id;
+                shippingList.WeighbridgeId = Weighbridge(command.WeighbridgeId.Value).Id;
             var times = shippingList.Weigh(command.Weight, command.WeighingTime ?? DateTime.Now);
             _shippingLists.Update(shippingList);
             Record(command);
-            return new ManualWeighingDto
-            {
-                ShippingListId = shippingList.Id,
-                PlateNo = shippingList.PlateNo,
-                WeighingTimes = times,
-                FirstWeight = shippingList.FirstWeight,
-                SecondWeight = shippingList.SecondWeight,
-                NetWeight = shippingList.NetWeight,
-                Status = shippingList.Status
-            };
+            return shippingList.CopyTo(new ManualWeighingDto { ShippingListId = shippingList.Id, WeighingTimes = times });
         }
 
         public int AddShippingList(int weChatUserId, AddWeighApplicationCommand command)
@@ -133,64 +81,34 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(command != null && !string.IsNullOrWhiteSpace(command.PlateNo), "车牌号不能为空");
             Require(Enum.IsDefined(typeof(WeighbridgeType), command.WeighingType), "地磅类型不正确");
             Require(_weChatUsers.Get(weChatUserId) != null, "微信用户不存在");
-            Require(ShippingListLogic.Weighbridge(_weighbridges, command.WeighbridgeId).IsUsing, "地磅未在使用中");
+            Require(Weighbridge(command.WeighbridgeId).IsUsing, "地磅未在使用中");
             Require(!_shippingLists.Find("PlateNo=@PlateNo and Status in (1,2)", new { command.PlateNo }).Any(), "该车辆已有未完成的派车单");
-            var shippingList = new ShippingList
+            var shippingList = command.CopyTo(new ShippingList
             {
                 AggregateRootId = Guid.NewGuid().ToString(),
-                PlateNo = command.PlateNo.Trim(),
-                DriverName = command.DriverName,
-                DriverPhone = command.DriverPhone,
                 WeChatUserId = weChatUserId,
-                CompanyId = command.CompanyId,
                 WeighbridgeId = command.WeighbridgeId,
-                WeighingType = command.WeighingType,
-                PurchaseCaseNumber = command.PurchaseCaseNumber,
-                ProductCode = command.ProductCode,
-                ProductName = command.ProductName,
-                DistinguishingCode = command.DistinguishingCode,
-                IsSideWeighing = command.IsSideWeighing,
-                Remark = command.Remark,
                 Creator = CurrentLoginName,
                 CreateTime = DateTime.Now
-            };
-            ShippingListLogic.GenerateOrder(_shippingLists, shippingList);
+            });
+            shippingList.PlateNo = command.PlateNo.Trim();
+            GenerateOrder(shippingList);
             var id = (int)_shippingLists.Insert(shippingList);
             Record(command);
             return id;
         }
 
-        public void IgnoreRaster(int weighbridgeId)
-        {
-            Request(weighbridgeId, "IgnoreRaster");
-        }
+        public void IgnoreRaster(int weighbridgeId) => Request(weighbridgeId, "IgnoreRaster");
 
-        public void ForceGetWeight(int weighbridgeId)
-        {
-            Request(weighbridgeId, "ForceGetWeight");
-        }
+        public void ForceGetWeight(int weighbridgeId) => Request(weighbridgeId, "ForceGetWeight");
 
-        /// <summary>
-        /// Leaves the request on the weighbridge's row, where its terminal reads it.
-        /// </summary>
+        /// <summary>Leaves the request on the weighbridge's row, where its terminal reads it.</summary>
         private void Request(int weighbridgeId, string request)
         {
-            var weighbridge = ShippingListLogic.Weighbridge(_weighbridges, weighbridgeId);
+            var weighbridge = Weighbridge(weighbridgeId);
             weighbridge.PendingRequest = request;
             _weighbridges.Update(weighbridge);
             Record(new { weighbridgeId }, request);
-        }
-    }
-
-    public class WeighingDataModifyLogic : LogicBase, IWeighingDataModifyLogic
-    {
-        private readonly IShippingListUpdateRepository _shippingLists;
-        private readonly IUpdateRepository<Weighbridge> _weighbridges;
-
-        public WeighingDataModifyLogic(IShippingListUpdateRepository shippingLists, IUpdateRepository<Weighbridge> weighbridges)
-        {
-            _shippingLists = shippingLists;
-            _weighbridges = weighbridges;
         }
 
         public void ModifyWeighingData(ModifyWeighingDataCommand command)
@@ -199,10 +117,10 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(command.FirstWeight == null || command.FirstWeight > 0, "一次重量必须大于0");
             Require(command.SecondWeight == null || command.SecondWeight > 0, "二次重量必须大于0");
             Require(command.FirstWeight != null || command.SecondWeight == null, "没有一次重量时不能有二次重量");
-            var shippingList = ShippingListLogic.Active(_shippingLists, command.ShippingListId, true);
+            var shippingList = Active(command.ShippingListId, true);
             if (command.WeighbridgeId != null && command.WeighbridgeId != shippingList.WeighbridgeId)
             {
-                shippingList.WeighbridgeId = ShippingListLogic.Weighbridge(_weighbridges, command.WeighbridgeId.Value).Id;
+                shippingList.WeighbridgeId = Weighbridge(command.WeighbridgeId.Value).Id;
                 shippingList.QueueOrder = null;
             }
             shippingList.FirstWeight = command.FirstWeight;
@@ -212,18 +130,38 @@ namespace NordeFen.UnattendedWeighing.Logic
             shippingList.Remark = command.Remark ?? shippingList.Remark;
             shippingList.Follow();
             if (shippingList.Status != ShippingListStatus.Completed)
-                ShippingListLogic.GenerateOrder(_shippingLists, shippingList);
+                GenerateOrder(shippingList);
             _shippingLists.Update(shippingList);
             Record(command);
         }
 
         public void InvalidWeighingData(int shippingListId)
         {
-            var shippingList = ShippingListLogic.Active(_shippingLists, shippingListId, true);
+            var shippingList = Active(shippingListId, true);
             shippingList.Status = ShippingListStatus.Invalid;
             shippingList.QueueOrder = null;
             _shippingLists.Update(shippingList);
             Record(new { shippingListId }, "InvalidWeighingData");
         }
+
+        /// <summary>Gives an active shipping list that has no place in its weighbridge's queue the last one.</summary>
+        private void GenerateOrder(ShippingList shippingList)
+        {
+            Require(shippingList.WeighbridgeId != null, "派车单未指定地磅");
+            if (shippingList.QueueOrder == null)
+                shippingList.QueueOrder = (_shippingLists.Find("WeighbridgeId=@WeighbridgeId and QueueOrder is not null",
+                    new { shippingList.WeighbridgeId }).Max(x => x.QueueOrder) ?? 0) + 1;
+        }
+
+        /// <summary>Refuses a missing shipping list, or one done with (completed unless allowCompleted, or invalid).</summary>
+        private ShippingList Active(int id, bool allowCompleted = false)
+        {
+            var shippingList = _shippingLists.Get(id) ?? throw new ArgumentException("派车单不存在");
+            Require(shippingList.Status != ShippingListStatus.Invalid, "派车单已作废");
+            Require(allowCompleted || shippingList.Status != ShippingListStatus.Completed, "派车单已完成称重");
+            return shippingList;
+        }
+
+        private Weighbridge Weighbridge(int id) => _weighbridges.Get(id) ?? throw new ArgumentException("地磅不存在");
     }
 }

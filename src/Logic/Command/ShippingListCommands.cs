@@ -58,7 +58,6 @@ namespace NordeFen.UnattendedWeighing.Logic.Command.Weixin
 
 namespace NordeFen.UnattendedWeighing.Logic.DTO
 {
-    /// <summary>The result of a manual weighing.</summary>
     public class ManualWeighingDto
     {
         public int ShippingListId { get; set; }

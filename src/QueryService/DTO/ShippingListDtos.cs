@@ -2,7 +2,7 @@ using System;
 
 namespace NordeFen.UnattendedWeighing.QueryService.DTO
 {
-    /// <summary>The filters of a page of shipping lists; a time range is on the creation time.</summary>
+    /// <summary>The time range is on the creation time.</summary>
     public class ShippingListByPageDto : PageDtoBase
     {
         public string PlateNo { get; set; }
@@ -22,8 +22,7 @@ namespace NordeFen.UnattendedWeighing.QueryService.DTO
 
 namespace NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement
 {
-    /// <summary>The weighbridges in use that a shipping list or queue can change to: all but
-    /// WeighbridgeId, and of WeighingType (by the weighing setting) when given.</summary>
+    /// <summary>Weighbridges in use other than WeighbridgeId, of WeighingType (by the weighing setting) when given.</summary>
     public class WeighbridgeForChangeDto
     {
         public int? WeighbridgeId { get; set; }

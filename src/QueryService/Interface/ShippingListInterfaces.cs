@@ -7,7 +7,7 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface
 {
-    /// <summary>Reads of shipping lists. Partial: a later step adds its members in a file of its own.</summary>
+    /// <summary>Partial: step 5 adds its members in a file of its own.</summary>
     public partial interface IShippingListQueryService
     {
         ShippingListViewModel GetActiveShippingListByPlateNo(string plateNo);

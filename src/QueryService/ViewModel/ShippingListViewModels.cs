@@ -2,70 +2,32 @@ using System;
 using System.Collections.Generic;
 using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
+using NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
-    public class ShippingListPageViewModel
+    /// <summary>A shipping list with the names of what it refers to; QueryByIdWithoutPicture leaves out
+    /// the picture names.</summary>
+    public class ShippingListPageViewModel : ShippingList
     {
-        public int Id { get; set; }
-        public string AggregateRootId { get; set; }
-        public string PlateNo { get; set; }
-        public string DriverName { get; set; }
-        public string DriverPhone { get; set; }
-        public int? WeChatUserId { get; set; }
         public string WeChatUserName { get; set; }
-        public int? CompanyId { get; set; }
         public string CompanyName { get; set; }
-        public int? WeighbridgeId { get; set; }
         public string WeighbridgeName { get; set; }
-        public WeighbridgeType WeighingType { get; set; }
         public string WeighingTypeName { get; set; }
-        public string PurchaseCaseNumber { get; set; }
-        public string ProductCode { get; set; }
-        public string ProductName { get; set; }
-        public string DistinguishingCode { get; set; }
         public string DistinguishingCodeName { get; set; }
-        public int IsSideWeighing { get; set; }
-        public decimal? FirstWeight { get; set; }
-        public DateTime? FirstWeighingTime { get; set; }
-        public decimal? SecondWeight { get; set; }
-        public DateTime? SecondWeighingTime { get; set; }
-        public decimal? NetWeight { get; set; }
-        public ShippingListStatus Status { get; set; }
         public string StatusName { get; set; }
-        public int? QueueOrder { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
-    /// <summary>One shipping list with everything it holds; the picture names are left out by
-    /// QueryByIdWithoutPicture.</summary>
     public class ShippingListViewModel : ShippingListPageViewModel
     {
-        public string PlantSaleCode { get; set; }
-        public string ContainerNo { get; set; }
-        public int TransportType { get; set; }
-        public decimal? ErpNetWeight { get; set; }
-        public string FirstWeighingPicture { get; set; }
-        public string SecondWeighingPicture { get; set; }
-        public string SignaturePicture { get; set; }
-        public DateTime? ErpWriteBackTime { get; set; }
-        public DateTime? DeliverConfirmTime { get; set; }
-        public DateTime? ReceiveConfirmTime { get; set; }
-        public string Creator { get; set; }
     }
 
     public class ShippingListPaginationViewModel : PagedCollection<ShippingListViewModel>
     {
     }
 
-    public class WeighbridgeForSquadCenterViewModel
+    public class WeighbridgeForSquadCenterViewModel : Weighbridge
     {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string Code { get; set; }
-        public bool IsUsing { get; set; }
-        public string PendingRequest { get; set; }
         public int QueueCount { get; set; }
     }
 
