@@ -1,0 +1,34 @@
+using System;
+
+namespace NordeFen.UnattendedWeighing.Entities.EnterpriseWeChat
+{
+    /// <summary>
+    /// An enterprise WeChat user of the plant, in an ERP department.
+    /// </summary>
+    public class EnterpriseWeChat
+    {
+        public int Id { get; set; }
+        public string UserId { get; set; }
+        public string Name { get; set; }
+        public string Phone { get; set; }
+        public string DeptNo { get; set; }
+        public string Remark { get; set; }
+        public DateTime CreateTime { get; set; }
+    }
+
+    /// <summary>
+    /// The permissions of an enterprise WeChat user; the departments it may see hang on it.
+    /// </summary>
+    public class EnterpriseWeChatPermissions
+    {
+        public int Id { get; set; }
+        public int EnterpriseWeChatId { get; set; }
+    }
+
+    public class EnterpriseWeChatDepartment
+    {
+        public int Id { get; set; }
+        public int EnterpriseWeChatPermissionsId { get; set; }
+        public string DeptNo { get; set; }
+    }
+}
