@@ -41,7 +41,17 @@ CREATE TABLE IF NOT EXISTS ShippingList (
   ErpWriteBackTime datetime, DeliverConfirmTime datetime, ReceiveConfirmTime datetime, Remark varchar(500), Creator varchar(50),
   CreateTime datetime NOT NULL, KEY (PlateNo), KEY (WeighbridgeId, Status), KEY (WeChatUserId), KEY (AggregateRootId));
 
--- step 5
+-- step 5: enterprise WeChat users and the ERP departments they may see; ship papers linked to shipping lists
+CREATE TABLE IF NOT EXISTS EnterpriseWeChat (
+  Id int AUTO_INCREMENT PRIMARY KEY, UserId varchar(64) NOT NULL UNIQUE, Name varchar(50) NOT NULL, Phone varchar(30), DeptNo varchar(20),
+  Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS EnterpriseWeChatPermissions (Id int AUTO_INCREMENT PRIMARY KEY, EnterpriseWeChatId int NOT NULL UNIQUE);
+CREATE TABLE IF NOT EXISTS EnterpriseWeChatDepartment (
+  Id int AUTO_INCREMENT PRIMARY KEY, EnterpriseWeChatPermissionsId int NOT NULL, DeptNo varchar(20) NOT NULL,
+  UNIQUE KEY (EnterpriseWeChatPermissionsId, DeptNo));
+CREATE TABLE IF NOT EXISTS ShippingListShipPaper (
+  Id int AUTO_INCREMENT PRIMARY KEY, ShippingListId int NOT NULL, ShipPaperNo varchar(30) NOT NULL, LinkTime datetime NOT NULL,
+  KEY (ShippingListId, LinkTime));
 
 -- step 6
 

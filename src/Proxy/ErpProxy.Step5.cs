@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using Dapper;
-using MySqlConnector;
 using NordeFen.UnattendedWeighing.Proxy.Models;
 using NordeFen.UnattendedWeighing.Proxy.Models.Transportation;
 
@@ -40,9 +38,9 @@ namespace NordeFen.UnattendedWeighing.Proxy.Models
         public string WarehouseManagementUnit { get; set; }
         public string Carrier { get; set; }
         public string LoadingAndOutgoingPort { get; set; }
-        public decimal? Total { get; set; }
-        public decimal? TotalNetWeight { get; set; }
-        public decimal? TotalGrossWeight { get; set; }
+        public string Total { get; set; }
+        public string TotalNetWeight { get; set; }
+        public string TotalGrossWeight { get; set; }
         public string CarDealership { get; set; }
         public string DeliveryMethod { get; set; }
     }
@@ -146,17 +144,11 @@ namespace NordeFen.UnattendedWeighing.Proxy
 
     public partial class ErpProxy
     {
-        private static List<T> ErpRows<T>(string sql, object param = null)
-        {
-            using (var db = new MySqlConnection(ConfigurationManager.ConnectionStrings["Erp"].ConnectionString))
-                return db.Query<T>(sql, param).ToList();
-        }
-
         private const string Like = " like concat('%',@s,'%')";
 
         public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfos()
         {
-            return ErpRows<ErpDepartmentInfo>("select DeptNo, DeptName from Department order by DeptNo");
+            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department order by DeptNo");
         }
 
         /// <summary>
@@ -164,17 +156,17 @@ namespace NordeFen.UnattendedWeighing.Proxy
         /// </summary>
         public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfosWithoutRootDep()
         {
-            return ErpRows<ErpDepartmentInfo>("select DeptNo, DeptName from Department where char_length(DeptNo)>1 order by DeptNo");
+            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department where char_length(DeptNo)>1 order by DeptNo");
         }
 
         public IEnumerable<ErpDepartmentInfo> FuzzySearchDepartmentInfos(string searchInput)
         {
-            return ErpRows<ErpDepartmentInfo>("select DeptNo, DeptName from Department where @s is null or DeptNo" + Like + " or DeptName" + Like + " order by DeptNo", new { s = searchInput });
+            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department where @s is null or DeptNo" + Like + " or DeptName" + Like + " order by DeptNo", new { s = searchInput });
         }
 
         public List<string> GetDepartmentNosByName(string name)
         {
-            return ErpRows<string>("select DeptNo from Department where DeptName" + Like, new { s = name });
+            return Query<string>("select DeptNo from Department where DeptName" + Like, new { s = name });
         }
 
         public List<Shipment> QueryShipment(string carNo)
@@ -189,9 +181,9 @@ namespace NordeFen.UnattendedWeighing.Proxy
 
         private static List<Shipment> Shipments(string where, object param)
         {
-            var shipments = ErpRows<Shipment>("select * from ShipPaper where " + where + " order by ShipmentDate desc, No", param);
+            var shipments = Query<Shipment>("select * from ShipPaper where " + where + " order by ShipmentDate desc, No", param);
             var nos = shipments.Select(x => x.No).ToList();
-            var products = ErpRows<ShipmentProduct>("select * from ShipPaperProduct where ShipPaperNo in @nos order by Id", new { nos })
+            var products = Query<ShipmentProduct>("select * from ShipPaperProduct where ShipPaperNo in @nos order by Id", new { nos })
                 .ToLookup(x => x.ShipPaperNo);
             shipments.ForEach(x => x.Products = products[x.No].ToList());
             return shipments;
@@ -199,37 +191,37 @@ namespace NordeFen.UnattendedWeighing.Proxy
 
         public List<ErpDistinguishingCode> QueryErpAllDistinguishingCode()
         {
-            return ErpRows<ErpDistinguishingCode>("select * from DistinguishingCode order by CodeItem");
+            return Query<ErpDistinguishingCode>("select * from DistinguishingCode order by CodeItem");
         }
 
         public ErpDistinguishingCode QueryErpDistinguishingCodeByItemCode(string itemCode)
         {
-            return ErpRows<ErpDistinguishingCode>("select * from DistinguishingCode where CodeItem=@itemCode", new { itemCode }).FirstOrDefault();
+            return Query<ErpDistinguishingCode>("select * from DistinguishingCode where CodeItem=@itemCode", new { itemCode }).FirstOrDefault();
         }
 
         public List<ErpDistinguishingCode> QueryErpDistinguishingCode(string searchInput)
         {
-            return ErpRows<ErpDistinguishingCode>("select * from DistinguishingCode where @s is null or CodeItem" + Like + " or CodeName" + Like + " order by CodeItem", new { s = searchInput });
+            return Query<ErpDistinguishingCode>("select * from DistinguishingCode where @s is null or CodeItem" + Like + " or CodeName" + Like + " order by CodeItem", new { s = searchInput });
         }
 
         public List<ErpPlant> QueryAllErpPlant()
         {
-            return ErpRows<ErpPlant>("select * from Plant order by PlantCode");
+            return Query<ErpPlant>("select * from Plant order by PlantCode");
         }
 
         public List<ErpPlant> QueryErpPlant(string searchInput)
         {
-            return ErpRows<ErpPlant>("select * from Plant where @s is null or PlantCode" + Like + " or PlantName" + Like + " order by PlantCode", new { s = searchInput });
+            return Query<ErpPlant>("select * from Plant where @s is null or PlantCode" + Like + " or PlantName" + Like + " order by PlantCode", new { s = searchInput });
         }
 
         public IEnumerable<ErpPlant> QueryPlantByProductNoAndSaleCode(string productNo, string saleCode)
         {
-            return ErpRows<ErpPlant>("select * from Plant where ProductNo=@productNo and SaleCode=@saleCode order by PlantCode", new { productNo, saleCode });
+            return Query<ErpPlant>("select * from Plant where ProductNo=@productNo and SaleCode=@saleCode order by PlantCode", new { productNo, saleCode });
         }
 
         public List<ErpContainer> QueryContainers()
         {
-            return ErpRows<ErpContainer>("select * from Container order by ContainerCode");
+            return Query<ErpContainer>("select * from Container order by ContainerCode");
         }
 
         /// <summary>
@@ -237,30 +229,30 @@ namespace NordeFen.UnattendedWeighing.Proxy
         /// </summary>
         public List<ErpContainer> QueryContainersByFuzzySearch(string searchInput, string plantSaleCode, string purchaseCaseNumber)
         {
-            return ErpRows<ErpContainer>(@"select * from Container where (@s is null or ContainerCode" + Like + " or ContainerName" + Like + @")
+            return Query<ErpContainer>(@"select * from Container where (@s is null or ContainerCode" + Like + " or ContainerName" + Like + @")
                 and (@plantSaleCode is null or PlantSaleCode=@plantSaleCode) and (@purchaseCaseNumber is null or ContractNo=@purchaseCaseNumber)
                 order by ContainerCode", new { s = searchInput, plantSaleCode, purchaseCaseNumber });
         }
 
         public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string productNo, string productName)
         {
-            return ErpRows<ErpAllProductInfo>(@"select * from AllProduct where (@productNo is null or ProductNo like concat('%',@productNo,'%'))
+            return Query<ErpAllProductInfo>(@"select * from AllProduct where (@productNo is null or ProductNo like concat('%',@productNo,'%'))
                 and (@productName is null or ProductName like concat('%',@productName,'%')) order by ProductNo", new { productNo, productName });
         }
 
         public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string searchText)
         {
-            return ErpRows<ErpAllProductInfo>("select * from AllProduct where @s is null or ProductNo" + Like + " or ProductName" + Like + " order by ProductNo", new { s = searchText });
+            return Query<ErpAllProductInfo>("select * from AllProduct where @s is null or ProductNo" + Like + " or ProductName" + Like + " order by ProductNo", new { s = searchText });
         }
 
         public ErpSLSMWeightScale GetErpSLSMWeightScale(int id)
         {
-            return ErpRows<ErpSLSMWeightScale>("select * from SLSMWeightScale where Id=@id", new { id }).FirstOrDefault();
+            return Query<ErpSLSMWeightScale>("select * from SLSMWeightScale where Id=@id", new { id }).FirstOrDefault();
         }
 
         public ErpSLSMWeightScale GetErpSLSMWeightScale(string aggregateRootId)
         {
-            return ErpRows<ErpSLSMWeightScale>("select * from SLSMWeightScale where AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault();
+            return Query<ErpSLSMWeightScale>("select * from SLSMWeightScale where AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault();
         }
 
         /// <summary>
@@ -270,7 +262,8 @@ namespace NordeFen.UnattendedWeighing.Proxy
         public void SaveErpSLSMWeightScale(ErpSLSMWeightScale scale)
         {
             scale.UpdateTime = DateTime.Now;
-            ErpRows<int>(@"insert into SLSMWeightScale (AggregateRootId, ShippingListId, CarNo, ContractNo, ProductNo, ProductName, GrossWeight,
+            using (var db = Open())
+                db.Execute(@"insert into SLSMWeightScale (AggregateRootId, ShippingListId, CarNo, ContractNo, ProductNo, ProductName, GrossWeight,
                 TareWeight, NetWeight, WeighTime, IsConfirmed, IsDelivered, IsReceived, UpdateTime) values (@AggregateRootId, @ShippingListId, @CarNo,
                 @ContractNo, @ProductNo, @ProductName, @GrossWeight, @TareWeight, @NetWeight, @WeighTime, @IsConfirmed, @IsDelivered, @IsReceived, @UpdateTime)
                 on duplicate key update ShippingListId=values(ShippingListId), CarNo=values(CarNo), ContractNo=values(ContractNo),
@@ -281,7 +274,7 @@ namespace NordeFen.UnattendedWeighing.Proxy
 
         public IEnumerable<TransportationBill> QueryTransportationBills(List<string> shipPaperNos)
         {
-            return ErpRows<TransportationBill>("select * from TransportationBill where ShipPaperNo in @shipPaperNos order by BillNo", new { shipPaperNos });
+            return Query<TransportationBill>("select * from TransportationBill where ShipPaperNo in @shipPaperNos order by BillNo", new { shipPaperNos });
         }
     }
 }

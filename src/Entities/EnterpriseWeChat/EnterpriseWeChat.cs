@@ -32,3 +32,17 @@ namespace NordeFen.UnattendedWeighing.Entities.EnterpriseWeChat
         public string DeptNo { get; set; }
     }
 }
+
+namespace NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement
+{
+    /// <summary>
+    /// An ERP ship paper linked to a shipping list; the papers of one link share its LinkTime.
+    /// </summary>
+    public class ShippingListShipPaper
+    {
+        public int Id { get; set; }
+        public int ShippingListId { get; set; }
+        public string ShipPaperNo { get; set; }
+        public DateTime LinkTime { get; set; }
+    }
+}

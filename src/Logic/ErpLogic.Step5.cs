@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using NordeFen.UnattendedWeighing.Entities.Enums;
+using NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement;
+using NordeFen.UnattendedWeighing.Logic.Interface;
+using NordeFen.UnattendedWeighing.Proxy;
+using NordeFen.UnattendedWeighing.Proxy.Models;
+using NordeFen.UnattendedWeighing.Proxy.Models.Transportation;
+using NordeFen.UnattendedWeighing.UpdateRepository;
+
+namespace NordeFen.UnattendedWeighing.Logic
+{
+    /// <summary>
+    /// The shipping lists' look-ups in and write-backs to the ERP (its SLSM weight-scale middle table).
+    /// </summary>
+    public partial class ErpLogic : LogicBase, IErpLogic
+    {
+        private static readonly UpdateRepository<ShippingList> ShippingLists = new UpdateRepository<ShippingList>();
+        private static readonly UpdateRepository<ShippingListShipPaper> ShipPapers = new UpdateRepository<ShippingListShipPaper>();
+        private static readonly IErpProxy Erp = new ErpProxy();
+
+        private static ShippingList GetShippingList(int? shippingListId)
+        {
+            Require(shippingListId.HasValue, "派车单ID不能为空");
+            return ShippingLists.Get(shippingListId.Value) ?? throw new KeyNotFoundException("派车单不存在");
+        }
+
+        private static ShippingList GetShippingList(string aggregateRootId)
+        {
+            return ShippingLists.Find("AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault()
+                ?? throw new KeyNotFoundException("派车单不存在");
+        }
+
+        /// <summary>
+        /// The railway transportation bills of the ship papers last linked to the shipping list.
+        /// </summary>
+        public IEnumerable<TransportationBill> QueryShipBills(int? shippingListId)
+        {
+            var shippingList = GetShippingList(shippingListId);
+            var nos = ShipPapers.Find("ShippingListId=@Id and LinkTime=(select max(LinkTime) from ShippingListShipPaper where ShippingListId=@Id)",
+                new { shippingList.Id }).Select(x => x.ShipPaperNo).ToList();
+            return nos.Count == 0 ? Enumerable.Empty<TransportationBill>() : Erp.QueryTransportationBills(nos);
+        }
+
+        /// <summary>
+        /// Confirms a weighed shipping list: links the ERP ship papers of its plate, takes their net
+        /// weight (tonnes) as the ERP net weight (kg), and writes the result to the ERP, confirmed.
+        /// </summary>
+        public void ConfirmWeight(int? shippingListId)
+        {
+            var shippingList = GetShippingList(shippingListId);
+            Require(shippingList.Status == ShippingListStatus.Completed, "派车单未完成称重");
+            var shipments = Erp.QueryShipment(shippingList.PlateNo);
+            var now = DateTime.Now;
+            shipments.ForEach(x => ShipPapers.Insert(new ShippingListShipPaper { ShippingListId = shippingList.Id, ShipPaperNo = x.No, LinkTime = now }));
+            if (shipments.Count > 0)
+                shippingList.ErpNetWeight = shipments.Sum(x => decimal.Parse(x.TotalNetWeight ?? "0", CultureInfo.InvariantCulture)) * 1000;
+            WriteBack(shippingList, scale => scale.IsConfirmed = true);
+            Record(new { shippingListId, ShipPaperNos = shipments.Select(x => x.No) }, "ConfirmWeight");
+        }
+
+        /// <summary>
+        /// The deliverer's (type 1) or receiver's (type 2) confirmation, kept on the shipping list and in the ERP.
+        /// </summary>
+        public void DeliverAndReceiveConfirm(string shippingListAggregateRootId, int? type)
+        {
+            Require(type == 1 || type == 2, "确认类型不正确");
+            var shippingList = GetShippingList(shippingListAggregateRootId);
+            if (type == 1)
+                shippingList.DeliverConfirmTime = DateTime.Now;
+            else
+                shippingList.ReceiveConfirmTime = DateTime.Now;
+            WriteBack(shippingList, scale =>
+            {
+                scale.IsDelivered |= type == 1;
+                scale.IsReceived |= type == 2;
+            });
+            Record(new { shippingListAggregateRootId, type }, "DeliverAndReceiveConfirm");
+        }
+
+        public void SyncErpWeightScale(Guid aggregateRootId)
+        {
+            WriteBack(GetShippingList(aggregateRootId.ToString()), scale => { });
+            Record(aggregateRootId.ToString(), "SyncErpWeightScale");
+        }
+
+        public void RewriteWeighingDataToErp(int shippingListId)
+        {
+            var shippingList = GetShippingList(shippingListId);
+            Require(shippingList.Status != ShippingListStatus.Invalid, "派车单已作废");
+            WriteBack(shippingList, scale => { });
+            Record(shippingListId.ToString(), "RewriteWeighingDataToErp");
+        }
+
+        /// <summary>
+        /// Writes the shipping list's goods and weights over its row of the ERP's weight-scale table
+        /// (the row's confirmations stay, and change refines them), and notes the time on the list.
+        /// </summary>
+        private static void WriteBack(ShippingList shippingList, Action<ErpSLSMWeightScale> change)
+        {
+            if (string.IsNullOrEmpty(shippingList.AggregateRootId))
+                shippingList.AggregateRootId = Guid.NewGuid().ToString();
+            var scale = Erp.GetErpSLSMWeightScale(shippingList.AggregateRootId) ?? new ErpSLSMWeightScale { AggregateRootId = shippingList.AggregateRootId };
+            var weights = new[] { shippingList.FirstWeight, shippingList.SecondWeight }.Where(x => x.HasValue).Select(x => x.Value).ToList();
+            scale.ShippingListId = shippingList.Id;
+            scale.CarNo = shippingList.PlateNo;
+            scale.ContractNo = shippingList.PurchaseCaseNumber;
+            scale.ProductNo = shippingList.ProductCode;
+            scale.ProductName = shippingList.ProductName;
+            scale.GrossWeight = weights.Count > 0 ? weights.Max() : (decimal?)null;
+            scale.TareWeight = weights.Count > 1 ? weights.Min() : (decimal?)null;
+            scale.NetWeight = shippingList.NetWeight;
+            scale.WeighTime = shippingList.SecondWeighingTime ?? shippingList.FirstWeighingTime;
+            change(scale);
+            Erp.SaveErpSLSMWeightScale(scale);
+            shippingList.ErpWriteBackTime = DateTime.Now;
+            ShippingLists.Update(shippingList);
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using NordeFen.UnattendedWeighing.Proxy.Models;
+
+namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
+{
+    /// <summary>
+    /// A node of the department tree (the names the page's tree control reads).
+    /// </summary>
+    public class TreeViewModel
+    {
+        public bool expanded { get; set; }
+        public bool folder { get; set; }
+        public string key { get; set; }
+        public string title { get; set; }
+        public bool selected { get; set; }
+        public bool unselectable { get; set; }
+        public bool unselectableStatus { get; set; }
+        public List<TreeViewModel> children { get; set; }
+    }
+
+    public class EnterprisePowerViewModel
+    {
+        public List<TreeViewModel> Tree { get; set; }
+        public List<string> list { get; set; }
+    }
+
+    public class EnterpriseWeChatViewModel
+    {
+        public int Id { get; set; }
+        public string UserId { get; set; }
+        public string Name { get; set; }
+        public string Phone { get; set; }
+        public string DeptNo { get; set; }
+        public string Remark { get; set; }
+        public DateTime CreateTime { get; set; }
+    }
+
+    public class EnterpriseWeChatPaginationViewModel : PagedCollection<EnterpriseWeChatViewModel>
+    {
+    }
+
+    /// <summary>
+    /// A ship paper linked to a shipping list, filled in from the ERP's shipment.
+    /// </summary>
+    public class ShipPaperViewModel
+    {
+        public string UniqueId { get; set; }
+        public int ShippingListId { get; set; }
+        public string ShipPaperNo { get; set; }
+        public DateTime LinkTime { get; set; }
+        public string No { get; set; }
+        public bool IsSellDomwstically { get; set; }
+        public string IsSellDomwsticallyText { get; set; }
+        public string CutomerName { get; set; }
+        public DateTime ShipmentDate { get; set; }
+        public string ShipmentDateText { get; set; }
+        public List<ShipmentProduct> Products { get; set; }
+        public string TransportationManagementOffice { get; set; }
+        public string WarehouseManagementUnit { get; set; }
+        public string Carrier { get; set; }
+        public string LoadingAndOutgoingPort { get; set; }
+        public string Total { get; set; }
+        public string TotalNetWeight { get; set; }
+        public string TotalGrossWeight { get; set; }
+        public string CarDealership { get; set; }
+        public string DeliveryMethod { get; set; }
+    }
+}
+
+namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.ReportStatistics
+{
+    /// <summary>
+    /// A ready-made range of the quick report page.
+    /// </summary>
+    public class QuickReportOptionViewModel
+    {
+        public string Name { get; set; }
+        public DateTime StartTime { get; set; }
+        public DateTime EndTime { get; set; }
+    }
+
+    /// <summary>
+    /// A weighed shipping list whose net weight differs from the ERP's by more than 0.3%.
+    /// </summary>
+    public class OverweightStatisticsViewModel
+    {
+        public int ShippingListId { get; set; }
+        public string PlateNo { get; set; }
+        public string CompanyName { get; set; }
+        public string WeighbridgeName { get; set; }
+        public string ProductName { get; set; }
+        public decimal NetWeight { get; set; }
+        public decimal ErpNetWeight { get; set; }
+        public decimal DiffWeight { get; set; }
+        public decimal DiffRate { get; set; }
+        public DateTime? WeighingTime { get; set; }
+    }
+
+    /// <summary>
+    /// A ship paper with the shipping lists linked to it and their net weight.
+    /// </summary>
+    public class ShipPaperStatisticsViewModel
+    {
+        public string ShipPaperNo { get; set; }
+        public string PlateNos { get; set; }
+        public int ShippingListCount { get; set; }
+        public decimal? TotalNetWeight { get; set; }
+        public DateTime LastLinkTime { get; set; }
+    }
+}
