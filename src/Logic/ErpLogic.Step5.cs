@@ -14,6 +14,7 @@ namespace NordeFen.UnattendedWeighing.Logic
 {
     /// <summary>
     /// The shipping lists' look-ups in and write-backs to the ERP (its SLSM weight-scale middle table).
+    /// The site weighs in kg; the ERP keeps tonnes.
     /// </summary>
     public partial class ErpLogic : LogicBase, IErpLogic
     {
@@ -96,7 +97,7 @@ namespace NordeFen.UnattendedWeighing.Logic
 
         /// <summary>
         /// Writes the shipping list's goods and weights over its row of the ERP's weight-scale table
-        /// (the row's confirmations stay, and change refines them), and notes the time on the list.
+        /// in tonnes (the row's confirmations stay, and change sets them), and notes the time on the list.
         /// </summary>
         private static void WriteBack(ShippingList shippingList, Action<ErpSLSMWeightScale> change)
         {
@@ -109,9 +110,9 @@ namespace NordeFen.UnattendedWeighing.Logic
             scale.ContractNo = shippingList.PurchaseCaseNumber;
             scale.ProductNo = shippingList.ProductCode;
             scale.ProductName = shippingList.ProductName;
-            scale.GrossWeight = weights.Count > 0 ? weights.Max() : (decimal?)null;
-            scale.TareWeight = weights.Count > 1 ? weights.Min() : (decimal?)null;
-            scale.NetWeight = shippingList.NetWeight;
+            scale.GrossWeight = weights.Count > 0 ? weights.Max() / 1000 : (decimal?)null;
+            scale.TareWeight = weights.Count > 1 ? weights.Min() / 1000 : (decimal?)null;
+            scale.NetWeight = shippingList.NetWeight / 1000;
             scale.WeighTime = shippingList.SecondWeighingTime ?? shippingList.FirstWeighingTime;
             change(scale);
             Erp.SaveErpSLSMWeightScale(scale);

@@ -84,7 +84,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
     {
         public List<QuickReportOptionViewModel> QuickReport()
         {
-            var today = DateTime.Today;
+            var today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             var week = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
             var month = new DateTime(today.Year, today.Month, 1);
             var year = new DateTime(today.Year, 1, 1);
