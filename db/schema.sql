@@ -26,8 +26,38 @@ CREATE TABLE IF NOT EXISTS OperationLog (
 
 
 -- step 2
+CREATE TABLE IF NOT EXISTS Company (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, Code varchar(50), Contact varchar(50), Phone varchar(30),
+  Address varchar(200), Remark varchar(500), CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS AdmittanceSetting (Id int AUTO_INCREMENT PRIMARY KEY, StartTime time NOT NULL, EndTime time NOT NULL, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS SystemParameters (
+  Id int AUTO_INCREMENT PRIMARY KEY, SiteName varchar(100), TareValidDays int NOT NULL DEFAULT 0, WeighingIntervalMinutes int NOT NULL DEFAULT 0,
+  QueueCallCount int NOT NULL DEFAULT 0, EntryValidHours int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS WeighingSetting (
+  Id int AUTO_INCREMENT PRIMARY KEY, Type int NOT NULL UNIQUE, WeighbridgeIds varchar(500), IsCheckRadiation bit NOT NULL DEFAULT 0,
+  IsNeedSignature bit NOT NULL DEFAULT 0, IsPrint bit NOT NULL DEFAULT 0, MaxWeight decimal(18,3));
+CREATE TABLE IF NOT EXISTS Weighbridge (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, Code varchar(50), Location varchar(50), ConnectionType int NOT NULL DEFAULT 2,
+  RemoteHostAddress varchar(100), Port int, IsUsing bit NOT NULL DEFAULT 1, PendingRequest varchar(50), Remark varchar(500),
+  CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WeighbridgeEquipment (
+  Id int AUTO_INCREMENT PRIMARY KEY, WeighbridgeId int NOT NULL, Name varchar(100) NOT NULL, DeviceType varchar(50),
+  RemoteHostAddress varchar(100), Port int, Remark varchar(500), KEY (WeighbridgeId));
+CREATE TABLE IF NOT EXISTS Printer (
+  Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, WeighbridgeId int, RemoteHostAddress varchar(100), Port int, Remark varchar(500));
+CREATE TABLE IF NOT EXISTS RadiationProduct (
+  Id int AUTO_INCREMENT PRIMARY KEY, ProductCode varchar(50), ProductName varchar(100) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
 
 -- step 3
+CREATE TABLE IF NOT EXISTS WeChatUser (
+  Id int AUTO_INCREMENT PRIMARY KEY, OpenId varchar(64) UNIQUE, WorkUserId varchar(64) UNIQUE, Name varchar(50),
+  PhoneNumber varchar(30), UserType int NOT NULL DEFAULT 1, NickName varchar(100), AvatarUrl varchar(500),
+  IsInBlackList bit NOT NULL DEFAULT 0, CreateTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WeChatPermission (Id int AUTO_INCREMENT PRIMARY KEY, WeChatUserId int NOT NULL, CompanyId int NOT NULL);
+CREATE TABLE IF NOT EXISTS WeixinSession (Id varchar(32) PRIMARY KEY, OpenId varchar(64) NOT NULL, SessionKey varchar(64) NOT NULL, ExpireTime datetime NOT NULL);
+CREATE TABLE IF NOT EXISTS WebAccountConfig (
+  Id int AUTO_INCREMENT PRIMARY KEY, Account varchar(50) NOT NULL UNIQUE, Name varchar(50), PhoneNumber varchar(30),
+  CompanyName varchar(100), Remark varchar(500), CreateTime datetime NOT NULL);
 
 -- step 4: shipping lists (派车单) and their queue (QueueOrder per weighbridge)
 CREATE TABLE IF NOT EXISTS ShippingList (
