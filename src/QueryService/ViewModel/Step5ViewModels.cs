@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Proxy.Models;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
