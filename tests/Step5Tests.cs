@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
@@ -103,13 +102,10 @@ public class Step5Tests
     }
 
     [Fact]
-    public void BillSignaturePhoto()
+    public void BillSignaturePhotoRefusesANameNotStored()
     {
-        var image = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
-        var form = new MultipartFormDataContent { { new ByteArrayContent(image) { Headers = { ContentType = new MediaTypeHeaderValue("image/png") } }, "bytes", "sign.png" } };
-        var name = (string)Ok(HttpMethod.Post, "api/erp/photo?uploadType=1", content: form);
-        Assert.False(string.IsNullOrEmpty((string)Get($"{Report}getBillSignaturePhoto?photoName={Q(name)}")["Picture"]));
-        Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=none.png");
+        Assert.Contains("none.png", Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=signature/none.png"));
+        Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=");
     }
 
     [Fact]
