@@ -9,7 +9,6 @@ using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface;
 using NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
-using NordeFen.UnattendedWeighing.QueryService.ViewModel.Weixin;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {
@@ -73,7 +72,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             dto = dto ?? new ShippingListByPageDto();
             var page = Page<PagedCollection<ShippingListPageViewModel>, ShippingListPageViewModel>(Filter, dto, dto, "CreateTime desc, Id desc");
-            Named(page.Items);
+            Named(page.Results);
             return page;
         }
 
@@ -81,7 +80,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             dto = dto ?? new ShippingListByPageDto();
             var page = Page<ShippingListPaginationViewModel, ShippingListViewModel>(Filter, dto, dto, "CreateTime desc, Id desc");
-            Named(page.Items);
+            Named(page.Results);
             return page;
         }
     }
