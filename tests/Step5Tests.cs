@@ -86,7 +86,7 @@ public class Step5Tests
         var (id, _) = Weighed("粤A00003", 15000, 45000);
         Get($"{Erp}writeBackAfterConfirm?shippingListId={id}");
         var page = Post(Report + "getShippingListByPage", new { PlateNo = "粤A00003", PerPageResults = 100 });
-        Assert.Equal("钢卷类", (string)page["Items"].AsArray().First(x => (int)x["Id"] == id)["DistinguishingCodeName"]);
+        Assert.Equal("钢卷类", (string)page["Results"].AsArray().First(x => (int)x["Id"] == id)["DistinguishingCodeName"]);
         Assert.Equal(0, (int)Post(Report + "getShippingListByPage", new { PlateNo = Unique("无") })["TotalCount"]);
         Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(Bytes(HttpMethod.Post, Report + "exportShippingList", new { PlateNo = "粤A00003" }), 0, 2));
 
@@ -114,11 +114,11 @@ public class Step5Tests
         var (a, b) = (Unique("ew"), Unique("ew"));
         Post(Ent + "update", new { Id = -1, UserId = a, Name = "甲", DeptNo = "121" });
         Post(Ent + "update", new { Id = -1, UserId = b, Name = "乙", DeptNo = "21" });
-        var id = (int)Post(Ent + "pagination", new { Name = "甲", CompanyName = "华南", PerPageResults = 100 })["Items"].AsArray().Single(x => (string)x["UserId"] == a)["Id"];
-        Assert.DoesNotContain(b, Values(Post(Ent + "pagination", new { CompanyName = "华南", PerPageResults = 100 })["Items"], "UserId"));
+        var id = (int)Post(Ent + "pagination", new { Name = "甲", CompanyName = "华南", PerPageResults = 100 })["Results"].AsArray().Single(x => (string)x["UserId"] == a)["Id"];
+        Assert.DoesNotContain(b, Values(Post(Ent + "pagination", new { CompanyName = "华南", PerPageResults = 100 })["Results"], "UserId"));
         Assert.Equal(0, (int)Post(Ent + "pagination", new { CompanyName = "无此单位" })["TotalCount"]);
         Post(Ent + "update", new { Id = id, UserId = a, Name = "甲二", DeptNo = "122" });
-        Assert.Equal("甲二", (string)Post(Ent + "pagination", new { Name = "甲二", PerPageResults = 100 })["Items"].AsArray().Single(x => (string)x["UserId"] == a)["Name"]);
+        Assert.Equal("甲二", (string)Post(Ent + "pagination", new { Name = "甲二", PerPageResults = 100 })["Results"].AsArray().Single(x => (string)x["UserId"] == a)["Name"]);
         Assert.Equal(HttpStatusCode.InternalServerError, Send(HttpMethod.Post, Ent + "update", new { Id = -1, UserId = b, Name = "丙" }).Status);
 
         Post(Ent + "updateDepartment", new { Id = id, List = new[] { "12", "121", "35" } });

@@ -54,7 +54,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.UnattendedWeighingMana
                 // Fetched even for an empty page, which costs one ERP call either way.
                 var dic = _erpProxy.QueryErpAllDistinguishingCode();
 
-                foreach (var shippingList in collection.Items)
+                foreach (var shippingList in collection.Results)
                 {
                     // Records without a code are skipped, so their name stays as the query service
                     // set it.
