@@ -102,8 +102,11 @@ public class Step5Tests
     }
 
     [Fact]
-    public void BillSignaturePhotoRefusesANameNotStored()
+    public void BillSignaturePhoto()
     {
+        var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+        var name = (string)Ok(HttpMethod.Post, "api/erp/photo?uploadType=1", content: new MultipartFormDataContent { { new ByteArrayContent(png), "bytes", "sign.png" } });
+        Assert.False(string.IsNullOrEmpty((string)Get($"{Report}getBillSignaturePhoto?photoName={Q(name)}")["Picture"]));
         Assert.Contains("none.png", Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=signature/none.png"));
         Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=");
     }
