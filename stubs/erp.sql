@@ -61,3 +61,8 @@ CREATE TABLE IF NOT EXISTS TransportationBill (
   ToStation varchar(50), Weight decimal(18,3), BillDate datetime);
 INSERT IGNORE INTO TransportationBill VALUES ('TB0001','SP2021030601','C6412345','平湖站','郑州北站',30,'2021-03-06'),
   ('TB0002','SP2021030601','C6412346','平湖站','郑州北站',30,'2021-03-06');
+
+-- step 6: the ERP's gate attendance, which api/attendanceRecord/manualSyncAttendanceRecord writes
+CREATE TABLE IF NOT EXISTS HrAttendance (
+  Id varchar(32) PRIMARY KEY, EmployeeNo varchar(50) NOT NULL, EmployeeName varchar(50), AttendanceType int NOT NULL,
+  AttendanceTime datetime NOT NULL, SyncTime datetime NOT NULL);
