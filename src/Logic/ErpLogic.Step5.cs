@@ -20,7 +20,6 @@ namespace NordeFen.UnattendedWeighing.Logic
     {
         private static readonly UpdateRepository<ShippingList> ShippingLists = new UpdateRepository<ShippingList>();
         private static readonly UpdateRepository<ShippingListShipPaper> ShipPapers = new UpdateRepository<ShippingListShipPaper>();
-        private static readonly IErpProxy Erp = new ErpProxy();
 
         private static ShippingList GetShippingList(int? shippingListId)
         {
