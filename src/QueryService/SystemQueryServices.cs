@@ -44,12 +44,12 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             dto = dto ?? new RoleByPageDto();
             return Page<RolePaginationViewModel, RoleViewModel>(
-                "select Id, Name, Remark, CreateTime from Role where (@Name is null or Name like concat('%',@Name,'%'))", dto, dto, "CreateTime desc");
+                "select * from Role where (@Name is null or Name like concat('%',@Name,'%'))", dto, dto, "CreateTime desc");
         }
 
         public RoleViewModel GetRoleByRoleId(string roleId)
         {
-            return QueryFirst<RoleViewModel>("select Id, Name, Remark, CreateTime from Role where Id=@roleId", new { roleId });
+            return QueryFirst<RoleViewModel>("select * from Role where Id=@roleId", new { roleId });
         }
 
         public RoleFunctionViewModel GetRoleFunction(string roleId)
@@ -64,8 +64,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class FunctionQueryService : QueryServiceBase, IFunctionQueryService
     {
-        private const string Select = @"select f.Id, f.Name, f.Code, f.ParentId, p.Name ParentName, f.Url, f.Icon, f.Sort, f.IsMenu, f.Remark
-            from `Function` f left join `Function` p on p.Id=f.ParentId";
+        private const string Select = "select f.*, p.Name ParentName from `Function` f left join `Function` p on p.Id=f.ParentId";
 
         public FunctionPaginationViewModel GetFunctionByPage(FunctionByPageDto dto)
         {
@@ -86,8 +85,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         public List<MenuViewModel> GetFunctionsByLoginName()
         {
             var loginName = HttpContext.Current?.User?.Identity?.Name;
-            var functions = Query<FunctionViewModel>(@"select distinct f.Id, f.Name, f.Code, f.ParentId, f.Url, f.Icon, f.Sort
-                from SystemUser u join UserRole ur on ur.UserId=u.Id join RoleFunction rf on rf.RoleId=ur.RoleId
+            var functions = Query<FunctionViewModel>(@"select distinct f.* from SystemUser u join UserRole ur on ur.UserId=u.Id join RoleFunction rf on rf.RoleId=ur.RoleId
                 join `Function` f on f.Id=rf.FunctionId where u.LoginName=@loginName and f.IsMenu=1 order by f.Sort, f.Name", new { loginName });
             var menus = functions.ToDictionary(f => f.Id, f => new MenuViewModel { Id = f.Id, Name = f.Name, Code = f.Code, Url = f.Url, Icon = f.Icon, Sort = f.Sort });
             var roots = new List<MenuViewModel>();
@@ -107,7 +105,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         public LogPaginationViewModel GetLogByPage(LogByPageDto dto)
         {
             dto = dto ?? new LogByPageDto();
-            return Page<LogPaginationViewModel, LogViewModel>(@"select Id, Date, Thread, Level, Logger, Message, Exception from Log
+            return Page<LogPaginationViewModel, LogViewModel>(@"select * from Log
                 where (@Level is null or Level=@Level) and (@Message is null or Message like concat('%',@Message,'%'))
                 and (@StartTime is null or Date>=@StartTime) and (@EndTime is null or Date<=@EndTime)", dto, dto, "Date desc");
         }
@@ -123,7 +121,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
         public OperationLogPaginationViewModel QueryLogByPage(OperationLogByPageDto dto)
         {
             dto = dto ?? new OperationLogByPageDto();
-            return Page<OperationLogPaginationViewModel, OperationLogViewModel>(@"select Id, CommandName, Content, Operator, CreateTime from OperationLog
+            return Page<OperationLogPaginationViewModel, OperationLogViewModel>(@"select * from OperationLog
                 where (@CommandName is null or CommandName like concat('%',@CommandName,'%')) and (@Operator is null or Operator=@Operator)
                 and (@StartTime is null or CreateTime>=@StartTime) and (@EndTime is null or CreateTime<=@EndTime)", dto, dto, "Id desc");
         }
@@ -131,8 +129,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public class DictionaryQueryService : QueryServiceBase, IDictionaryQueryService
     {
-        private const string Select = @"select d.Id, d.DictType, t.TypeName, d.Code, d.Name, d.Sort, d.Remark
-            from DictionaryItem d left join DictType t on t.Type=d.DictType";
+        private const string Select = "select d.*, t.TypeName from DictionaryItem d left join DictType t on t.Type=d.DictType";
 
         public List<DictViewModel> GetAlarmDict(string type)
         {
