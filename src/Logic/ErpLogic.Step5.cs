@@ -5,7 +5,6 @@ using System.Linq;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.Logic.Interface;
-using NordeFen.UnattendedWeighing.Proxy;
 using NordeFen.UnattendedWeighing.Proxy.Models;
 using NordeFen.UnattendedWeighing.Proxy.Models.Transportation;
 using NordeFen.UnattendedWeighing.UpdateRepository;
@@ -27,15 +26,9 @@ namespace NordeFen.UnattendedWeighing.Logic
             return ShippingLists.Get(shippingListId.Value) ?? throw new KeyNotFoundException("派车单不存在");
         }
 
-        private static ShippingList GetShippingList(string aggregateRootId)
-        {
-            return ShippingLists.Find("AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault()
-                ?? throw new KeyNotFoundException("派车单不存在");
-        }
+        private static ShippingList GetShippingList(string aggregateRootId) =>
+            ShippingLists.Find("AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault() ?? throw new KeyNotFoundException("派车单不存在");
 
-        /// <summary>
-        /// The railway transportation bills of the ship papers last linked to the shipping list.
-        /// </summary>
         public IEnumerable<TransportationBill> QueryShipBills(int? shippingListId)
         {
             var shippingList = GetShippingList(shippingListId);
@@ -45,8 +38,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         }
 
         /// <summary>
-        /// Confirms a weighed shipping list: links the ERP ship papers of its plate, takes their net
-        /// weight (tonnes) as the ERP net weight (kg), and writes the result to the ERP, confirmed.
+        /// Links the ERP ship papers of the weighed list's plate, takes their net weight as its ERP net weight and writes it back, confirmed.
         /// </summary>
         public void ConfirmWeight(int? shippingListId)
         {
@@ -62,7 +54,7 @@ namespace NordeFen.UnattendedWeighing.Logic
         }
 
         /// <summary>
-        /// The deliverer's (type 1) or receiver's (type 2) confirmation, kept on the shipping list and in the ERP.
+        /// The deliverer's (type 1) or receiver's (type 2) confirmation.
         /// </summary>
         public void DeliverAndReceiveConfirm(string shippingListAggregateRootId, int? type)
         {
@@ -72,17 +64,13 @@ namespace NordeFen.UnattendedWeighing.Logic
                 shippingList.DeliverConfirmTime = DateTime.Now;
             else
                 shippingList.ReceiveConfirmTime = DateTime.Now;
-            WriteBack(shippingList, scale =>
-            {
-                scale.IsDelivered |= type == 1;
-                scale.IsReceived |= type == 2;
-            });
+            WriteBack(shippingList, scale => { scale.IsDelivered |= type == 1; scale.IsReceived |= type == 2; });
             Record(new { shippingListAggregateRootId, type }, "DeliverAndReceiveConfirm");
         }
 
         public void SyncErpWeightScale(Guid aggregateRootId)
         {
-            WriteBack(GetShippingList(aggregateRootId.ToString()), scale => { });
+            WriteBack(GetShippingList(aggregateRootId.ToString()));
             Record(aggregateRootId.ToString(), "SyncErpWeightScale");
         }
 
@@ -90,30 +78,29 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             var shippingList = GetShippingList(shippingListId);
             Require(shippingList.Status != ShippingListStatus.Invalid, "派车单已作废");
-            WriteBack(shippingList, scale => { });
+            WriteBack(shippingList);
             Record(shippingListId.ToString(), "RewriteWeighingDataToErp");
         }
 
         /// <summary>
-        /// Writes the shipping list's goods and weights over its row of the ERP's weight-scale table
-        /// in tonnes (the row's confirmations stay, and change sets them), and notes the time on the list.
+        /// Writes the list's goods and weights over its row of the weight-scale table; the row's confirmations stay unless change sets them.
         /// </summary>
-        private static void WriteBack(ShippingList shippingList, Action<ErpSLSMWeightScale> change)
+        private static void WriteBack(ShippingList shippingList, Action<ErpSLSMWeightScale> change = null)
         {
             if (string.IsNullOrEmpty(shippingList.AggregateRootId))
                 shippingList.AggregateRootId = Guid.NewGuid().ToString();
             var scale = Erp.GetErpSLSMWeightScale(shippingList.AggregateRootId) ?? new ErpSLSMWeightScale { AggregateRootId = shippingList.AggregateRootId };
-            var weights = new[] { shippingList.FirstWeight, shippingList.SecondWeight }.Where(x => x.HasValue).Select(x => x.Value).ToList();
+            var weights = new[] { shippingList.FirstWeight, shippingList.SecondWeight };
             scale.ShippingListId = shippingList.Id;
             scale.CarNo = shippingList.PlateNo;
             scale.ContractNo = shippingList.PurchaseCaseNumber;
             scale.ProductNo = shippingList.ProductCode;
             scale.ProductName = shippingList.ProductName;
-            scale.GrossWeight = weights.Count > 0 ? weights.Max() / 1000 : (decimal?)null;
-            scale.TareWeight = weights.Count > 1 ? weights.Min() / 1000 : (decimal?)null;
+            scale.GrossWeight = weights.Max() / 1000;
+            scale.TareWeight = weights.Contains(null) ? null : weights.Min() / 1000;
             scale.NetWeight = shippingList.NetWeight / 1000;
             scale.WeighTime = shippingList.SecondWeighingTime ?? shippingList.FirstWeighingTime;
-            change(scale);
+            change?.Invoke(scale);
             Erp.SaveErpSLSMWeightScale(scale);
             shippingList.ErpWriteBackTime = DateTime.Now;
             ShippingLists.Update(shippingList);

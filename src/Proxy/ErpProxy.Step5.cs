@@ -33,7 +33,7 @@ namespace NordeFen.UnattendedWeighing.Proxy.Models
         public bool IsSellDomwstically { get; set; }
         public string CutomerName { get; set; }
         public DateTime ShipmentDate { get; set; }
-        public List<ShipmentProduct> Products { get; set; } = new List<ShipmentProduct>();
+        public List<ShipmentProduct> Products { get; set; }
         public string TransportationManagementOffice { get; set; }
         public string WarehouseManagementUnit { get; set; }
         public string Carrier { get; set; }
@@ -144,137 +144,84 @@ namespace NordeFen.UnattendedWeighing.Proxy
 
     public partial class ErpProxy
     {
-        private const string Like = " like concat('%',@s,'%')";
+        /// <summary>
+        /// The rows of a table whose code or name holds the search text (all rows without one), by code.
+        /// </summary>
+        private static List<T> Search<T>(string table, string code, string name, string s) =>
+            Query<T>($"select * from {table} where @s is null or {code} like concat('%',@s,'%') or {name} like concat('%',@s,'%') order by {code}", new { s });
 
-        public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfos()
-        {
-            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department order by DeptNo");
-        }
+        public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfos() => FuzzySearchDepartmentInfos(null);
 
         /// <summary>
         /// The departments below the roots (a root has a one-character number).
         /// </summary>
-        public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfosWithoutRootDep()
-        {
-            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department where char_length(DeptNo)>1 order by DeptNo");
-        }
+        public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfosWithoutRootDep() =>
+            Query<ErpDepartmentInfo>("select * from Department where char_length(DeptNo)>1 order by DeptNo");
 
-        public IEnumerable<ErpDepartmentInfo> FuzzySearchDepartmentInfos(string searchInput)
-        {
-            return Query<ErpDepartmentInfo>("select DeptNo, DeptName from Department where @s is null or DeptNo" + Like + " or DeptName" + Like + " order by DeptNo", new { s = searchInput });
-        }
+        public IEnumerable<ErpDepartmentInfo> FuzzySearchDepartmentInfos(string searchInput) => Search<ErpDepartmentInfo>("Department", "DeptNo", "DeptName", searchInput);
 
-        public List<string> GetDepartmentNosByName(string name)
-        {
-            return Query<string>("select DeptNo from Department where DeptName" + Like, new { s = name });
-        }
+        public List<string> GetDepartmentNosByName(string name) => Query<string>("select DeptNo from Department where DeptName like concat('%',@name,'%')", new { name });
 
-        public List<Shipment> QueryShipment(string carNo)
-        {
-            return Shipments("CarNo=@carNo", new { carNo });
-        }
+        public List<Shipment> QueryShipment(string carNo) => Shipments("CarNo=@carNo", new { carNo });
 
-        public List<Shipment> QueryShipment(List<string> shipPaperNos)
-        {
-            return Shipments("No in @shipPaperNos", new { shipPaperNos = shipPaperNos ?? new List<string>() });
-        }
+        public List<Shipment> QueryShipment(List<string> shipPaperNos) => Shipments("No in @shipPaperNos", new { shipPaperNos = shipPaperNos ?? new List<string>() });
 
         private static List<Shipment> Shipments(string where, object param)
         {
             var shipments = Query<Shipment>("select * from ShipPaper where " + where + " order by ShipmentDate desc, No", param);
-            var nos = shipments.Select(x => x.No).ToList();
-            var products = Query<ShipmentProduct>("select * from ShipPaperProduct where ShipPaperNo in @nos order by Id", new { nos })
+            var products = Query<ShipmentProduct>("select * from ShipPaperProduct where ShipPaperNo in @nos order by Id", new { nos = shipments.Select(x => x.No) })
                 .ToLookup(x => x.ShipPaperNo);
             shipments.ForEach(x => x.Products = products[x.No].ToList());
             return shipments;
         }
 
-        public List<ErpDistinguishingCode> QueryErpAllDistinguishingCode()
-        {
-            return Query<ErpDistinguishingCode>("select * from DistinguishingCode order by CodeItem");
-        }
+        public List<ErpDistinguishingCode> QueryErpAllDistinguishingCode() => QueryErpDistinguishingCode(null);
 
-        public ErpDistinguishingCode QueryErpDistinguishingCodeByItemCode(string itemCode)
-        {
-            return Query<ErpDistinguishingCode>("select * from DistinguishingCode where CodeItem=@itemCode", new { itemCode }).FirstOrDefault();
-        }
+        public ErpDistinguishingCode QueryErpDistinguishingCodeByItemCode(string itemCode) =>
+            Query<ErpDistinguishingCode>("select * from DistinguishingCode where CodeItem=@itemCode", new { itemCode }).FirstOrDefault();
 
-        public List<ErpDistinguishingCode> QueryErpDistinguishingCode(string searchInput)
-        {
-            return Query<ErpDistinguishingCode>("select * from DistinguishingCode where @s is null or CodeItem" + Like + " or CodeName" + Like + " order by CodeItem", new { s = searchInput });
-        }
+        public List<ErpDistinguishingCode> QueryErpDistinguishingCode(string searchInput) => Search<ErpDistinguishingCode>("DistinguishingCode", "CodeItem", "CodeName", searchInput);
 
-        public List<ErpPlant> QueryAllErpPlant()
-        {
-            return Query<ErpPlant>("select * from Plant order by PlantCode");
-        }
+        public List<ErpPlant> QueryAllErpPlant() => QueryErpPlant(null);
 
-        public List<ErpPlant> QueryErpPlant(string searchInput)
-        {
-            return Query<ErpPlant>("select * from Plant where @s is null or PlantCode" + Like + " or PlantName" + Like + " order by PlantCode", new { s = searchInput });
-        }
+        public List<ErpPlant> QueryErpPlant(string searchInput) => Search<ErpPlant>("Plant", "PlantCode", "PlantName", searchInput);
 
-        public IEnumerable<ErpPlant> QueryPlantByProductNoAndSaleCode(string productNo, string saleCode)
-        {
-            return Query<ErpPlant>("select * from Plant where ProductNo=@productNo and SaleCode=@saleCode order by PlantCode", new { productNo, saleCode });
-        }
+        public IEnumerable<ErpPlant> QueryPlantByProductNoAndSaleCode(string productNo, string saleCode) =>
+            Query<ErpPlant>("select * from Plant where ProductNo=@productNo and SaleCode=@saleCode order by PlantCode", new { productNo, saleCode });
 
-        public List<ErpContainer> QueryContainers()
-        {
-            return Query<ErpContainer>("select * from Container order by ContainerCode");
-        }
+        public List<ErpContainer> QueryContainers() => QueryContainersByFuzzySearch(null, null, null);
 
-        /// <summary>
-        /// Containers by code or name, narrowed to a plant's sale code and a contract when given.
-        /// </summary>
-        public List<ErpContainer> QueryContainersByFuzzySearch(string searchInput, string plantSaleCode, string purchaseCaseNumber)
-        {
-            return Query<ErpContainer>(@"select * from Container where (@s is null or ContainerCode" + Like + " or ContainerName" + Like + @")
+        public List<ErpContainer> QueryContainersByFuzzySearch(string searchInput, string plantSaleCode, string purchaseCaseNumber) =>
+            Query<ErpContainer>(@"select * from Container where (@s is null or ContainerCode like concat('%',@s,'%') or ContainerName like concat('%',@s,'%'))
                 and (@plantSaleCode is null or PlantSaleCode=@plantSaleCode) and (@purchaseCaseNumber is null or ContractNo=@purchaseCaseNumber)
                 order by ContainerCode", new { s = searchInput, plantSaleCode, purchaseCaseNumber });
-        }
 
-        public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string productNo, string productName)
-        {
-            return Query<ErpAllProductInfo>(@"select * from AllProduct where (@productNo is null or ProductNo like concat('%',@productNo,'%'))
+        public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string productNo, string productName) =>
+            Query<ErpAllProductInfo>(@"select * from AllProduct where (@productNo is null or ProductNo like concat('%',@productNo,'%'))
                 and (@productName is null or ProductName like concat('%',@productName,'%')) order by ProductNo", new { productNo, productName });
-        }
 
-        public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string searchText)
-        {
-            return Query<ErpAllProductInfo>("select * from AllProduct where @s is null or ProductNo" + Like + " or ProductName" + Like + " order by ProductNo", new { s = searchText });
-        }
+        public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string searchText) => Search<ErpAllProductInfo>("AllProduct", "ProductNo", "ProductName", searchText);
 
-        public ErpSLSMWeightScale GetErpSLSMWeightScale(int id)
-        {
-            return Query<ErpSLSMWeightScale>("select * from SLSMWeightScale where Id=@id", new { id }).FirstOrDefault();
-        }
+        public ErpSLSMWeightScale GetErpSLSMWeightScale(int id) => Scale("Id", id);
 
-        public ErpSLSMWeightScale GetErpSLSMWeightScale(string aggregateRootId)
-        {
-            return Query<ErpSLSMWeightScale>("select * from SLSMWeightScale where AggregateRootId=@aggregateRootId", new { aggregateRootId }).FirstOrDefault();
-        }
+        public ErpSLSMWeightScale GetErpSLSMWeightScale(string aggregateRootId) => Scale("AggregateRootId", aggregateRootId);
+
+        private static ErpSLSMWeightScale Scale(string column, object value) =>
+            Query<ErpSLSMWeightScale>($"select * from SLSMWeightScale where {column}=@value", new { value }).FirstOrDefault();
 
         /// <summary>
-        /// Writes a weighing result to the middle table: a new row for a new aggregate root, else
-        /// its row is overwritten.
+        /// Writes a weighing result to the middle table: a new row for a new aggregate root, else its row is overwritten.
         /// </summary>
         public void SaveErpSLSMWeightScale(ErpSLSMWeightScale scale)
         {
             scale.UpdateTime = DateTime.Now;
+            var columns = typeof(ErpSLSMWeightScale).GetProperties().Select(p => p.Name).Where(n => n != "Id").ToList();
             using (var db = Open())
-                db.Execute(@"insert into SLSMWeightScale (AggregateRootId, ShippingListId, CarNo, ContractNo, ProductNo, ProductName, GrossWeight,
-                TareWeight, NetWeight, WeighTime, IsConfirmed, IsDelivered, IsReceived, UpdateTime) values (@AggregateRootId, @ShippingListId, @CarNo,
-                @ContractNo, @ProductNo, @ProductName, @GrossWeight, @TareWeight, @NetWeight, @WeighTime, @IsConfirmed, @IsDelivered, @IsReceived, @UpdateTime)
-                on duplicate key update ShippingListId=values(ShippingListId), CarNo=values(CarNo), ContractNo=values(ContractNo),
-                ProductNo=values(ProductNo), ProductName=values(ProductName), GrossWeight=values(GrossWeight), TareWeight=values(TareWeight),
-                NetWeight=values(NetWeight), WeighTime=values(WeighTime), IsConfirmed=values(IsConfirmed), IsDelivered=values(IsDelivered),
-                IsReceived=values(IsReceived), UpdateTime=values(UpdateTime)", scale);
+                db.Execute($@"insert into SLSMWeightScale ({string.Join(",", columns)}) values ({string.Join(",", columns.Select(n => "@" + n))})
+                    on duplicate key update {string.Join(",", columns.Select(n => n + "=values(" + n + ")"))}", scale);
         }
 
-        public IEnumerable<TransportationBill> QueryTransportationBills(List<string> shipPaperNos)
-        {
-            return Query<TransportationBill>("select * from TransportationBill where ShipPaperNo in @shipPaperNos order by BillNo", new { shipPaperNos });
-        }
+        public IEnumerable<TransportationBill> QueryTransportationBills(List<string> shipPaperNos) =>
+            Query<TransportationBill>("select * from TransportationBill where ShipPaperNo in @shipPaperNos order by BillNo", new { shipPaperNos });
     }
 }

@@ -14,28 +14,18 @@ namespace NordeFen.UnattendedWeighing.QueryService
 {
     public class EnterpriseWeChatQueryService : QueryServiceBase, IEnterpriseWeChatQueryService
     {
-        public List<string> getDepNoById(int id)
-        {
-            return Query<string>(@"select d.DeptNo from EnterpriseWeChatDepartment d join EnterpriseWeChatPermissions p on p.Id=d.EnterpriseWeChatPermissionsId
-                where p.EnterpriseWeChatId=@id order by d.DeptNo", new { id });
-        }
+        public List<string> getDepNoById(int id) => Query<string>(@"select d.DeptNo from EnterpriseWeChatDepartment d
+            join EnterpriseWeChatPermissions p on p.Id=d.EnterpriseWeChatPermissionsId where p.EnterpriseWeChatId=@id order by d.DeptNo", new { id });
 
         /// <summary>
         /// A page of users by name; with a company name, only those in the departments it found.
         /// </summary>
-        public EnterpriseWeChatPaginationViewModel GetEnterpriseWeChatByPage(EnterpriseWeChatByPageDto dto, List<string> deptNos)
-        {
-            dto = dto ?? new EnterpriseWeChatByPageDto();
-            return Page<EnterpriseWeChatPaginationViewModel, EnterpriseWeChatViewModel>(@"select * from EnterpriseWeChat
-                where (@Name is null or Name like concat('%',@Name,'%')) and (@CompanyName is null or @CompanyName='' or DeptNo in @deptNos)",
-                new { dto.Name, dto.CompanyName, deptNos }, dto, "CreateTime desc");
-        }
+        public EnterpriseWeChatPaginationViewModel GetEnterpriseWeChatByPage(EnterpriseWeChatByPageDto dto, List<string> deptNos) =>
+            Page<EnterpriseWeChatPaginationViewModel, EnterpriseWeChatViewModel>(@"select * from EnterpriseWeChat where (@Name is null or Name like concat('%',@Name,'%'))
+                and (@CompanyName is null or @CompanyName='' or DeptNo in @deptNos)", new { dto?.Name, dto?.CompanyName, deptNos }, dto, "CreateTime desc");
 
-        public bool IsEnterpriseWeChatDepartment(int permissionsId, string deptNo)
-        {
-            return QueryFirst<int>("select count(*) from EnterpriseWeChatDepartment where EnterpriseWeChatPermissionsId=@permissionsId and DeptNo=@deptNo",
-                new { permissionsId, deptNo }) > 0;
-        }
+        public bool IsEnterpriseWeChatDepartment(int permissionsId, string deptNo) => QueryFirst<int>(
+            "select count(*) from EnterpriseWeChatDepartment where EnterpriseWeChatPermissionsId=@permissionsId and DeptNo=@deptNo", new { permissionsId, deptNo }) > 0;
     }
 
     public partial class ShippingListQueryService
@@ -47,9 +37,6 @@ namespace NordeFen.UnattendedWeighing.QueryService
             _fileOperator = fileOperator;
         }
 
-        /// <summary>
-        /// A stored signature photo by its name, as base64.
-        /// </summary>
         public PictureViewModel GetBillSignaturePhoto(string photoName)
         {
             if (string.IsNullOrWhiteSpace(photoName))
@@ -60,11 +47,9 @@ namespace NordeFen.UnattendedWeighing.QueryService
         /// <summary>
         /// The ship papers of the shipping list's last link.
         /// </summary>
-        public List<ShipPaperViewModel> GetShipPaperByShippingListId(int shippingListId)
-        {
-            return Query<ShipPaperViewModel>(@"select ShippingListId, ShipPaperNo, LinkTime from ShippingListShipPaper where ShippingListId=@shippingListId
-                and LinkTime=(select max(LinkTime) from ShippingListShipPaper where ShippingListId=@shippingListId) order by Id", new { shippingListId });
-        }
+        public List<ShipPaperViewModel> GetShipPaperByShippingListId(int shippingListId) => Query<ShipPaperViewModel>(@"select ShippingListId, ShipPaperNo, LinkTime
+            from ShippingListShipPaper where ShippingListId=@shippingListId and LinkTime=(select max(LinkTime) from ShippingListShipPaper where ShippingListId=@shippingListId)
+            order by Id", new { shippingListId });
 
         public MemoryStream GetExcel(ShippingListByPageDto dto, List<ErpDistinguishingCode> codes)
         {
@@ -86,75 +71,50 @@ namespace NordeFen.UnattendedWeighing.QueryService
         {
             var today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             var week = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
-            var month = new DateTime(today.Year, today.Month, 1);
-            var year = new DateTime(today.Year, 1, 1);
-            return new List<QuickReportOptionViewModel>
-            {
-                new QuickReportOptionViewModel { Name = "今日", StartTime = today, EndTime = today.AddDays(1).AddSeconds(-1) },
-                new QuickReportOptionViewModel { Name = "本周", StartTime = week, EndTime = week.AddDays(7).AddSeconds(-1) },
-                new QuickReportOptionViewModel { Name = "本月", StartTime = month, EndTime = month.AddMonths(1).AddSeconds(-1) },
-                new QuickReportOptionViewModel { Name = "本年", StartTime = year, EndTime = year.AddYears(1).AddSeconds(-1) }
-            };
+            var month = today.AddDays(1 - today.Day);
+            var year = month.AddMonths(1 - today.Month);
+            return new[] { ("今日", today, today.AddDays(1)), ("本周", week, week.AddDays(7)), ("本月", month, month.AddMonths(1)), ("本年", year, year.AddYears(1)) }
+                .Select(x => new QuickReportOptionViewModel { Name = x.Item1, StartTime = x.Item2, EndTime = x.Item3.AddSeconds(-1) }).ToList();
         }
+
+        /// <summary>
+        /// The rows of a report whose time column lies in the DTO's range, on its weighbridge if given.
+        /// </summary>
+        private static List<T> InRange<T>(string select, string time, string end, QuickReportQueryDto dto) => Query<T>(select + $@" (@StartTime is null or {time}>=@StartTime)
+            and (@EndTime is null or {time}<=@EndTime) and (@WeighbridgeId is null or s.WeighbridgeId=@WeighbridgeId) " + end, dto ?? new QuickReportQueryDto());
 
         /// <summary>
         /// Completed shipping lists whose net weight is off the ERP's net weight by more than 0.3%.
         /// </summary>
-        public List<OverweightStatisticsViewModel> OverweightStatistics(QuickReportQueryDto dto)
-        {
-            dto = dto ?? new QuickReportQueryDto();
-            return Query<OverweightStatisticsViewModel>(@"select s.Id ShippingListId, s.PlateNo, c.Name CompanyName, w.Name WeighbridgeName, s.ProductName,
-                s.NetWeight, s.ErpNetWeight, abs(s.NetWeight-s.ErpNetWeight) DiffWeight, round(abs(s.NetWeight-s.ErpNetWeight)/s.NetWeight, 4) DiffRate,
-                s.SecondWeighingTime WeighingTime
-                from ShippingList s left join Company c on c.Id=s.CompanyId left join Weighbridge w on w.Id=s.WeighbridgeId
-                where s.Status=3 and s.NetWeight>0 and s.ErpNetWeight>0 and abs(s.NetWeight-s.ErpNetWeight)/s.NetWeight>0.003
-                and (@StartTime is null or s.SecondWeighingTime>=@StartTime) and (@EndTime is null or s.SecondWeighingTime<=@EndTime)
-                and (@WeighbridgeId is null or s.WeighbridgeId=@WeighbridgeId) order by s.SecondWeighingTime desc, s.Id desc", dto);
-        }
+        public List<OverweightStatisticsViewModel> OverweightStatistics(QuickReportQueryDto dto) => InRange<OverweightStatisticsViewModel>(
+            @"select s.Id ShippingListId, s.PlateNo, c.Name CompanyName, w.Name WeighbridgeName, s.ProductName, s.NetWeight, s.ErpNetWeight,
+            abs(s.NetWeight-s.ErpNetWeight) DiffWeight, round(abs(s.NetWeight-s.ErpNetWeight)/s.NetWeight, 4) DiffRate, s.SecondWeighingTime WeighingTime
+            from ShippingList s left join Company c on c.Id=s.CompanyId left join Weighbridge w on w.Id=s.WeighbridgeId
+            where s.Status=3 and s.NetWeight>0 and s.ErpNetWeight>0 and abs(s.NetWeight-s.ErpNetWeight)/s.NetWeight>0.003 and",
+            "s.SecondWeighingTime", "order by s.SecondWeighingTime desc, s.Id desc", dto);
 
         /// <summary>
         /// Each ship paper linked in the range, with its shipping lists.
         /// </summary>
-        public List<ShipPaperStatisticsViewModel> ShipPaperStatistics(QuickReportQueryDto dto)
-        {
-            dto = dto ?? new QuickReportQueryDto();
-            return Query<ShipPaperStatisticsViewModel>(@"select p.ShipPaperNo, group_concat(distinct s.PlateNo) PlateNos, count(distinct s.Id) ShippingListCount,
-                sum(s.NetWeight) TotalNetWeight, max(p.LinkTime) LastLinkTime
-                from (select ShippingListId, ShipPaperNo, max(LinkTime) LinkTime from ShippingListShipPaper group by ShippingListId, ShipPaperNo) p
-                join ShippingList s on s.Id=p.ShippingListId
-                where (@StartTime is null or p.LinkTime>=@StartTime) and (@EndTime is null or p.LinkTime<=@EndTime)
-                and (@WeighbridgeId is null or s.WeighbridgeId=@WeighbridgeId) group by p.ShipPaperNo order by LastLinkTime desc, p.ShipPaperNo", dto);
-        }
+        public List<ShipPaperStatisticsViewModel> ShipPaperStatistics(QuickReportQueryDto dto) => InRange<ShipPaperStatisticsViewModel>(
+            @"select p.ShipPaperNo, group_concat(distinct s.PlateNo) PlateNos, count(distinct s.Id) ShippingListCount, sum(s.NetWeight) TotalNetWeight,
+            max(p.LinkTime) LastLinkTime from (select ShippingListId, ShipPaperNo, max(LinkTime) LinkTime from ShippingListShipPaper group by ShippingListId, ShipPaperNo) p
+            join ShippingList s on s.Id=p.ShippingListId where", "p.LinkTime", "group by p.ShipPaperNo order by LastLinkTime desc, p.ShipPaperNo", dto);
 
-        /// <summary>
-        /// All weighbridges as a drop-down, after a "全部" entry when asked.
-        /// </summary>
-        internal static List<DropDownViewModel> WeighbridgeList(bool addAllOption)
-        {
-            var items = Query<DropDownViewModel>("select cast(Id as char) Id, Name from Weighbridge order by Id");
-            if (addAllOption)
-                items.Insert(0, new DropDownViewModel { Id = "", Name = "全部" });
-            return items;
-        }
-
-        public MemoryStream GetShipPaperExcel(QuickReportQueryDto dto)
-        {
-            return ExcelHelper.Write(new[] { "发运单号", "车牌号", "派车单数", "净重合计", "最后关联时间" },
-                ShipPaperStatistics(dto).Select(x => new object[] { x.ShipPaperNo, x.PlateNos, x.ShippingListCount, x.TotalNetWeight, x.LastLinkTime }));
-        }
+        public MemoryStream GetShipPaperExcel(QuickReportQueryDto dto) => ExcelHelper.Write(new[] { "发运单号", "车牌号", "派车单数", "净重合计", "最后关联时间" },
+            ShipPaperStatistics(dto).Select(x => new object[] { x.ShipPaperNo, x.PlateNos, x.ShippingListCount, x.TotalNetWeight, x.LastLinkTime }));
     }
 }
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement
 {
     /// <summary>
-    /// The weighbridge drop-down of the report pages, beside step 2's weighbridge queries.
+    /// The weighbridge drop-down of the report pages, from step 2's weighbridge query.
     /// </summary>
     public static class WeighbridgeListExtensions
     {
-        public static List<DropDownViewModel> GetAllWeighbridgeList(this IWeighbridgeManagementQueryService service, bool addAllOption)
-        {
-            return ReportStatisticsQueryService.WeighbridgeList(addAllOption);
-        }
+        public static List<DropDownViewModel> GetAllWeighbridgeList(this IWeighbridgeManagementQueryService service, bool addAllOption) =>
+            (addAllOption ? new[] { new DropDownViewModel { Id = "", Name = "全部" } } : new DropDownViewModel[0])
+            .Concat(service.QueryAllWeighbridge().Select(x => new DropDownViewModel { Id = x.Id.ToString(), Name = x.Name })).ToList();
     }
 }

@@ -2,9 +2,6 @@ using System;
 
 namespace NordeFen.UnattendedWeighing.Entities.EnterpriseWeChat
 {
-    /// <summary>
-    /// An enterprise WeChat user of the plant, in an ERP department.
-    /// </summary>
     public class EnterpriseWeChat
     {
         public int Id { get; set; }

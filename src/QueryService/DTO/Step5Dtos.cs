@@ -11,9 +11,6 @@ namespace NordeFen.UnattendedWeighing.QueryService.DTO
         public string CompanyName { get; set; }
     }
 
-    /// <summary>
-    /// The range (on the weighing/link time) and weighbridge of a quick report.
-    /// </summary>
     public class QuickReportQueryDto
     {
         public DateTime? StartTime { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JALNOVO.Common.Web;
+using NordeFen.UnattendedWeighing.Entities.EnterpriseWeChat;
 using NordeFen.UnattendedWeighing.Proxy.Models;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
@@ -26,15 +27,8 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
         public List<string> list { get; set; }
     }
 
-    public class EnterpriseWeChatViewModel
+    public class EnterpriseWeChatViewModel : EnterpriseWeChat
     {
-        public int Id { get; set; }
-        public string UserId { get; set; }
-        public string Name { get; set; }
-        public string Phone { get; set; }
-        public string DeptNo { get; set; }
-        public string Remark { get; set; }
-        public DateTime CreateTime { get; set; }
     }
 
     public class EnterpriseWeChatPaginationViewModel : PagedCollection<EnterpriseWeChatViewModel>
@@ -44,36 +38,19 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     /// <summary>
     /// A ship paper linked to a shipping list, filled in from the ERP's shipment.
     /// </summary>
-    public class ShipPaperViewModel
+    public class ShipPaperViewModel : Shipment
     {
         public string UniqueId { get; set; }
         public int ShippingListId { get; set; }
         public string ShipPaperNo { get; set; }
         public DateTime LinkTime { get; set; }
-        public string No { get; set; }
-        public bool IsSellDomwstically { get; set; }
         public string IsSellDomwsticallyText { get; set; }
-        public string CutomerName { get; set; }
-        public DateTime ShipmentDate { get; set; }
         public string ShipmentDateText { get; set; }
-        public List<ShipmentProduct> Products { get; set; }
-        public string TransportationManagementOffice { get; set; }
-        public string WarehouseManagementUnit { get; set; }
-        public string Carrier { get; set; }
-        public string LoadingAndOutgoingPort { get; set; }
-        public string Total { get; set; }
-        public string TotalNetWeight { get; set; }
-        public string TotalGrossWeight { get; set; }
-        public string CarDealership { get; set; }
-        public string DeliveryMethod { get; set; }
     }
 }
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.ReportStatistics
 {
-    /// <summary>
-    /// A ready-made range of the quick report page.
-    /// </summary>
     public class QuickReportOptionViewModel
     {
         public string Name { get; set; }
@@ -81,9 +58,6 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.ReportStatistics
         public DateTime EndTime { get; set; }
     }
 
-    /// <summary>
-    /// A weighed shipping list whose net weight differs from the ERP's by more than 0.3%.
-    /// </summary>
     public class OverweightStatisticsViewModel
     {
         public int ShippingListId { get; set; }
@@ -98,9 +72,6 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel.ReportStatistics
         public DateTime? WeighingTime { get; set; }
     }
 
-    /// <summary>
-    /// A ship paper with the shipping lists linked to it and their net weight.
-    /// </summary>
     public class ShipPaperStatisticsViewModel
     {
         public string ShipPaperNo { get; set; }
