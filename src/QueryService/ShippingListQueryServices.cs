@@ -13,7 +13,7 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 namespace NordeFen.UnattendedWeighing.QueryService
 {
     /// <summary>Reads of shipping lists and of the squad centre.</summary>
-    public partial class ShippingListQueryService : QueryServiceBase, IShippingListQueryService, ISquadCenterQueryService
+    public partial class ShippingListQueryService : PictureQueryServiceBase, IShippingListQueryService, ISquadCenterQueryService
     {
         internal const string Select = @"select s.*, c.Name CompanyName, w.Name WeighbridgeName, u.Name WeChatUserName from ShippingList s
             left join Company c on c.Id=s.CompanyId left join Weighbridge w on w.Id=s.WeighbridgeId left join WeChatUser u on u.Id=s.WeChatUserId";

@@ -30,19 +30,12 @@ namespace NordeFen.UnattendedWeighing.QueryService
 
     public partial class ShippingListQueryService
     {
-        private readonly IFileOperator _fileOperator;
-
-        public ShippingListQueryService(IFileOperator fileOperator)
+        public ShippingListQueryService(IFileOperator fileOperator) : base(fileOperator)
         {
-            _fileOperator = fileOperator;
         }
 
-        public PictureViewModel GetBillSignaturePhoto(string photoName)
-        {
-            if (string.IsNullOrWhiteSpace(photoName))
-                throw new ArgumentException("图片名称不能为空");
-            return new PictureViewModel { Name = photoName, Picture = Convert.ToBase64String(_fileOperator.ReadFileStream(photoName)) };
-        }
+        public PictureViewModel GetBillSignaturePhoto(string photoName) =>
+            Picture(string.IsNullOrWhiteSpace(photoName) ? null : photoName, "图片名称不能为空");
 
         /// <summary>
         /// The ship papers of the shipping list's last link.
