@@ -2,7 +2,7 @@
 -- missing, and the first admin (login admin, password Admin@123) is added when missing.
 SET NAMES utf8mb4;
 
--- step 1: system users, roles, functions, dictionaries, logs
+-- system users, roles, functions, dictionaries, logs
 CREATE TABLE IF NOT EXISTS SystemUser (
   Id varchar(32) PRIMARY KEY, LoginName varchar(50) NOT NULL UNIQUE, UserName varchar(50), PasswordHash char(64) NOT NULL,
   Salt varchar(32) NOT NULL, Phone varchar(30), Email varchar(100), IsEnabled bit NOT NULL DEFAULT 1, Remark varchar(500),
@@ -25,7 +25,7 @@ CREATE TABLE IF NOT EXISTS OperationLog (
   Id int AUTO_INCREMENT PRIMARY KEY, CommandName varchar(100), Content text, Operator varchar(50), CreateTime datetime NOT NULL);
 
 
--- step 2
+-- companies, site parameters, weighbridges and their equipment, printers, radiation products
 CREATE TABLE IF NOT EXISTS Company (
   Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(100) NOT NULL, Code varchar(50), Contact varchar(50), Phone varchar(30),
   Address varchar(200), Remark varchar(500), CreateTime datetime NOT NULL);
@@ -48,7 +48,7 @@ CREATE TABLE IF NOT EXISTS Printer (
 CREATE TABLE IF NOT EXISTS RadiationProduct (
   Id int AUTO_INCREMENT PRIMARY KEY, ProductCode varchar(50), ProductName varchar(100) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
 
--- step 3
+-- WeChat users, their sessions and permissions, web accounts
 CREATE TABLE IF NOT EXISTS WeChatUser (
   Id int AUTO_INCREMENT PRIMARY KEY, OpenId varchar(64) UNIQUE, WorkUserId varchar(64) UNIQUE, Name varchar(50),
   PhoneNumber varchar(30), UserType int NOT NULL DEFAULT 1, NickName varchar(100), AvatarUrl varchar(500),
@@ -59,7 +59,7 @@ CREATE TABLE IF NOT EXISTS WebAccountConfig (
   Id int AUTO_INCREMENT PRIMARY KEY, Account varchar(50) NOT NULL UNIQUE, Name varchar(50), PhoneNumber varchar(30),
   CompanyName varchar(100), Remark varchar(500), CreateTime datetime NOT NULL);
 
--- step 4: shipping lists (派车单) and their queue (QueueOrder per weighbridge)
+-- shipping lists (派车单) and their queue (QueueOrder per weighbridge)
 CREATE TABLE IF NOT EXISTS ShippingList (
   Id int AUTO_INCREMENT PRIMARY KEY, AggregateRootId varchar(36), PlateNo varchar(20) NOT NULL, DriverName varchar(50), DriverPhone varchar(30),
   WeChatUserId int, CompanyId int, PurchaseCaseNumber varchar(50), ProductCode varchar(50), ProductName varchar(100),
@@ -71,7 +71,7 @@ CREATE TABLE IF NOT EXISTS ShippingList (
   ErpWriteBackTime datetime, DeliverConfirmTime datetime, ReceiveConfirmTime datetime, Remark varchar(500), Creator varchar(50),
   CreateTime datetime NOT NULL, KEY (PlateNo), KEY (WeighbridgeId, Status), KEY (WeChatUserId), KEY (AggregateRootId));
 
--- step 5: enterprise WeChat users and the ERP departments they may see; ship papers linked to shipping lists
+-- enterprise WeChat users and the ERP departments they may see; ship papers linked to shipping lists
 CREATE TABLE IF NOT EXISTS EnterpriseWeChat (
   Id int AUTO_INCREMENT PRIMARY KEY, UserId varchar(64) NOT NULL UNIQUE, Name varchar(50) NOT NULL, Phone varchar(30), DeptNo varchar(20),
   Remark varchar(500), CreateTime datetime NOT NULL);
@@ -83,7 +83,7 @@ CREATE TABLE IF NOT EXISTS ShippingListShipPaper (
   Id int AUTO_INCREMENT PRIMARY KEY, ShippingListId int NOT NULL, ShipPaperNo varchar(30) NOT NULL, LinkTime datetime NOT NULL,
   KEY (ShippingListId, LinkTime));
 
--- step 6
+-- entry applications, face devices, the face library, whitelists, access and attendance records
 CREATE TABLE IF NOT EXISTS EntryApplication (
   Id int AUTO_INCREMENT PRIMARY KEY, AggregateRootId varchar(32) NOT NULL UNIQUE, WeChatUserId int, CompanyId int NOT NULL,
   CompanyName varchar(100), EntryType varchar(50), EntryGate varchar(50), EntryDate date NOT NULL, EntryPeriod varchar(50),
@@ -113,7 +113,7 @@ CREATE TABLE IF NOT EXISTS AttendanceRecord (
   AttendanceTime datetime NOT NULL, DeviceId varchar(50), Remark varchar(500), IsSynced bit NOT NULL DEFAULT 0, SyncTime datetime,
   CreateTime datetime NOT NULL);
 
--- step 7: lanes, lane equipment, lane white and black lists, lane records
+-- lanes, lane equipment, lane white and black lists, lane records
 CREATE TABLE IF NOT EXISTS Lane (Id int AUTO_INCREMENT PRIMARY KEY, Name varchar(50) NOT NULL, Remark varchar(500), CreateTime datetime NOT NULL);
 CREATE TABLE IF NOT EXISTS LaneEquipment (
   Id int AUTO_INCREMENT PRIMARY KEY, LaneId int NOT NULL, Name varchar(50) NOT NULL, DeviceId varchar(64) NOT NULL UNIQUE,
@@ -125,8 +125,6 @@ CREATE TABLE IF NOT EXISTS LaneRecord (
   Id int AUTO_INCREMENT PRIMARY KEY, LaneEquipmentId int NOT NULL, CarNoRecognitionDeviceId varchar(64) NOT NULL,
   PlateNo varchar(20), RecordDate datetime NOT NULL, EntryApplicationId int, EmployeeNo varchar(50), CameraPicture varchar(200),
   PlateNoPicture varchar(200), FaceEquipmentId char(36), FaceRecognitionTime datetime, FacePicture varchar(200));
-
--- step 8
 
 -- the first admin
 INSERT IGNORE INTO SystemUser (Id, LoginName, UserName, PasswordHash, Salt, IsEnabled, CreateTime)

@@ -3,7 +3,7 @@
 -- the database "erp" (connection string "Erp" in Web.config) on every start.
 SET NAMES utf8mb4;
 
--- step 4: purchase contract lines and product storerooms
+-- purchase contract lines and product storerooms
 CREATE TABLE IF NOT EXISTS PurchaseContractItem (
   ContractNo varchar(50) NOT NULL, LineNo int NOT NULL, ProductCode varchar(50) NOT NULL, ProductName varchar(100) NOT NULL,
   RemarkCode varchar(50), SupplierName varchar(100), Quantity decimal(18,3) NOT NULL DEFAULT 0, Unit varchar(10),
@@ -18,7 +18,7 @@ INSERT IGNORE INTO ProductStoreroom VALUES
   ('M001', 'A1', 'K01', '一号原料库', 'YL-K01-A1', 3200),
   ('M001', 'A1', 'K02', '二号原料库', 'YL-K02-A1', 900);
 
--- step 5
+-- departments, ship papers, distinguishing codes, plants, containers, products, the SLSM weight scale, railway bills
 CREATE TABLE IF NOT EXISTS Department (DeptNo varchar(20) PRIMARY KEY, DeptName varchar(100) NOT NULL);
 INSERT IGNORE INTO Department VALUES ('1','集团公司'),('12','销售公司'),('121','华南销售部'),('122','华北销售部'),('35','外协单位'),('351','外协一队');
 CREATE TABLE IF NOT EXISTS ShipPaper (
@@ -56,7 +56,7 @@ CREATE TABLE IF NOT EXISTS TransportationBill (
   ToStation varchar(50), Weight decimal(18,3), BillDate datetime);
 INSERT IGNORE INTO TransportationBill VALUES ('TB0001','SP2021030601','C6412345','平湖站','郑州北站',60,'2021-03-06');
 
--- step 6: the ERP's gate attendance, which api/attendanceRecord/manualSyncAttendanceRecord writes
+-- the ERP's gate attendance, which api/attendanceRecord/manualSyncAttendanceRecord writes
 CREATE TABLE IF NOT EXISTS HrAttendance (
   Id varchar(32) PRIMARY KEY, EmployeeNo varchar(50) NOT NULL, EmployeeName varchar(50), AttendanceType int NOT NULL,
   AttendanceTime datetime NOT NULL, SyncTime datetime NOT NULL);

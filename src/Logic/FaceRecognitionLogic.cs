@@ -9,8 +9,6 @@ using NordeFen.UnattendedWeighing.Logic.Command;
 using NordeFen.UnattendedWeighing.Logic.Interface;
 using NordeFen.UnattendedWeighing.Logic.Interface.DockingAttendance;
 using NordeFen.UnattendedWeighing.Logic.Interface.FaceRecognitionManagement;
-using NordeFen.UnattendedWeighing.Proxy;
-using NordeFen.UnattendedWeighing.UpdateRepository;
 using NordeFen.UnattendedWeighing.UpdateRepository.Interface;
 
 namespace NordeFen.UnattendedWeighing.Logic
@@ -273,23 +271,6 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(Enum.IsDefined(typeof(DataSource), command.DataSource), "数据来源不正确");
             _records.Insert(command.CopyTo(new AttendanceRecord { AttendanceTime = command.AttendanceTime ?? DateTime.Now, CreateTime = DateTime.Now }));
             Record(command);
-        }
-    }
-
-    public partial class ErpLogic : LogicBase, IErpLogic
-    {
-        private static readonly UpdateRepository<AttendanceRecord> AttendanceRecords = new UpdateRepository<AttendanceRecord>();
-        private static readonly IErpProxy Erp = new ErpProxy();
-
-        /// <summary>Writes the attendance records not yet sent into the ERP and marks them sent.</summary>
-        public void SyncAttendance()
-        {
-            var records = AttendanceRecords.Find("IsSynced=0");
-            if (records.Count == 0)
-                return;
-            Erp.InsertAttendanceRecords(records);
-            AttendanceRecords.Execute("update AttendanceRecord set IsSynced=1, SyncTime=now() where Id in @Ids", new { Ids = records.Select(r => r.Id) });
-            Record(string.Join(",", records.Select(r => r.Id)), "SyncAttendance");
         }
     }
 }

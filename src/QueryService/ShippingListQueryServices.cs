@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using JALNOVO.Common.File;
 using JALNOVO.Common.Web;
 using System.ComponentModel;
 using System.Linq;
 using NordeFen.UnattendedWeighing.Entities.Enums;
+using NordeFen.UnattendedWeighing.Proxy.Models;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.Interface;
@@ -13,7 +16,7 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 namespace NordeFen.UnattendedWeighing.QueryService
 {
     /// <summary>Reads of shipping lists and of the squad centre.</summary>
-    public partial class ShippingListQueryService : PictureQueryServiceBase, IShippingListQueryService, ISquadCenterQueryService
+    public class ShippingListQueryService : PictureQueryServiceBase, IShippingListQueryService, ISquadCenterQueryService
     {
         internal const string Select = @"select s.*, c.Name CompanyName, w.Name WeighbridgeName, u.Name WeChatUserName from ShippingList s
             left join Company c on c.Id=s.CompanyId left join Weighbridge w on w.Id=s.WeighbridgeId left join WeChatUser u on u.Id=s.WeChatUserId";
@@ -32,6 +35,10 @@ namespace NordeFen.UnattendedWeighing.QueryService
             and (@StartTime is null or s.CreateTime>=@StartTime) and (@EndTime is null or s.CreateTime<=@EndTime)";
 
         private const string Active = "s.Status in (1,2)";
+
+        public ShippingListQueryService(IFileOperator fileOperator) : base(fileOperator)
+        {
+        }
 
         /// <summary>The Description attribute of an enum value, as display text.</summary>
         internal static string Describe(Enum value) =>
@@ -127,6 +134,29 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 where WeighbridgeId=@weighbridgeId and " + Active + " and QueueOrder is not null order by QueueOrder", new { weighbridgeId });
             queue.ForEach(x => x.StatusName = Describe(x.Status));
             return queue;
+        }
+
+        public PictureViewModel GetBillSignaturePhoto(string photoName) =>
+            Picture(string.IsNullOrWhiteSpace(photoName) ? null : photoName, "图片名称不能为空");
+
+        /// <summary>
+        /// The ship papers of the shipping list's last link.
+        /// </summary>
+        public List<ShipPaperViewModel> GetShipPaperByShippingListId(int shippingListId) => Query<ShipPaperViewModel>(@"select ShippingListId, ShipPaperNo, LinkTime
+            from ShippingListShipPaper where ShippingListId=@shippingListId and LinkTime=(select max(LinkTime) from ShippingListShipPaper where ShippingListId=@shippingListId)
+            order by Id", new { shippingListId });
+
+        public MemoryStream GetExcel(ShippingListByPageDto dto, List<ErpDistinguishingCode> codes)
+        {
+            var rows = Named(Query<ShippingListPageViewModel>(Filter + " order by s.CreateTime desc, s.Id desc", dto ?? new ShippingListByPageDto()));
+            return ExcelHelper.Write(
+                new[] { "车牌号", "司机", "单位", "地磅", "称重类型", "合同号", "产品", "区分码", "一次重量", "一次称重时间", "二次重量", "二次称重时间", "净重", "状态", "创建时间" },
+                rows.Select(x => new object[]
+                {
+                    x.PlateNo, x.DriverName, x.CompanyName, x.WeighbridgeName, x.WeighingTypeName, x.PurchaseCaseNumber, x.ProductName,
+                    codes?.FirstOrDefault(c => c.CodeItem == x.DistinguishingCode)?.CodeName ?? x.DistinguishingCode,
+                    x.FirstWeight, x.FirstWeighingTime, x.SecondWeight, x.SecondWeighingTime, x.NetWeight, x.StatusName, x.CreateTime
+                }));
         }
     }
 }

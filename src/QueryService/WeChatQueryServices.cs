@@ -98,4 +98,20 @@ namespace NordeFen.UnattendedWeighing.QueryService
                 ?? new WeixinAuthViewModel { WorkUserId = workUserId };
         }
     }
+
+    public class EnterpriseWeChatQueryService : QueryServiceBase, IEnterpriseWeChatQueryService
+    {
+        public List<string> getDepNoById(int id) => Query<string>(@"select d.DeptNo from EnterpriseWeChatDepartment d
+            join EnterpriseWeChatPermissions p on p.Id=d.EnterpriseWeChatPermissionsId where p.EnterpriseWeChatId=@id order by d.DeptNo", new { id });
+
+        /// <summary>
+        /// A page of users by name; with a company name, only those in the departments it found.
+        /// </summary>
+        public EnterpriseWeChatPaginationViewModel GetEnterpriseWeChatByPage(EnterpriseWeChatByPageDto dto, List<string> deptNos) =>
+            Page<EnterpriseWeChatPaginationViewModel, EnterpriseWeChatViewModel>(@"select * from EnterpriseWeChat where (@Name is null or Name like concat('%',@Name,'%'))
+                and (@CompanyName is null or @CompanyName='' or DeptNo in @deptNos)", new { dto?.Name, dto?.CompanyName, deptNos }, dto, "CreateTime desc");
+
+        public bool IsEnterpriseWeChatDepartment(int permissionsId, string deptNo) => QueryFirst<int>(
+            "select count(*) from EnterpriseWeChatDepartment where EnterpriseWeChatPermissionsId=@permissionsId and DeptNo=@deptNo", new { permissionsId, deptNo }) > 0;
+    }
 }

@@ -8,12 +8,6 @@ namespace NordeFen.UnattendedWeighing.Logic.Interface
         void ReIssueDriverInformation(string aggregateId);
         void EditWeiXin(EditEntryApplicationWeiXinCommand command);
     }
-
-    /// <summary>Writes to the ERP. Step 5 adds its members in a file of its own.</summary>
-    public partial interface IErpLogic
-    {
-        void SyncAttendance();
-    }
 }
 
 namespace NordeFen.UnattendedWeighing.Logic.Interface.FaceRecognitionManagement

@@ -49,6 +49,15 @@ namespace NordeFen.UnattendedWeighing.Logic.Interface.FaceRecognitionManagement
 
 namespace NordeFen.UnattendedWeighing.Logic.Interface
 {
+    public interface IEnterpriseWeChatLogic
+    {
+        void EnterpriseWeChatInsert(EnterpriseWeChatEditCommand command);
+        void EnterpriseWeChatUpdate(EnterpriseWeChatEditCommand command);
+        int CreatePermissions(EditEnterpriseDepartmentCommand command);
+        void EnterpriseWeChatDepartmentInsert(int permissionsId, string deptNo);
+        void EnterpriseWeChatDepartmentDelete(int permissionsId, string deptNo);
+    }
+
     public interface IWeChatPermissionsLogic
     {
         void Update(UpdateWeChatCommand command);

@@ -20,4 +20,13 @@ namespace NordeFen.UnattendedWeighing.QueryService.DTO
         public string Name { get; set; }
         public string CompanyName { get; set; }
     }
+
+    /// <summary>
+    /// A page of enterprise WeChat users; CompanyName is matched through the ERP's department names.
+    /// </summary>
+    public class EnterpriseWeChatByPageDto : PageDtoBase
+    {
+        public string Name { get; set; }
+        public string CompanyName { get; set; }
+    }
 }

@@ -1,20 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using JALNOVO.Common.Web;
+using NordeFen.UnattendedWeighing.Proxy.Models;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.DTO.UnattendedWeighingManagement;
 using NordeFen.UnattendedWeighing.QueryService.ViewModel;
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface
 {
-    /// <summary>Partial: step 5 adds its members in a file of its own.</summary>
-    public partial interface IShippingListQueryService
+    public interface IShippingListQueryService
     {
         ShippingListViewModel GetActiveShippingListByPlateNo(string plateNo);
         ShippingListViewModel QueryById(int id);
         ShippingListViewModel QueryByIdWithoutPicture(int id);
         PagedCollection<ShippingListPageViewModel> QueryShippingListByPage(ShippingListByPageDto dto);
         ShippingListPaginationViewModel GetShippingListByPage(ShippingListByPageDto dto);
+        PictureViewModel GetBillSignaturePhoto(string photoName);
+        List<ShipPaperViewModel> GetShipPaperByShippingListId(int shippingListId);
+        MemoryStream GetExcel(ShippingListByPageDto dto, List<ErpDistinguishingCode> codes);
     }
 }
 

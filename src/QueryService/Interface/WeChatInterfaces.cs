@@ -24,6 +24,13 @@ namespace NordeFen.UnattendedWeighing.QueryService.Interface.FaceRecognitionMana
 
 namespace NordeFen.UnattendedWeighing.QueryService.Interface
 {
+    public interface IEnterpriseWeChatQueryService
+    {
+        List<string> getDepNoById(int id);
+        EnterpriseWeChatPaginationViewModel GetEnterpriseWeChatByPage(EnterpriseWeChatByPageDto dto, List<string> deptNos);
+        bool IsEnterpriseWeChatDepartment(int permissionsId, string deptNo);
+    }
+
     public interface IWeChatPermissionsQueryService
     {
         WeChatPaginationViewModel GetWeChatByPage(WeChatByPageDto dto);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JALNOVO.Common.Web;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.Entities.UnattendedWeighingManagement;
+using NordeFen.UnattendedWeighing.Proxy.Models;
 
 namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
 {
@@ -64,5 +65,18 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     {
         public List<DropDownViewModel> WeighbridgeTypes { get; set; }
         public List<string> PlateNos { get; set; }
+    }
+
+    /// <summary>
+    /// A ship paper linked to a shipping list, filled in from the ERP's shipment.
+    /// </summary>
+    public class ShipPaperViewModel : Shipment
+    {
+        public string UniqueId { get; set; }
+        public int ShippingListId { get; set; }
+        public string ShipPaperNo { get; set; }
+        public DateTime LinkTime { get; set; }
+        public string IsSellDomwsticallyText { get; set; }
+        public string ShipmentDateText { get; set; }
     }
 }

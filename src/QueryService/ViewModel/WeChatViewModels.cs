@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using JALNOVO.Common.Web;
+using NordeFen.UnattendedWeighing.Entities.EnterpriseWeChat;
 using NordeFen.UnattendedWeighing.Entities.Enums;
 using NordeFen.UnattendedWeighing.Entities.WeChat;
 
@@ -48,4 +49,33 @@ namespace NordeFen.UnattendedWeighing.QueryService.ViewModel
     public class WebAccountConfigPageViewModel : WebAccountConfig { }
 
     public class WebAccountConfigPaginationViewModel : PagedCollection<WebAccountConfigPageViewModel> { }
+
+    /// <summary>
+    /// A node of the department tree (the names the page's tree control reads).
+    /// </summary>
+    public class TreeViewModel
+    {
+        public bool expanded { get; set; }
+        public bool folder { get; set; }
+        public string key { get; set; }
+        public string title { get; set; }
+        public bool selected { get; set; }
+        public bool unselectable { get; set; }
+        public bool unselectableStatus { get; set; }
+        public List<TreeViewModel> children { get; set; }
+    }
+
+    public class EnterprisePowerViewModel
+    {
+        public List<TreeViewModel> Tree { get; set; }
+        public List<string> list { get; set; }
+    }
+
+    public class EnterpriseWeChatViewModel : EnterpriseWeChat
+    {
+    }
+
+    public class EnterpriseWeChatPaginationViewModel : PagedCollection<EnterpriseWeChatViewModel>
+    {
+    }
 }

@@ -3,7 +3,7 @@ using System.Net;
 namespace NordeFen.UnattendedWeighing.Tests;
 
 /// <summary>ERP look-ups and write-backs, enterprise WeChat departments, weighing reports and statistics.</summary>
-public class Step5Tests
+public class ErpAndReportTests
 {
     private const string Erp = "api/erp/", Report = "api/weighingReportQuery/", Stats = "api/reportStatistics/", Ent = "api/EnterpriseWeChat/";
 

@@ -2,7 +2,7 @@ using System.Net;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step1Tests
+public class SystemTests
 {
     private static string Text(string path)
     {

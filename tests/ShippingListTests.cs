@@ -1,6 +1,6 @@
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step4Tests
+public class ShippingListTests
 {
     private const string Squad = "api/squadCenter/", Modify = "api/weighingDataModify/", ErpN = "api/WeighingDataModify_ErpN/";
 

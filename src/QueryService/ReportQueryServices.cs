@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using JALNOVO.Common.File;
-using NordeFen.UnattendedWeighing.Proxy.Models;
 using NordeFen.UnattendedWeighing.QueryService.DTO;
 using NordeFen.UnattendedWeighing.QueryService.Interface;
 using NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement;
@@ -12,52 +10,6 @@ using NordeFen.UnattendedWeighing.QueryService.ViewModel.ReportStatistics;
 
 namespace NordeFen.UnattendedWeighing.QueryService
 {
-    public class EnterpriseWeChatQueryService : QueryServiceBase, IEnterpriseWeChatQueryService
-    {
-        public List<string> getDepNoById(int id) => Query<string>(@"select d.DeptNo from EnterpriseWeChatDepartment d
-            join EnterpriseWeChatPermissions p on p.Id=d.EnterpriseWeChatPermissionsId where p.EnterpriseWeChatId=@id order by d.DeptNo", new { id });
-
-        /// <summary>
-        /// A page of users by name; with a company name, only those in the departments it found.
-        /// </summary>
-        public EnterpriseWeChatPaginationViewModel GetEnterpriseWeChatByPage(EnterpriseWeChatByPageDto dto, List<string> deptNos) =>
-            Page<EnterpriseWeChatPaginationViewModel, EnterpriseWeChatViewModel>(@"select * from EnterpriseWeChat where (@Name is null or Name like concat('%',@Name,'%'))
-                and (@CompanyName is null or @CompanyName='' or DeptNo in @deptNos)", new { dto?.Name, dto?.CompanyName, deptNos }, dto, "CreateTime desc");
-
-        public bool IsEnterpriseWeChatDepartment(int permissionsId, string deptNo) => QueryFirst<int>(
-            "select count(*) from EnterpriseWeChatDepartment where EnterpriseWeChatPermissionsId=@permissionsId and DeptNo=@deptNo", new { permissionsId, deptNo }) > 0;
-    }
-
-    public partial class ShippingListQueryService
-    {
-        public ShippingListQueryService(IFileOperator fileOperator) : base(fileOperator)
-        {
-        }
-
-        public PictureViewModel GetBillSignaturePhoto(string photoName) =>
-            Picture(string.IsNullOrWhiteSpace(photoName) ? null : photoName, "图片名称不能为空");
-
-        /// <summary>
-        /// The ship papers of the shipping list's last link.
-        /// </summary>
-        public List<ShipPaperViewModel> GetShipPaperByShippingListId(int shippingListId) => Query<ShipPaperViewModel>(@"select ShippingListId, ShipPaperNo, LinkTime
-            from ShippingListShipPaper where ShippingListId=@shippingListId and LinkTime=(select max(LinkTime) from ShippingListShipPaper where ShippingListId=@shippingListId)
-            order by Id", new { shippingListId });
-
-        public MemoryStream GetExcel(ShippingListByPageDto dto, List<ErpDistinguishingCode> codes)
-        {
-            var rows = Named(Query<ShippingListPageViewModel>(Filter + " order by s.CreateTime desc, s.Id desc", dto ?? new ShippingListByPageDto()));
-            return ExcelHelper.Write(
-                new[] { "车牌号", "司机", "单位", "地磅", "称重类型", "合同号", "产品", "区分码", "一次重量", "一次称重时间", "二次重量", "二次称重时间", "净重", "状态", "创建时间" },
-                rows.Select(x => new object[]
-                {
-                    x.PlateNo, x.DriverName, x.CompanyName, x.WeighbridgeName, x.WeighingTypeName, x.PurchaseCaseNumber, x.ProductName,
-                    codes?.FirstOrDefault(c => c.CodeItem == x.DistinguishingCode)?.CodeName ?? x.DistinguishingCode,
-                    x.FirstWeight, x.FirstWeighingTime, x.SecondWeight, x.SecondWeighingTime, x.NetWeight, x.StatusName, x.CreateTime
-                }));
-        }
-    }
-
     public class ReportStatisticsQueryService : QueryServiceBase, IReportStatisticsQueryService
     {
         public List<QuickReportOptionViewModel> QuickReport()
@@ -102,7 +54,7 @@ namespace NordeFen.UnattendedWeighing.QueryService
 namespace NordeFen.UnattendedWeighing.QueryService.Interface.UnattendedWeighingManagement
 {
     /// <summary>
-    /// The weighbridge drop-down of the report pages, from step 2's weighbridge query.
+    /// The weighbridge drop-down of the report pages, from the weighbridges' query.
     /// </summary>
     public static class WeighbridgeListExtensions
     {

@@ -3,7 +3,7 @@ using System.Net;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step2Tests
+public class SiteSettingTests
 {
     private const string Weighbridges = "api/weighbridgeManagement/", Settings = "api/weighingSetting/";
     private static JsonArray Items(JsonNode page) => page["Results"].AsArray();

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step3Tests
+public class WeChatTests
 {
     private static JsonNode Weixin(string path, string token, object body = null, HttpStatusCode status = HttpStatusCode.OK)
     {
@@ -102,10 +102,10 @@ public class Step3Tests
         Post("api/webAccountConfig/updateWebAccountConfig", new { Id = id, Account = account, Name = "王六" });
         Assert.Equal("王六", (string)Post("api/webAccountConfig/getWebAccountConfigById/" + id)["Name"]);
         string a = Unique("imp"), b = Unique("imp"), template = "api/webAccountConfig/downloadTemplate";
-        Step2Tests.Import("api/webAccountConfig/import", Step2Tests.Filled(template, new[] { a, "甲", "1", "公司A" }));
-        Assert.Contains(a, Step2Tests.Text("api/webAccountConfig/exportInfo"));
+        SiteSettingTests.Import("api/webAccountConfig/import", SiteSettingTests.Filled(template, new[] { a, "甲", "1", "公司A" }));
+        Assert.Contains(a, SiteSettingTests.Text("api/webAccountConfig/exportInfo"));
         // Nothing is added when a row repeats an account.
-        Assert.Contains(a, (string)Step2Tests.Import("api/webAccountConfig/import", Step2Tests.Filled(template, new[] { b }, new[] { a })).Body["Message"]);
+        Assert.Contains(a, (string)SiteSettingTests.Import("api/webAccountConfig/import", SiteSettingTests.Filled(template, new[] { b }, new[] { a })).Body["Message"]);
         Assert.Empty(Post("api/webAccountConfig/getWebAccountConfigByPage", new { Account = b })["Results"].AsArray());
         Post("api/webAccountConfig/deleteWebAccountConfig/" + id);
         Refused(HttpMethod.Post, "api/webAccountConfig/deleteWebAccountConfig/" + id);

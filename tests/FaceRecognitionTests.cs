@@ -2,7 +2,7 @@ using System.Net;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step6Tests
+public class FaceRecognitionTests
 {
     private static int NewCompany(string name)
     {

@@ -3,7 +3,7 @@ using System.Net;
 namespace NordeFen.UnattendedWeighing.Tests;
 
 /// <summary>TestController's actions, with the fixed ids and device numbers they name.</summary>
-public class Step8Tests
+public class TestControllerTests
 {
     private const string Test = "api/testFileOperator/";
 

@@ -3,7 +3,7 @@ using System.Net;
 
 namespace NordeFen.UnattendedWeighing.Tests;
 
-public class Step7Tests
+public class LaneTests
 {
     private const string Lanes = "api/laneManagement/", BlackList = "api/laneBlackList/", WhiteList = "api/laneWhiteList/";
     private static JsonArray Items(JsonNode page) => page["Results"].AsArray();
