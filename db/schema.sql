@@ -1,5 +1,5 @@
 -- The program's MariaDB schema. run.sh start loads it on every start: tables are created when
--- missing, and the first admin (login admin, password Admin@123) is added when missing.
+-- missing, and the dictionary types that the code reads and the first admin are added when missing.
 SET NAMES utf8mb4;
 
 -- system users, roles, functions, dictionaries, logs
@@ -125,6 +125,11 @@ CREATE TABLE IF NOT EXISTS LaneRecord (
   Id int AUTO_INCREMENT PRIMARY KEY, LaneEquipmentId int NOT NULL, CarNoRecognitionDeviceId varchar(64) NOT NULL,
   PlateNo varchar(20), RecordDate datetime NOT NULL, EntryApplicationId int, EmployeeNo varchar(50), CameraPicture varchar(200),
   PlateNoPicture varchar(200), FaceEquipmentId char(36), FaceRecognitionTime datetime, FacePicture varchar(200));
+
+-- the dictionary types that the drop-downs and entry applications read; their items are the site's own data
+INSERT IGNORE INTO DictType (Type, TypeName) VALUES ('EntryGate', '所属门'), ('LaneType', '车道类型'), ('LaneDirection', '车道方向'),
+  ('WeighbridgeLocation', '地磅位置'), ('WeighEquipmentType', '地磅类型'), ('LaneEquipmentType', '车道设备类型'), ('SerialPort', '串口号'),
+  ('BaudRate', '波特率'), ('DataBit', '数据位'), ('Checks', '校验'), ('EntryType', '车辆类型'), ('EntryPeriod', '进厂时段'), ('EntryDays', '进厂天数');
 
 -- the first admin
 INSERT IGNORE INTO SystemUser (Id, LoginName, UserName, PasswordHash, Salt, IsEnabled, CreateTime)

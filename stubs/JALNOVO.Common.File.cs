@@ -81,10 +81,11 @@ namespace JALNOVO.Common.File
             }
         }
 
+        /// <summary>A name that leads out of the store names no stored file.</summary>
         public byte[] ReadFileStream(string fileName)
         {
-            var path = PathOf(fileName);
-            if (!System.IO.File.Exists(path))
+            var path = Path.GetFullPath(PathOf(fileName));
+            if (!path.StartsWith(PathOf("") + Path.DirectorySeparatorChar) || !System.IO.File.Exists(path))
                 throw new KeyNotFoundException("文件不存在：" + fileName);
             return System.IO.File.ReadAllBytes(path);
         }

@@ -92,6 +92,7 @@ public class ErpAndReportTests
         var name = (string)Ok(HttpMethod.Post, "api/erp/photo?uploadType=1", content: new MultipartFormDataContent { { new ByteArrayContent(png), "bytes", "sign.png" } });
         Assert.NotEmpty((string)Get($"{Report}getBillSignaturePhoto?photoName={Uri.EscapeDataString(name)}")["Picture"]);
         Assert.Contains("none.png", Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=signature/none.png"));
+        Assert.Contains("Global.asax", Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=../../Global.asax"));
         Refused(HttpMethod.Get, $"{Report}getBillSignaturePhoto?photoName=");
     }
 

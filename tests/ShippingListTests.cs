@@ -67,6 +67,9 @@ public class ShippingListTests
         Assert.Equal(("IgnoreRaster", "ForceGetWeight", 2), ((string)W(a)["PendingRequest"], (string)W(b)["PendingRequest"], (int)W(b)["QueueCount"]));
         var change = Post(Squad + "queryWeighbridgeForChange", new { WeighbridgeId = a }).AsArray().Select(w => (int)w["Id"]).ToList();
         Assert.True(change.Contains(b) && !change.Contains(a));
+        var z = ShippingList(user, a).Id;
+        Post(Squad + "manualWeighing", new { ShippingListId = z, Weight = 25000, WeighbridgeId = b });
+        Assert.Equal(new[] { (x, 1), (y, 2), (z, 3) }, Queue(b));
     }
 
     [Fact]
@@ -99,7 +102,7 @@ public class ShippingListTests
         foreach (var path in new[] { Modify + "getShippingListByPage", ErpN + "getShippingListByPage", "api/owner/pagination" })
         {
             Assert.Equal(id, (int)Post(path, new { PlateNo = plate, Status = 1, OrderProperty = "PlateNo desc; --" })["Results"].AsArray().Single()["Id"]);
-            Assert.Equal(0, (int)Post(path, new { PlateNo = plate, Status = 3 })["TotalCount"]);
+            Assert.Equal(0, (int)Post(path, new { PlateNo = plate, Status = 3, OrderProperty = "StatusName" })["TotalCount"]);
         }
     }
 

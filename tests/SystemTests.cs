@@ -64,7 +64,7 @@ public class SystemTests
         Post("api/users/", new { LoginName = login, UserName = "甲", Password = "p1" });
         Assert.Equal("登录名已存在", Refused(HttpMethod.Post, "api/users/", new { LoginName = login, Password = "p" }));
         Refused(HttpMethod.Post, "api/users/", new { LoginName = "", Password = "p" });
-        var page = Post("api/users/pagination", new { LoginName = login, PageNumber = 1, PerPageResults = 5 });
+        var page = Post("api/users/pagination", new { LoginName = login, PageNumber = 1, PerPageResults = 5, OrderProperty = "RoleIds" });
         Assert.Equal(1, (int)page["TotalCount"]);
         var id = (string)page["Results"][0]["Id"];
         var role = AddRole(Unique("r"));
@@ -181,14 +181,15 @@ public class SystemTests
         foreach (var path in new[] { "faceEquipmentType", "entranceAndExit", "connectionType", "verificationStatus/false", "weighbridgeType/false",
                      "faceSendStatus/false", "reviewStatus/false", "attendanceType/false", "dataSource/false" })
             Assert.NotEmpty(Get("api/dropDown/" + path).AsArray());
-        Send(HttpMethod.Post, "api/dictionarys/newType/", new { DictType = "EntryGate", TypeName = "所属门", Code = "1", Name = "东门" });
         foreach (var code in new[] { "5", "6", "7" })
             Send(HttpMethod.Post, "api/dictionarys/", new { DictType = "EntryGate", Code = code, Name = "门" + code });
         var gates = Get("api/dropDown/belongingGate").AsArray().Select(g => (string)g["Id"]).ToList();
         Assert.Contains("5", gates);
         var single = Get("api/dropDown/singleBelongingGate").AsArray().Select(g => (string)g["Id"]).ToList();
         Assert.Equal(gates.Where(g => g != "5" && g != "6"), single);
-        Assert.NotNull(Get("api/dropDown/laneType").AsArray());
+        var lane = Unique("L");
+        Post("api/dictionarys/", new { DictType = "LaneType", Code = lane, Name = "车道" });
+        Assert.Contains(Get("api/dropDown/laneType").AsArray(), x => (string)x["Id"] == lane);
         Assert.NotNull(Get("api/dropDown/laneDirection").AsArray());
         foreach (var path in new[] { "weighbridgeLocation/true", "weighEquipmentType/true", "laneEquipmentType/true",
                      "serialPort/true", "baudRate/true", "dataBit/true", "checks/true", "entryType/true" })

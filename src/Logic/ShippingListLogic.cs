@@ -68,9 +68,14 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             Require(command != null && command.Weight > 0, "重量必须大于0");
             var shippingList = Active(command.ShippingListId);
-            if (command.WeighbridgeId != null)
+            if (command.WeighbridgeId != null && command.WeighbridgeId != shippingList.WeighbridgeId)
+            {
                 shippingList.WeighbridgeId = Weighbridge(command.WeighbridgeId.Value).Id;
+                shippingList.QueueOrder = null;
+            }
             var times = shippingList.Weigh(command.Weight, command.WeighingTime ?? DateTime.Now);
+            if (shippingList.Status != ShippingListStatus.Completed)
+                GenerateOrder(shippingList);
             _shippingLists.Update(shippingList);
             Record(command);
             return shippingList.CopyTo(new ManualWeighingDto { ShippingListId = shippingList.Id, WeighingTimes = times });

@@ -44,17 +44,17 @@ namespace NordeFen.UnattendedWeighing.QueryService
         }
 
         /// <summary>
-        /// One page of a select whose values come as parameters. The order column is the DTO's
-        /// OrderProperty only when it names a property of the view model, else defaultOrder;
-        /// a page under 1 is page 1, and a size under 1 is 10.
+        /// One page of a select whose values come as parameters. The DTO's OrderProperty orders the
+        /// page only when it names a property of the view model that is a column of the select, or a
+        /// name shown in place of a code (StatusName for Status) whose code is; else defaultOrder.
+        /// A page under 1 is page 1, and a size under 1 is 10.
         /// </summary>
         protected static TPage Page<TPage, TItem>(string sql, object param, PageDtoBase dto, string defaultOrder = "Id desc")
             where TPage : PagedCollection<TItem>, new()
         {
             dto = dto ?? new PageDtoBase();
-            var property = typeof(TItem).GetProperties()
-                .FirstOrDefault(p => string.Equals(p.Name, dto.OrderProperty, StringComparison.OrdinalIgnoreCase));
-            var order = property == null ? defaultOrder : "`" + property.Name + "`";
+            var name = typeof(TItem).GetProperties()
+                .FirstOrDefault(p => string.Equals(p.Name, dto.OrderProperty, StringComparison.OrdinalIgnoreCase))?.Name ?? "";
             var page = new TPage
             {
                 PageNumber = dto.PageNumber < 1 ? 1 : dto.PageNumber,
@@ -65,6 +65,13 @@ namespace NordeFen.UnattendedWeighing.QueryService
             parameters.Add("Take", page.PerPageResults);
             using (var db = Open())
             {
+                var columns = new List<string>();
+                using (var reader = db.ExecuteReader($"select * from ({sql}) t limit 0", parameters))
+                    for (var i = 0; i < reader.FieldCount; i++)
+                        columns.Add(reader.GetName(i));
+                var column = new[] { name, name.EndsWith("Name") ? name.Substring(0, name.Length - 4) : null }
+                    .FirstOrDefault(n => columns.Contains(n, StringComparer.OrdinalIgnoreCase));
+                var order = column == null ? defaultOrder : "`" + column + "`";
                 page.TotalCount = db.ExecuteScalar<int>($"select count(*) from ({sql}) t", parameters);
                 page.Results = db.Query<TItem>($"select * from ({sql}) t order by {order} limit @Skip, @Take", parameters).ToList();
             }
