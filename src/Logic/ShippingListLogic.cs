@@ -68,14 +68,9 @@ namespace NordeFen.UnattendedWeighing.Logic
         {
             Require(command != null && command.Weight > 0, "重量必须大于0");
             var shippingList = Active(command.ShippingListId);
-            if (command.WeighbridgeId != null && command.WeighbridgeId != shippingList.WeighbridgeId)
-            {
-                shippingList.WeighbridgeId = Weighbridge(command.WeighbridgeId.Value).Id;
-                shippingList.QueueOrder = null;
-            }
+            MoveTo(shippingList, command.WeighbridgeId);
             var times = shippingList.Weigh(command.Weight, command.WeighingTime ?? DateTime.Now);
-            if (shippingList.Status != ShippingListStatus.Completed)
-                GenerateOrder(shippingList);
+            GenerateOrder(shippingList);
             _shippingLists.Update(shippingList);
             Record(command);
             return shippingList.CopyTo(new ManualWeighingDto { ShippingListId = shippingList.Id, WeighingTimes = times });
@@ -123,19 +118,14 @@ namespace NordeFen.UnattendedWeighing.Logic
             Require(command.SecondWeight == null || command.SecondWeight > 0, "二次重量必须大于0");
             Require(command.FirstWeight != null || command.SecondWeight == null, "没有一次重量时不能有二次重量");
             var shippingList = Active(command.ShippingListId, true);
-            if (command.WeighbridgeId != null && command.WeighbridgeId != shippingList.WeighbridgeId)
-            {
-                shippingList.WeighbridgeId = Weighbridge(command.WeighbridgeId.Value).Id;
-                shippingList.QueueOrder = null;
-            }
+            MoveTo(shippingList, command.WeighbridgeId);
             shippingList.FirstWeight = command.FirstWeight;
             shippingList.SecondWeight = command.SecondWeight;
             shippingList.FirstWeighingTime = command.FirstWeight == null ? (DateTime?)null : shippingList.FirstWeighingTime ?? DateTime.Now;
             shippingList.SecondWeighingTime = command.SecondWeight == null ? (DateTime?)null : shippingList.SecondWeighingTime ?? DateTime.Now;
             shippingList.Remark = command.Remark ?? shippingList.Remark;
             shippingList.Follow();
-            if (shippingList.Status != ShippingListStatus.Completed)
-                GenerateOrder(shippingList);
+            GenerateOrder(shippingList);
             _shippingLists.Update(shippingList);
             Record(command);
         }
@@ -149,9 +139,20 @@ namespace NordeFen.UnattendedWeighing.Logic
             Record(new { shippingListId }, "InvalidWeighingData");
         }
 
-        /// <summary>Gives an active shipping list that has no place in its weighbridge's queue the last one.</summary>
+        /// <summary>Puts the list on another weighbridge, where it has no place in the queue yet.</summary>
+        private void MoveTo(ShippingList shippingList, int? weighbridgeId)
+        {
+            if (weighbridgeId == null || weighbridgeId == shippingList.WeighbridgeId)
+                return;
+            shippingList.WeighbridgeId = Weighbridge(weighbridgeId.Value).Id;
+            shippingList.QueueOrder = null;
+        }
+
+        /// <summary>Gives a shipping list not yet completed that has no place in its weighbridge's queue the last one.</summary>
         private void GenerateOrder(ShippingList shippingList)
         {
+            if (shippingList.Status == ShippingListStatus.Completed)
+                return;
             Require(shippingList.WeighbridgeId != null, "派车单未指定地磅");
             if (shippingList.QueueOrder == null)
                 shippingList.QueueOrder = (_shippingLists.Find("WeighbridgeId=@WeighbridgeId and QueueOrder is not null",
