@@ -52,10 +52,9 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("TestUploadSnapFile")]
         [HttpPost]
-        [AllowAnonymous]
         public string TestUploadSnapFile()
         {
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -78,10 +77,9 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("TestUploadFaceFile")]
         [HttpPost]
-        [AllowAnonymous]
         public string TestUploadFaceFile()
         {
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -104,10 +102,9 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("TestUploadSignatureFile")]
         [HttpPost]
-        [AllowAnonymous]
         public string TestUploadSignatureFile()
         {
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -130,10 +127,9 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("TestCompressAndUploadFile")]
         [HttpPost]
-        [AllowAnonymous]
         public string TestCompressAndUploadFile()
         {
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -156,7 +152,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testUploadAccessControlRecord")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestUploadAccessControlRecord()
         {
             var command = new AddAccessControlRecordCommand
@@ -167,7 +162,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
                 RemoteHostAddress = "203.0.113.145"
             };
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -184,7 +179,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testUploadLaneRecord")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestUploadLaneRecord()
         {
             var command = new AddLaneRecordCommand
@@ -196,7 +190,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
                 PlateNo = "陕A00001"
             };
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -213,7 +207,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testLaneRecordUpdated")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestLaneRecordUpdated()
         {
             var laneRecord = _laneRecordUpdateRepository.Query<int>("SELECT TOP(1) Id FROM LaneRecord ORDER BY Id DESC").First();
@@ -225,7 +218,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
                 FaceRecognitionTime = DateTime.Now
             };
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -242,7 +235,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testUploadFacePicture")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestUploadFacePicture()
         {
             var command = new AddFaceLibraryCommand
@@ -250,7 +242,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
                 WeChatUserId = 32
             };
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -268,7 +260,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testWeighingSnap")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestWeighingSnap()
         {
             var model = new AddWeighingSnapPictureCommand()
@@ -278,7 +269,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
             };
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -295,11 +286,10 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testSignatureUpload")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestSignatureUpload()
         {
 
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
 
             if (stream != null)
             {
@@ -316,7 +306,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("getSupplyPeriodByPlateNo")]
         [HttpPost]
-        [AllowAnonymous]
         public void GetSupplyPeriodByPlateNo()
         {
             _weighingApplicationLogic.GetSupplyPeriodByPlateNo("鄂A00002", out  _,out  _, out  _, out  _);
@@ -324,7 +313,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testQueueOrder/{shippingListId}")]
         [HttpPost]
-        [AllowAnonymous]
         public void TestQueueOrder(int shippingListId)
         {
             _shippingListLogic.TestGenerateOrder(shippingListId);
@@ -332,7 +320,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("testWeighing")]
         [HttpPost]
-        [AllowAnonymous]
         public void WeighingTest()
         {
             var shippingList =_shippingListUpdateRepository.Get(693);
@@ -369,8 +356,8 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
                     }
 
-                    var diffWeight=Math.Abs(weight - erpNetWeight)/weight;
-                    if (erpNetWeight!=0&&Math.Abs(weight - erpNetWeight)/weight>0.003M)
+                    var diffWeight=weight==0?decimal.MaxValue:Math.Abs(weight - erpNetWeight)/weight;
+                    if (erpNetWeight!=0&&diffWeight>0.003M)
                     {
                       Console.WriteLine("超重");
                     }

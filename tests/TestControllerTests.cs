@@ -11,7 +11,7 @@ public class TestControllerTests
         "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFklEQVR4nGP8z8DAwMDAxMDAwMDAAAANHQEDasKb6QAAAABJRU5ErkJggg==");
 
     private static (HttpStatusCode Status, JsonNode Body) Upload(string action) =>
-        Send(HttpMethod.Post, Test + action, token: "", content: new MultipartFormDataContent { { new ByteArrayContent(Png), "file", "p.png" } });
+        Send(HttpMethod.Post, Test + action, content: new MultipartFormDataContent { { new ByteArrayContent(Png), "file", "p.png" } });
 
     /// <summary>Shipping lists 157 and 693, which the controller names, on a weighbridge of their own.</summary>
     private static int ShippingLists()
@@ -58,6 +58,7 @@ public class TestControllerTests
         Assert.NotNull(Get("api/laneRecord/getLaneRecordPicture/" + (int)page["Results"][0]["Id"]));
         // Its given SQL (SELECT TOP(1) ...) is SQL Server's: MariaDB refuses it, so nothing is updated.
         Assert.Equal(HttpStatusCode.InternalServerError, Upload("testLaneRecordUpdated").Status);
+        Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Post, Test + "testLaneRecordUpdated", token: "").Status);
 
         Sql("insert into WeChatUser (Id, Name, CreateTime) values (32, '微信用户32', now()) on duplicate key update Name='微信用户32'");
         Assert.Equal(HttpStatusCode.NoContent, Upload("testUploadFacePicture").Status);
@@ -70,10 +71,10 @@ public class TestControllerTests
         var weighbridge = ShippingLists();
         Assert.Equal(HttpStatusCode.NoContent, Upload("testWeighingSnap").Status);
         Assert.NotNull((string)Get("api/squadCenter/queryShippingListById/157")["FirstWeighingPicture"]);
-        Ok(HttpMethod.Post, Test + "testQueueOrder/157", token: "");
+        Post(Test + "testQueueOrder/157");
         var queue = Get("api/squadCenter/getQueueOrderByWeighbridgeId?weighbridgeId=" + weighbridge).AsArray();
         Assert.Equal(157, (int)queue.Last()["ShippingListId"]);
-        Ok(HttpMethod.Post, Test + "testWeighing", token: "");
-        Ok(HttpMethod.Post, Test + "getSupplyPeriodByPlateNo", token: "");
+        Post(Test + "testWeighing");
+        Post(Test + "getSupplyPeriodByPlateNo");
     }
 }

@@ -43,7 +43,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.LicensePlateRecognitio
                 RecordDate = DateTime.Now,
                 PlateNo = "鄂A2M5S8"
             };
-            var stream = HttpContext.Current.Request.Files[0]?.InputStream;
+            var stream = HttpContext.Current.Request.Files.Count > 0 ? HttpContext.Current.Request.Files[0].InputStream : null;
             if (stream != null)
             {
                 var buffer = new byte[stream.Length]; //创建一个Byte[]实例，长度和图片文件一致

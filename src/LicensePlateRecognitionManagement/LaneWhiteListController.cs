@@ -105,7 +105,6 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.LicensePlateRecognitio
         /// <returns></returns>
         [Route("api/laneWhiteList/fuzzySearchWeChatUser")]
         [HttpGet]
-        [AllowAnonymous]
         public IList<WeChatUserDropDownViewModel> QueryWeChatUser(string searchInput)
         {
             return Execute(() => _weChatUserQueryService.QueryWeChatUser(searchInput));
