@@ -80,8 +80,9 @@ public class LaneTests
         var driver = Unique("司机");
         var token = (string)Ok(HttpMethod.Post, "api/Weixin/open/auth?code=" + Unique("c"), new { }, "");
         Ok(HttpMethod.Post, "api/Weixin/open/registed", new { Name = driver, PhoneNumber = "13900000000", UserType = 1 }, token);
-        Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, WhiteList + "fuzzySearchWeChatUser?searchInput=" + driver, token: "").Status);
-        var user = (int)Get(WhiteList + "fuzzySearchWeChatUser?searchInput=" + Uri.EscapeDataString(driver))[0]["Id"];
+        var search = WhiteList + "fuzzySearchWeChatUser?searchInput=" + Uri.EscapeDataString(driver);
+        Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, search, token: "").Status);
+        var user = (int)Get(search)[0]["Id"];
         Post(WhiteList + "addLaneWhiteList", new { PlateNo = plate, CompanyId = companyId, WeChatUserId = user, StartTime = "2026-01-01" });
         No(WhiteList + "addLaneWhiteList", new { PlateNo = plate + 1, CompanyId = -1 });
         No(WhiteList + "addLaneWhiteList", new { PlateNo = plate + 1, WeChatUserId = -1 });
