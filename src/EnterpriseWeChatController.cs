@@ -86,12 +86,11 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
             {
                 AddChildren(viewModel, 2, departmentList, getDepNoById);
             }
-            EnterprisePowerViewModel EnterpriseViewMode = new EnterprisePowerViewModel
+            return new EnterprisePowerViewModel
             {
                 Tree = treeViewModels,
                 list = getDepNoById
             };
-            return EnterpriseViewMode;
         }
 
         [Route("api/EnterpriseWeChat/pagination")]

@@ -32,7 +32,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         /// <summary>
         /// 获取所有单位
         /// </summary>
-        [System.Web.Http.AllowAnonymous]
+        [AllowAnonymous]
         [HttpGet]
         [Route("units")]
         public IEnumerable<ErpDepartmentInfo> GetUnits()
@@ -43,7 +43,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         /// <summary>
         /// 模糊查询部门
         /// </summary>
-        [System.Web.Http.AllowAnonymous]
+        [AllowAnonymous]
         [HttpGet]
         [Route("fuzzySearchUnits")]
         public IEnumerable<ErpDepartmentInfo> FuzzySearchUnits(string searchInput)

@@ -70,7 +70,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
         [Route("api/roles/pagination")]
         [HttpPost]
-        public RolePaginationViewModel GetUsers([FromBody]RoleByPageDto command)
+        public RolePaginationViewModel GetRolesByPage([FromBody]RoleByPageDto command)
         {
             return Execute(() => _roleQueryService.GetRoleByPage(command));
         }

@@ -209,10 +209,10 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         [HttpPost]
         public void TestLaneRecordUpdated()
         {
-            var laneRecord = _laneRecordUpdateRepository.Query<int>("SELECT TOP(1) Id FROM LaneRecord ORDER BY Id DESC").First();
+            var laneRecordId = _laneRecordUpdateRepository.Query<int>("SELECT TOP(1) Id FROM LaneRecord ORDER BY Id DESC").First();
             var command = new EditLaneRecordCommand
             {
-                Id = laneRecord,
+                Id = laneRecordId,
                 FaceEquipmentId = new Guid("51C291B0-DC88-4871-935B-2CEC9DF67D1B"),
                 EmployeeNo = "000000000000000001",
                 FaceRecognitionTime = DateTime.Now
@@ -299,7 +299,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
                 var fileName = Guid.NewGuid() + ".jpg";
 
-                var file = _fileOperator.CompressAndUploadImageStreamRefactor(snapImageData, fileName, 1);
+                _fileOperator.CompressAndUploadImageStreamRefactor(snapImageData, fileName, 1);
 
             }
         }
@@ -345,10 +345,10 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
 
                 if (isWeight)
                 {
-                    var shipMoens=_erpProxy.QueryShipment("粤A00003");
-                    if (shipMoens.Count>0)
+                    var shipments=_erpProxy.QueryShipment("粤A00003");
+                    if (shipments.Count>0)
                     {
-                        shipMoens.ForEach(x =>
+                        shipments.ForEach(x =>
                         {
                             erpNetWeight += decimal.Parse(x.TotalNetWeight)*1000;
 

@@ -39,8 +39,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         [AllowAnonymous]
         public string DownloadFile(string fileName)
         {
-            var byfs = _fileOperator.ReadFileStream(fileName);
-            return System.Convert.ToBase64String(byfs);
+            return System.Convert.ToBase64String(_fileOperator.ReadFileStream(fileName));
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         /// <returns></returns>
         [Route("api/weChats/pagination")]
         [HttpPost]
-        public QueryService.ViewModel.WeChatPaginationViewModel GetUsers([FromBody] WeChatByPageDto command)
+        public QueryService.ViewModel.WeChatPaginationViewModel GetWeChatByPage([FromBody] WeChatByPageDto command)
         {
             return Execute(() => _weChatQueryService.GetWeChatByPage(command));
         }

@@ -89,11 +89,11 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers
         {
             Execute(() =>
             {
-                var files = HttpContext.Current.Request;
-                string fileName = System.IO.Path.GetFileName(files.Form.Get("FileName"));
+                var request = HttpContext.Current.Request;
+                string fileName = System.IO.Path.GetFileName(request.Form.Get("FileName"));
                 //读取文件
-                System.IO.MemoryStream stream = new System.IO.MemoryStream(files.ContentLength);//将文件放入Stream流里面
-                foreach (var file in files.Files.GetMultiple("File"))
+                System.IO.MemoryStream stream = new System.IO.MemoryStream(request.ContentLength);//将文件放入Stream流里面
+                foreach (var file in request.Files.GetMultiple("File"))
                 {
                     file.InputStream.CopyTo(stream);
                 }

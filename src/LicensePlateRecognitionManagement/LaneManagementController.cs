@@ -108,7 +108,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.LicensePlateRecognitio
         /// <param name="command"></param>
         [Route("updateLaneEquipment")]
         [HttpPost]
-        public void AddLaneEquipment([FromBody] UpdateLaneEquipmentCommand command)
+        public void UpdateLaneEquipment([FromBody] UpdateLaneEquipmentCommand command)
         {
             Execute(() => _laneManagementLogic.UpdateLaneEquipment(command));
         }

@@ -36,7 +36,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.ParameterSettingManage
         /// </summary>
         /// <param name="command">添加的参数</param>
         [Route("api/companys/add"), HttpPost]
-        public void AddFunction(AddCompanyCommand command)
+        public void AddCompany(AddCompanyCommand command)
         {
             Execute(() =>
             {
@@ -49,7 +49,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.ParameterSettingManage
         /// </summary>
         /// <param name="command">更新的参数</param>
         [Route("api/companys/update"), HttpPost]
-        public void UpdateFunction(UpdateCompanyCommand command)
+        public void UpdateCompany(UpdateCompanyCommand command)
         {
             Execute(() =>
             {
@@ -62,7 +62,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.ParameterSettingManage
         /// </summary>
         /// <param name="id">ID</param>
         [Route("api/companys/delete/{id}"), HttpPost]
-        public void DeleteFunction(int id)
+        public void DeleteCompany(int id)
         {
             Execute(() =>
             {
@@ -117,19 +117,19 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.ParameterSettingManage
                 string fileName = Path.GetFileName(request.Form.Get("FileName"));
 
                 // ContentLength only sets the starting capacity; the stream still grows as needed.
-                MemoryStream memoryStreams = new MemoryStream(request.ContentLength);
+                MemoryStream memoryStream = new MemoryStream(request.ContentLength);
 
                 // All parts named File are appended into one stream, so several uploads are joined
                 // before import. With none, an empty stream goes to Import.
-                foreach (HttpPostedFile posiedFile in request.Files.GetMultiple("File"))
+                foreach (HttpPostedFile postedFile in request.Files.GetMultiple("File"))
                 {
-                    posiedFile.InputStream.CopyTo(memoryStreams);
+                    postedFile.InputStream.CopyTo(memoryStream);
                 }
 
                 // Rewind after copying, or Import would read from the end and see no data.
-                memoryStreams.Position = 0;
+                memoryStream.Position = 0;
 
-                _companyLogic.Import(memoryStreams, fileName);
+                _companyLogic.Import(memoryStream, fileName);
             });
         }
 

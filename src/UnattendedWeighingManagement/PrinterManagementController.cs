@@ -43,7 +43,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.UnattendedWeighingMana
         {
             // Returns the int produced by the logic layer's Add, passed back to the caller
             // unchanged.
-            return Execute<int>(() => _printerManagementLogic.Add(command));
+            return Execute(() => _printerManagementLogic.Add(command));
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.UnattendedWeighingMana
         {
             // The name filter goes to the query service as is; when the query string omits it, the
             // value is null.
-            return Execute<IList<PrinterViewModel>>(() => _printerManagementQueryService.GetAllPrinter(name));
+            return Execute(() => _printerManagementQueryService.GetAllPrinter(name));
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.UnattendedWeighingMana
         {
             // The id comes from the route segment; what happens for an unknown id is decided by
             // the query service.
-            return Execute<PrinterViewModel>(() => _printerManagementQueryService.GetPrinterById(id));
+            return Execute(() => _printerManagementQueryService.GetPrinterById(id));
         }
     }
 }

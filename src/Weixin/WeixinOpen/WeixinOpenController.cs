@@ -31,7 +31,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         {
             // Auth is anonymous because the caller has no session yet, so the code from the query
             // string is the only input passed on.
-            return Execute<string>(() => _WeixinOpenLogic.Auth(code));
+            return Execute(() => _WeixinOpenLogic.Auth(code));
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         {
             // The OpenId comes from the current Weixin session rather than from the request body,
             // so the caller supplies no identity of its own here.
-            return Execute<WeChatLoginUserInformation>(() => _WeixinOpenLogic.Login(this.CurrentWeixin.OpenId));
+            return Execute(() => _WeixinOpenLogic.Login(this.CurrentWeixin.OpenId));
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         {
             // Registration binds the command to the session's OpenId, and AllowNotRegisted lets a
             // signed-in but unregistered user reach it.
-            return Execute<WeChatLoginUserInformation>(() => _WeixinOpenLogic.Register(command, this.CurrentWeixin.OpenId));
+            return Execute(() => _WeixinOpenLogic.Register(command, this.CurrentWeixin.OpenId));
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         {
             // Phone number decryption needs the session key held on CurrentWeixin, so it only
             // works once a session exists.
-            return Execute<WeixinOpenPhoneNumber>(() => _WeixinOpenLogic.DecodePhoneNumber(encryptedData, iv, this.CurrentWeixin.SessionKey));
+            return Execute(() => _WeixinOpenLogic.DecodePhoneNumber(encryptedData, iv, this.CurrentWeixin.SessionKey));
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace NordeFen.UnattendedWeighing.Web.API.Controllers.Weixin.WeixinOpen
         public WeixinOpenUserInfo DecodeUserInfo(string encryptedData, string iv)
         {
             // Like the phone number call, the data is encrypted with the session key held on CurrentWeixin.
-            return Execute<WeixinOpenUserInfo>(() => _WeixinOpenLogic.DecodeUserInfo(encryptedData, iv, this.CurrentWeixin.SessionKey));
+            return Execute(() => _WeixinOpenLogic.DecodeUserInfo(encryptedData, iv, this.CurrentWeixin.SessionKey));
         }
     }
 }
