@@ -45,10 +45,10 @@ namespace JALNOVO.Common.Web
     [WeixinSessionAuthorize]
     public abstract class BaseWeixinOpenApiController : BaseApiController, IOwnSessionController
     {
-        internal const string SessionKey = "WeixinSession";
+        internal const string SessionPropertyKey = "WeixinSession";
 
         protected WeixinSessionInformation CurrentWeixin
-            => Request.Properties.TryGetValue(SessionKey, out var session) ? (WeixinSessionInformation)session : null;
+            => Request.Properties.TryGetValue(SessionPropertyKey, out var session) ? (WeixinSessionInformation)session : null;
     }
 
     /// <summary>Its entry turns an enterprise code into the user, so it needs neither the web token nor a session.</summary>
@@ -69,7 +69,7 @@ namespace JALNOVO.Common.Web
             else if (session.WeChatUserId == null && !actionContext.ActionDescriptor.GetCustomAttributes<AllowNotRegistedAttribute>().Any())
                 actionContext.Response = actionContext.Request.CreateErrorResponse(HttpStatusCode.Forbidden, "微信用户未注册");
             else
-                actionContext.Request.Properties[BaseWeixinOpenApiController.SessionKey] = session;
+                actionContext.Request.Properties[BaseWeixinOpenApiController.SessionPropertyKey] = session;
         }
     }
 }

@@ -81,8 +81,8 @@ namespace NordeFen.UnattendedWeighing.Proxy
         /// <summary>
         /// The rows of a table whose code or name holds the search text (all rows without one), by code.
         /// </summary>
-        private static List<T> Search<T>(string table, string code, string name, string s) =>
-            Query<T>($"select * from {table} where @s is null or {code} like concat('%',@s,'%') or {name} like concat('%',@s,'%') order by {code}", new { s });
+        private static List<T> Search<T>(string table, string code, string name, string searchText) =>
+            Query<T>($"select * from {table} where @searchText is null or {code} like concat('%',@searchText,'%') or {name} like concat('%',@searchText,'%') order by {code}", new { searchText });
 
         public IEnumerable<ErpDepartmentInfo> QueryDepartmentInfos() => FuzzySearchDepartmentInfos(null);
 
@@ -126,9 +126,9 @@ namespace NordeFen.UnattendedWeighing.Proxy
         public List<ErpContainer> QueryContainers() => QueryContainersByFuzzySearch(null, null, null);
 
         public List<ErpContainer> QueryContainersByFuzzySearch(string searchInput, string plantSaleCode, string purchaseCaseNumber) =>
-            Query<ErpContainer>(@"select * from Container where (@s is null or ContainerCode like concat('%',@s,'%') or ContainerName like concat('%',@s,'%'))
+            Query<ErpContainer>(@"select * from Container where (@searchInput is null or ContainerCode like concat('%',@searchInput,'%') or ContainerName like concat('%',@searchInput,'%'))
                 and (@plantSaleCode is null or PlantSaleCode=@plantSaleCode) and (@purchaseCaseNumber is null or ContractNo=@purchaseCaseNumber)
-                order by ContainerCode", new { s = searchInput, plantSaleCode, purchaseCaseNumber });
+                order by ContainerCode", new { searchInput, plantSaleCode, purchaseCaseNumber });
 
         public IEnumerable<ErpAllProductInfo> QueryAllProductInfos(string productNo, string productName) =>
             Query<ErpAllProductInfo>(@"select * from AllProduct where (@productNo is null or ProductNo like concat('%',@productNo,'%'))

@@ -25,8 +25,8 @@ namespace NordeFen.UnattendedWeighing.QueryService
         /// <summary>
         /// The rows of a report whose time column lies in the DTO's range, on its weighbridge if given.
         /// </summary>
-        private static List<T> InRange<T>(string select, string time, string end, QuickReportQueryDto dto) => Query<T>(select + $@" (@StartTime is null or {time}>=@StartTime)
-            and (@EndTime is null or {time}<=@EndTime) and (@WeighbridgeId is null or s.WeighbridgeId=@WeighbridgeId) " + end, dto ?? new QuickReportQueryDto());
+        private static List<T> InRange<T>(string select, string timeColumn, string tail, QuickReportQueryDto dto) => Query<T>(select + $@" (@StartTime is null or {timeColumn}>=@StartTime)
+            and (@EndTime is null or {timeColumn}<=@EndTime) and (@WeighbridgeId is null or s.WeighbridgeId=@WeighbridgeId) " + tail, dto ?? new QuickReportQueryDto());
 
         /// <summary>
         /// Completed shipping lists whose net weight is off the ERP's net weight by more than 0.3%.
