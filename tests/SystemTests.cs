@@ -132,8 +132,7 @@ public class SystemTests
     [Fact]
     public void LogsHoldTheErrorsThatExecuteCaught()
     {
-        var name = Unique("nobody");
-        Refused(HttpMethod.Post, "api/login", new { LoginName = name, Password = "x" });
+        Refused(HttpMethod.Post, "api/login", new { LoginName = Unique("nobody"), Password = "x" });
         Assert.Contains("ERROR", Get("api/logs/level").AsArray().Select(l => (string)l));
         var page = Post("api/logs/pagination", new { Level = "ERROR", Message = "用户名或密码错误", PerPageResults = 1 });
         Assert.True((int)page["TotalCount"] >= 1);

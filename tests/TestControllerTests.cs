@@ -51,10 +51,10 @@ public class TestControllerTests
         Assert.Equal(HttpStatusCode.NoContent, Upload("testUploadAccessControlRecord").Status);
         Assert.Equal(records + 1, (int)Post("api/accessControllerRecord/getRecordByPage", new { EmployeeNo = "test001" })["TotalCount"]);
 
-        var plates = (int)Post("api/laneRecord/getLaneRecordByPage", new { PlateNo = "陕A00001" })["TotalCount"];
+        var laneRecords = (int)Post("api/laneRecord/getLaneRecordByPage", new { PlateNo = "陕A00001" })["TotalCount"];
         Assert.Equal(HttpStatusCode.NoContent, Upload("testUploadLaneRecord").Status);
         var page = Post("api/laneRecord/getLaneRecordByPage", new { PlateNo = "陕A00001", PerPageResults = 1 });
-        Assert.Equal(plates + 1, (int)page["TotalCount"]);
+        Assert.Equal(laneRecords + 1, (int)page["TotalCount"]);
         Assert.NotNull(Get("api/laneRecord/getLaneRecordPicture/" + (int)page["Results"][0]["Id"]));
         // Its given SQL (SELECT TOP(1) ...) is SQL Server's: MariaDB refuses it, so nothing is updated.
         Assert.Equal(HttpStatusCode.InternalServerError, Upload("testLaneRecordUpdated").Status);
